@@ -13,6 +13,7 @@ using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Net;
 using System.Windows.Forms;
+using PELSANIA.RALSAVEL.RD.Base;
 
 namespace AlmeVik
 {
