@@ -21,7 +21,7 @@ namespace WaproUpdateService
         protected override void OnStart(string[] args)
         {
             HandleException.Register();
-            HandleException.SaveToEventLog("Uruchomienie usługi WaproUpdateUsluga", EventLogEntryType.Information);
+            HandleException.SaveToEventLog("Uruchomienie usługi RalsavelUpdateUsluga", EventLogEntryType.Information);
             PipeServer.uruchomPipeServer(true);
             timer = new System.Timers.Timer();
             // Short first delay; OnTimer raises it after one tick.
@@ -48,19 +48,19 @@ namespace WaproUpdateService
         protected override void OnStop()
         {
             PipeServer.stop();
-            HandleException.SaveToEventLog("Zakończenie działania usługi WaproUpdateUsluga", EventLogEntryType.Information);
+            HandleException.SaveToEventLog("Zakończenie działania usługi RalsavelUpdateUsluga", EventLogEntryType.Information);
             timer.Stop();
         }
 
         protected override void OnPause()
         {
-            HandleException.SaveToEventLog("Zatrzymanie działania usługi WaproUpdateUsluga", EventLogEntryType.Information);
+            HandleException.SaveToEventLog("Zatrzymanie działania usługi RalsavelUpdateUsluga", EventLogEntryType.Information);
             timer.Stop();
         }
 
         protected override void OnContinue()
         {
-            HandleException.SaveToEventLog("Wznowienie działania usługi WaproUpdateUsluga", EventLogEntryType.Information);
+            HandleException.SaveToEventLog("Wznowienie działania usługi RalsavelUpdateUsluga", EventLogEntryType.Information);
             timer.Start();
         }
 
@@ -75,7 +75,7 @@ namespace WaproUpdateService
         private void InitializeComponent()
         {
             components = new System.ComponentModel.Container();
-            this.ServiceName = "WaproService";
+            this.ServiceName = "RalsavelUpdateUsluga";
         }
     }
 }

@@ -18,7 +18,7 @@ using System.Threading;
 using System.Transactions;
 using System.Xml.Serialization;
 using AlmeVik;
-using AlmeVik.WAPRO_UPDATE;
+using AlmeVik.RALSAVEL_UPDATE;
 namespace ZalreVan
 {
     public static class Instalacja
@@ -77,7 +77,7 @@ namespace ZalreVan
                     SynchronizacjaProgramow.synchronizuj();
                     SynchronizacjaProgramow.uaktualnij_programy(true);
                     Polaczenie.uwork.BeginTransaction();
-                    XPCollection<WAPRO_UPDATE_BLEDY_INSTALACJI> bledy_xpo = new XPCollection<WAPRO_UPDATE_BLEDY_INSTALACJI>(Polaczenie.uwork);
+                    XPCollection<RALSAVEL_UPDATE_BLEDY_INSTALACJI> bledy_xpo = new XPCollection<RALSAVEL_UPDATE_BLEDY_INSTALACJI>(Polaczenie.uwork);
                     bledy_xpo.Criteria = CriteriaOperator.Parse("upper(INSTALACJA) = ?", Environment.MachineName.ToUpper());
                     bledy_xpo.Reload();
                     bledy_xpo.Load();
@@ -89,11 +89,11 @@ namespace ZalreVan
                     {
                         wymus_sql = true;
                         _typ_instal = typy_instalacji.normalna;
-                        XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> kolekcjaprogramow = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                        XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> kolekcjaprogramow = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                         kolekcjaprogramow.Criteria = CriteriaOperator.Parse("upper(INSTALACJA) = ? and AKTYWNY = 1 and INSTALUJ > 0", Environment.MachineName.ToUpper());
                         kolekcjaprogramow.Reload();
                         kolekcjaprogramow.Load();
-                        kolekcjaprogramow.ToList().ForEach((WAPRO_PROGRAMY_ZAINSTALOWANE pr) =>
+                        kolekcjaprogramow.ToList().ForEach((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) =>
                         {
                             ((XPBaseObject)pr).Reload();
                             wyczyscstanprogramu(pr.KATALOG);
@@ -105,9 +105,9 @@ namespace ZalreVan
                             {
                                 deserializer_l.Serialize(sw, lista_instalowane);
                             }
-                            pr.zwroc_zestawy(true).ForEach((WAPRO_ZESTAWY z) =>
+                            pr.zwroc_zestawy(true).ForEach((RALSAVEL_ZESTAWY z) =>
                             {
-                                pr.Session.Delete(z.WAPRO_UPDATE_INSTALACJEs.ToList().Find((WAPRO_UPDATE_INSTALACJE en) => en.INSTALACJA.ToUpper() == Environment.MachineName.ToUpper() || z.TYLKOSQL));
+                                pr.Session.Delete(z.RALSAVEL_UPDATE_INSTALACJEs.ToList().Find((RALSAVEL_UPDATE_INSTALACJE en) => en.INSTALACJA.ToUpper() == Environment.MachineName.ToUpper() || z.TYLKOSQL));
                             });
                         });
                         kolekcjaprogramow.Session.CommitTransaction();
@@ -126,21 +126,21 @@ namespace ZalreVan
                         //Sprawdzanie i ewentualna aktualizacja przed instalacją
                         bool pobierz_ponownie = false;
                         {
-                            XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> kolekcjaprogramow = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                            XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> kolekcjaprogramow = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                             kolekcjaprogramow.Criteria = CriteriaOperator.Parse("upper(INSTALACJA) = ? and AKTYWNY = 1 and INSTALUJ > 0", Environment.MachineName.ToUpper());
                             kolekcjaprogramow.Reload();
                             kolekcjaprogramow.Load();
-                            kolekcjaprogramow.ToList().ForEach((WAPRO_PROGRAMY_ZAINSTALOWANE pr) =>
+                            kolekcjaprogramow.ToList().ForEach((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) =>
                             {
                                 ((XPBaseObject)pr).Reload();
-                                List<WAPRO_ZESTAWY> zestawy = pr.zwroc_zestawy(true);
-                                if (zestawy.Find((WAPRO_ZESTAWY z) =>
+                                List<RALSAVEL_ZESTAWY> zestawy = pr.zwroc_zestawy(true);
+                                if (zestawy.Find((RALSAVEL_ZESTAWY z) =>
                                 {
-                                    if (!z.czy_gotowy || z.STATUS != WAPRO_ZESTAWY.statusy.pobrany)
+                                    if (!z.czy_gotowy || z.STATUS != RALSAVEL_ZESTAWY.statusy.pobrany)
                                     {
-                                        if ((!z.zainstalowany || wymus_sql) && z.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.udostepniony)
+                                        if ((!z.zainstalowany || wymus_sql) && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji)
                                         {
-                                            return z.STATUS != WAPRO_ZESTAWY.statusy.pobrany;
+                                            return z.STATUS != RALSAVEL_ZESTAWY.statusy.pobrany;
                                         }
                                     }
                                     return false;
@@ -167,28 +167,28 @@ namespace ZalreVan
                             }
                         }
                         {
-                            XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> kolekcjaprogramow = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                            XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> kolekcjaprogramow = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                             kolekcjaprogramow.Criteria = CriteriaOperator.Parse("upper(INSTALACJA) = ? and AKTYWNY = 1 and INSTALUJ > 0", Environment.MachineName.ToUpper());
                             kolekcjaprogramow.Reload();
                             kolekcjaprogramow.Load();
-                            kolekcjaprogramow.ToList().ForEach((WAPRO_PROGRAMY_ZAINSTALOWANE pr) =>
+                            kolekcjaprogramow.ToList().ForEach((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) =>
                             {
                                 ((XPBaseObject)pr).Reload();
-                                List<WAPRO_ZESTAWY> zestawy = pr.zwroc_zestawy(true);
+                                List<RALSAVEL_ZESTAWY> zestawy = pr.zwroc_zestawy(true);
                                 int licz = 0;
-                                zestawy.FindAll((WAPRO_ZESTAWY z) => z.DATA_DODANIA.Date <= dataograniczenia.Date && z.czy_gotowy && (!z.zainstalowany || wymus_sql) && z.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.udostepniony).ForEach((WAPRO_ZESTAWY z) => { licz += (z.pliki_v.ToList().Count()); });
+                                zestawy.FindAll((RALSAVEL_ZESTAWY z) => z.DATA_DODANIA.Date <= dataograniczenia.Date && z.czy_gotowy && (!z.zainstalowany || wymus_sql) && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji).ForEach((RALSAVEL_ZESTAWY z) => { licz += (z.pliki_v.ToList().Count()); });
                                 Instalacja.sprawdzstanprogramu(pr.KATALOG);
                                 PipeClient.PipeClientstart(false, PipeWymiana.akcje.instalacja_program, 0, pr.PRG_KOD.NAZWA_WYWSWIETLANA, "", licz);
                                 AlmeVik.LogZdarzen.dodaj_log("Instalowanie aktualizacji programu " + pr.PRG_KOD.NAZWA_WYWSWIETLANA, false);
                                 try
                                 {
-                                    if (zestawy.Find((WAPRO_ZESTAWY z) =>
+                                    if (zestawy.Find((RALSAVEL_ZESTAWY z) =>
                                       {
-                                          if (!z.czy_gotowy || z.STATUS != WAPRO_ZESTAWY.statusy.pobrany)
+                                          if (!z.czy_gotowy || z.STATUS != RALSAVEL_ZESTAWY.statusy.pobrany)
                                           {
-                                              if ((!z.zainstalowany || wymus_sql) && z.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.udostepniony)
+                                              if ((!z.zainstalowany || wymus_sql) && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji)
                                               {
-                                                  return z.STATUS != WAPRO_ZESTAWY.statusy.pobrany;
+                                                  return z.STATUS != RALSAVEL_ZESTAWY.statusy.pobrany;
                                               }
                                           }
                                           return false;
@@ -198,9 +198,9 @@ namespace ZalreVan
                                     }
                                     if (pr.PRG_KOD.PRG_KOD == 12)
                                     {
-                                        var zauto = zestawy.Find((WAPRO_ZESTAWY z) =>
+                                        var zauto = zestawy.Find((RALSAVEL_ZESTAWY z) =>
                               {
-                                  if (z.czy_gotowy && (!z.zainstalowany || wymus_sql) && z.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.udostepniony && z.STATUS == WAPRO_ZESTAWY.statusy.pobrany && z.AUTOPOPRAWKA)
+                                  if (z.czy_gotowy && (!z.zainstalowany || wymus_sql) && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji && z.STATUS == RALSAVEL_ZESTAWY.statusy.pobrany && z.AUTOPOPRAWKA)
                                       return true;
                                   else
                                       return false;
@@ -233,7 +233,7 @@ namespace ZalreVan
                                             ls.lista_plikow = new List<string>();
                                             var sciezka = Instalacja.instaluj_kompresja(zauto, pr, false, true, false);
                                             //
-                                            zauto.pliki_v.ToList().ForEach((WAPRO_VIEW_PLIKI p) =>
+                                            zauto.pliki_v.ToList().ForEach((RALSAVEL_VIEW_PLIKI p) =>
                                             {
                                                 plik_do_instalacji pliki = new plik_do_instalacji();
                                                 pliki.id_zestawu = zauto.ID;
@@ -280,7 +280,7 @@ namespace ZalreVan
                                             }
                                             pliki_do_instalacji.zapisz_do_pliku();
                                             Polaczenie.uwork.BeginTransaction();
-                                            pr.INSTALUJ = WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.brak;
+                                            pr.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
                                             ((PersistentBase)pr).Session.CommitTransaction();
                                             PipeServer.stop();
                                             System.Diagnostics.Process.Start(start);
@@ -288,22 +288,22 @@ namespace ZalreVan
                                         }
                                     }
                                     bool pomin_wszystko = false;
-                                    zestawy.FindAll((WAPRO_ZESTAWY z) =>
+                                    zestawy.FindAll((RALSAVEL_ZESTAWY z) =>
                               {
-                                  if (z.DATA_DODANIA.Date <= dataograniczenia.Date && z.czy_gotowy && (!z.zainstalowany || wymus_sql) && z.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.udostepniony && z.STATUS == WAPRO_ZESTAWY.statusy.pobrany)
+                                  if (z.DATA_DODANIA.Date <= dataograniczenia.Date && z.czy_gotowy && (!z.zainstalowany || wymus_sql) && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji && z.STATUS == RALSAVEL_ZESTAWY.statusy.pobrany)
                                       return true;
                                   else
                                       return false;
-                              }).ForEach((WAPRO_ZESTAWY z) =>
+                              }).ForEach((RALSAVEL_ZESTAWY z) =>
                               {
                                   bool _pomin = false;
-                                  if (zestawy.Find((WAPRO_ZESTAWY z_) =>
+                                  if (zestawy.Find((RALSAVEL_ZESTAWY z_) =>
                                   {
-                                      if (!z_.czy_gotowy || z_.STATUS != WAPRO_ZESTAWY.statusy.pobrany)
+                                      if (!z_.czy_gotowy || z_.STATUS != RALSAVEL_ZESTAWY.statusy.pobrany)
                                       {
-                                          if ((!z_.zainstalowany || wymus_sql) && z_.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.udostepniony)
+                                          if ((!z_.zainstalowany || wymus_sql) && z_.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji)
                                           {
-                                              return z_.STATUS != WAPRO_ZESTAWY.statusy.pobrany;
+                                              return z_.STATUS != RALSAVEL_ZESTAWY.statusy.pobrany;
                                           }
                                       }
                                       return false;
@@ -322,7 +322,7 @@ namespace ZalreVan
                                       }
                                   }
                                   //dla opcji zainstaluj bazową
-                                  if (pr.INSTALUJ == WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj_bazowa)
+                                  if (pr.INSTALUJ == RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj_bazowa)
                                   {
                                       if (!z.TYLKOSQL && !z.NIE_ZAMYKAJ)
                                       {
@@ -356,15 +356,15 @@ namespace ZalreVan
 
                                           if (!z.TYLKOSQL)
                                           {
-                                              if (!z.WAPRO_UPDATE_INSTALACJEs.ToList().Exists((WAPRO_UPDATE_INSTALACJE en) => en.INSTALACJA.ToUpper() == Environment.MachineName.ToUpper()))
+                                              if (!z.RALSAVEL_UPDATE_INSTALACJEs.ToList().Exists((RALSAVEL_UPDATE_INSTALACJE en) => en.INSTALACJA.ToUpper() == Environment.MachineName.ToUpper()))
                                                   dodajdozainstalowanych(z, "");
                                           }
                                           Instalacja.zapiszstanprogramu(pr.KATALOG, z);
                                       }
                                   }
                               });
-                                    pr.INSTALUJ = WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.brak;
-                                    if (zestawy.Find(z => z.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.udostepniony && !z.zainstalowany) == null)
+                                    pr.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
+                                    if (zestawy.Find(z => z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji && !z.zainstalowany) == null)
                                     {
                                         pr.PRG_KOD.ODROCZENIE = DateTime.MinValue;
                                     }
@@ -374,7 +374,7 @@ namespace ZalreVan
                                 {
                                     blady = true;
                                     AlmeVik.LogZdarzen.dodaj_log("Instalowanie aktualizacji programu " + pr.PRG_KOD.NAZWA_WYWSWIETLANA + " - błąd " + ex.Message, true);
-                                    new WAPRO_UPDATE_BLEDY_INSTALACJI(pr.Session) { INSTALACJA = Environment.MachineName.ToUpper(), BLAD = ex.Message }.Save();
+                                    new RALSAVEL_UPDATE_BLEDY_INSTALACJI(pr.Session) { INSTALACJA = Environment.MachineName.ToUpper(), BLAD = ex.Message }.Save();
                                 }
                                 ((XPBaseObject)pr).Session.CommitTransaction();
                                 SynchronizacjaProgramow.uaktualnij_programy(true);
@@ -384,11 +384,11 @@ namespace ZalreVan
                     else
                     {
                         {
-                            XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> kolekcjaprogramow = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                            XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> kolekcjaprogramow = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                             kolekcjaprogramow.Criteria = CriteriaOperator.Parse("upper(INSTALACJA) = ? and AKTYWNY = 1 and INSTALUJ > 0", Environment.MachineName.ToUpper());
                             kolekcjaprogramow.Reload();
                             kolekcjaprogramow.Load();
-                            kolekcjaprogramow.ToList().FindAll((WAPRO_PROGRAMY_ZAINSTALOWANE pr) => pr.PRG_KOD.PRG_KOD != 12).ForEach((WAPRO_PROGRAMY_ZAINSTALOWANE pr) =>
+                            kolekcjaprogramow.ToList().FindAll((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) => pr.PRG_KOD.PRG_KOD != 12).ForEach((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) =>
                             {
                                 ((XPBaseObject)pr).Reload();
                                 Instalacja.sprawdzstanprogramu(pr.KATALOG);
@@ -397,17 +397,17 @@ namespace ZalreVan
 
                                 try
                                 {
-                                    pr.zwroc_zestawy(true).FindAll((WAPRO_ZESTAWY z) =>
+                                    pr.zwroc_zestawy(true).FindAll((RALSAVEL_ZESTAWY z) =>
                                   {
                                       if (
                                       z.DATA_DODANIA.Date <= dataograniczenia.Date &&
                                           z.zainstalowanySQL &&
-                                       z.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.udostepniony &&
-                                       z.STATUS == WAPRO_ZESTAWY.statusy.pobrany && z.pliki_v.ToList().Find(p => p.ROZSZERZENIE.ToUpper() == ".SQL" || p.ROZSZERZENIE.ToUpper() == ".WF2" || p.ROZSZERZENIE.ToUpper() == ".WFS") != null)
+                                       z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji &&
+                                       z.STATUS == RALSAVEL_ZESTAWY.statusy.pobrany && z.pliki_v.ToList().Find(p => p.ROZSZERZENIE.ToUpper() == ".SQL" || p.ROZSZERZENIE.ToUpper() == ".WF2" || p.ROZSZERZENIE.ToUpper() == ".WFS") != null)
                                           return true;
                                       else
                                           return false;
-                                  }).ForEach((WAPRO_ZESTAWY z) =>
+                                  }).ForEach((RALSAVEL_ZESTAWY z) =>
                                   {
                                       if (z.WERSJA_MINIMALNA != 0 && z.WERSJA_MINIMALNA > serwerinfo.numerwersji)
                                       {
@@ -419,13 +419,13 @@ namespace ZalreVan
                                       PipeClient.PipeClientstart(false, PipeWymiana.akcje.instalacja_zestaw, 0, "", z.OPIS);
                                       instaluj(z, pr, true, wymus_sql);
                                   });
-                                    pr.INSTALUJ = WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.brak;
+                                    pr.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
                                 }
                                 catch (Exception ex)
                                 {
                                     blady = true;
                                     AlmeVik.LogZdarzen.dodaj_log("Instalowanie aktualizacji programu " + pr.PRG_KOD.NAZWA_WYWSWIETLANA + " - błąd " + ex.Message, true);
-                                    new WAPRO_UPDATE_BLEDY_INSTALACJI(pr.Session) { INSTALACJA = Environment.MachineName.ToUpper(), BLAD = ex.Message }.Save();
+                                    new RALSAVEL_UPDATE_BLEDY_INSTALACJI(pr.Session) { INSTALACJA = Environment.MachineName.ToUpper(), BLAD = ex.Message }.Save();
                                 }
                                 ((XPBaseObject)pr).Session.CommitTransaction();
                             });
@@ -466,7 +466,7 @@ namespace ZalreVan
 
 
         #region Pliki z serwera
-        public static void dodajdozainstalowanych(WAPRO_ZESTAWY _zestaw, string _baza)
+        public static void dodajdozainstalowanych(RALSAVEL_ZESTAWY _zestaw, string _baza)
         {
             try
             {
@@ -482,9 +482,9 @@ namespace ZalreVan
                         if (string.IsNullOrEmpty(_baza))
                         {
                             zapytanie = @"
-                                if not exists(select 1 from WAPRO_UPDATE_INSTALACJE where ID_ZEST = @ID_ZEST and INSTALACJA = @INSTALACJA)
+                                if not exists(select 1 from RALSAVEL_UPDATE_INSTALACJE where ID_ZEST = @ID_ZEST and INSTALACJA = @INSTALACJA)
 	                            begin
-	                                insert into WAPRO_UPDATE_INSTALACJE 
+	                                insert into RALSAVEL_UPDATE_INSTALACJE 
 		                            (
 			                            ID_ZEST,
 			                            BAZA,
@@ -501,16 +501,16 @@ namespace ZalreVan
 	                            end
                                 else
                                 begin
-                                    update WAPRO_UPDATE_INSTALACJE set DATA_INSTALACJI = @DATA_INSTALACJI where ID_ZEST = @ID_ZEST and INSTALACJA = @INSTALACJA
+                                    update RALSAVEL_UPDATE_INSTALACJE set DATA_INSTALACJI = @DATA_INSTALACJI where ID_ZEST = @ID_ZEST and INSTALACJA = @INSTALACJA
                                 end
                             ";
                         }
                         else
                         {
                             zapytanie = @"
-                                if not exists(select 1 from WAPRO_UPDATE_INSTALACJE where ID_ZEST = @ID_ZEST and BAZA = @BAZA)
+                                if not exists(select 1 from RALSAVEL_UPDATE_INSTALACJE where ID_ZEST = @ID_ZEST and BAZA = @BAZA)
 	                            begin
-	                                insert into WAPRO_UPDATE_INSTALACJE 
+	                                insert into RALSAVEL_UPDATE_INSTALACJE 
 		                            (
 			                            ID_ZEST,
 			                            BAZA,
@@ -527,7 +527,7 @@ namespace ZalreVan
 	                            end
                                 else
                                 begin
-                                    update WAPRO_UPDATE_INSTALACJE set DATA_INSTALACJI = @DATA_INSTALACJI where ID_ZEST = @ID_ZEST and BAZA = @BAZA
+                                    update RALSAVEL_UPDATE_INSTALACJE set DATA_INSTALACJI = @DATA_INSTALACJI where ID_ZEST = @ID_ZEST and BAZA = @BAZA
                                 end
                             ";
                         }
@@ -545,8 +545,8 @@ namespace ZalreVan
                         conn.Close();
                     }
                 }
-                _zestaw.WAPRO_UPDATE_INSTALACJEs.Reload();
-                _zestaw.WAPRO_UPDATE_INSTALACJEs.Load();
+                _zestaw.RALSAVEL_UPDATE_INSTALACJEs.Reload();
+                _zestaw.RALSAVEL_UPDATE_INSTALACJEs.Load();
 
             }
             catch (Exception ex)
@@ -555,7 +555,7 @@ namespace ZalreVan
             }
 
         }
-        private static void instaluj(WAPRO_ZESTAWY zestaw, WAPRO_PROGRAMY_ZAINSTALOWANE program, bool tylko_baza, bool wymus_sql)
+        private static void instaluj(RALSAVEL_ZESTAWY zestaw, RALSAVEL_PROGRAMY_ZAINSTALOWANE program, bool tylko_baza, bool wymus_sql)
         {
             if (!tylko_baza)
                 AlmeVik.LogZdarzen.dodaj_log(program.PRG_KOD.NAZWA_WYWSWIETLANA + " wersja " + program.WERSJA + " - instalowanie aktualizacji " + zestaw.LP + " - " + zestaw.OPIS, false);
@@ -568,18 +568,18 @@ namespace ZalreVan
                 instaluj_bezkompresji(zestaw, program, tylko_baza, wymus_sql);
             }
         }
-        private static void instaluj_bezkompresji(WAPRO_ZESTAWY zestaw, WAPRO_PROGRAMY_ZAINSTALOWANE program, bool tylko_baza, bool wymus_sql)
+        private static void instaluj_bezkompresji(RALSAVEL_ZESTAWY zestaw, RALSAVEL_PROGRAMY_ZAINSTALOWANE program, bool tylko_baza, bool wymus_sql)
         {
             string sciezka_wypakuj = Path.Combine(Path.GetTempPath(), zestaw.ZESTAW_NR.ToString());
             Directory.CreateDirectory(sciezka_wypakuj);
-            zestaw.STATUS = WAPRO_ZESTAWY.statusy.pobrany;
+            zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.pobrany;
 
             if (Konfiguracja.sprawdz_dostep_do_sciezki_sieciowej())
             {
                 string sciezka_pobierz = Path.Combine(Konfiguracja.zwroc_katalog_zapisu(), zestaw.ZESTAW_NR.ToString());
                 if (Directory.Exists(sciezka_pobierz))
                 {
-                    zestaw.pliki_v.ToList().ForEach((WAPRO_VIEW_PLIKI p) =>
+                    zestaw.pliki_v.ToList().ForEach((RALSAVEL_VIEW_PLIKI p) =>
                     {
                         string file_out = Path.Combine(sciezka_wypakuj, p.SERWER_NAZWA_PLIKU);
                         string file_in = Path.Combine(sciezka_pobierz, p.SERWER_NAZWA_PLIKU);
@@ -588,10 +588,10 @@ namespace ZalreVan
                             File.Copy(file_in, file_out, true);
                         }
                     });
-                    zestaw.STATUS = WAPRO_ZESTAWY.statusy.pobrany;
+                    zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.pobrany;
                     if (Directory.Exists(sciezka_wypakuj))
                     {
-                        zestaw.pliki_v.ToList().ForEach((WAPRO_VIEW_PLIKI p) =>
+                        zestaw.pliki_v.ToList().ForEach((RALSAVEL_VIEW_PLIKI p) =>
                         {
                             p.sprawdz(sciezka_wypakuj, zestaw, false, false);
                         });
@@ -599,38 +599,38 @@ namespace ZalreVan
                 }
             }
             if (!Directory.Exists(sciezka_wypakuj)) throw new Exception("Nie znaleziono foderu " + sciezka_wypakuj);
-            if (!Directory.Exists(sciezka_wypakuj) || zestaw.STATUS != WAPRO_ZESTAWY.statusy.pobrany || !Konfiguracja.sprawdz_dostep_do_sciezki_sieciowej())
+            if (!Directory.Exists(sciezka_wypakuj) || zestaw.STATUS != RALSAVEL_ZESTAWY.statusy.pobrany || !Konfiguracja.sprawdz_dostep_do_sciezki_sieciowej())
             {
-                zestaw.WAPRO_UPDATE_PLIKIs.Reload();
-                zestaw.WAPRO_UPDATE_PLIKIs.Load();
-                if (zestaw.WAPRO_UPDATE_PLIKIs.Count == 0)
+                zestaw.RALSAVEL_UPDATE_PLIKIs.Reload();
+                zestaw.RALSAVEL_UPDATE_PLIKIs.Load();
+                if (zestaw.RALSAVEL_UPDATE_PLIKIs.Count == 0)
                 {
-                    zestaw.STATUS = WAPRO_ZESTAWY.statusy.uszkodzony;
+                    zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.uszkodzony;
                     zestaw.Session.CommitTransaction();
                     throw new Exception("Nie znaleziono plików w tabeli dla zestawu ");
                 }
-                if (zestaw.WAPRO_UPDATE_PLIKIs.ToList().Find(p => p.plik_w_bazie == false) != null)
+                if (zestaw.RALSAVEL_UPDATE_PLIKIs.ToList().Find(p => p.plik_w_bazie == false) != null)
                 {
-                    zestaw.STATUS = WAPRO_ZESTAWY.statusy.uszkodzony;
+                    zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.uszkodzony;
                     zestaw.Session.CommitTransaction();
                     throw new Exception("Pliki w zestawie są uszkodzone ");
                 }
-                zestaw.WAPRO_UPDATE_PLIKIs.ToList().ForEach((WAPRO_UPDATE_PLIKI p) =>
+                zestaw.RALSAVEL_UPDATE_PLIKIs.ToList().ForEach((RALSAVEL_UPDATE_PLIKI p) =>
                 {
                     File.WriteAllBytes(Path.Combine(sciezka_wypakuj, p.SERWER_NAZWA_PLIKU), p.PLIK);
                 });
-                zestaw.STATUS = WAPRO_ZESTAWY.statusy.pobrany;
-                zestaw.pliki_v.ToList().ForEach((WAPRO_VIEW_PLIKI p) =>
+                zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.pobrany;
+                zestaw.pliki_v.ToList().ForEach((RALSAVEL_VIEW_PLIKI p) =>
                 {
                     p.sprawdz(sciezka_wypakuj, zestaw, false, false);
                 });
             }
             zestaw.Session.CommitTransaction();
-            if (zestaw.STATUS == WAPRO_ZESTAWY.statusy.uszkodzony)
+            if (zestaw.STATUS == RALSAVEL_ZESTAWY.statusy.uszkodzony)
             {
                 throw new Exception("Zestaw uszkodzony");
             }
-            if (zestaw.STATUS == WAPRO_ZESTAWY.statusy.pusty)
+            if (zestaw.STATUS == RALSAVEL_ZESTAWY.statusy.do_pobrania)
             {
                 throw new Exception("Zestaw nie jest pobrany");
             }
@@ -641,7 +641,7 @@ namespace ZalreVan
             }
         }
 
-        private static string instaluj_kompresja(WAPRO_ZESTAWY zestaw, WAPRO_PROGRAMY_ZAINSTALOWANE program, bool tylko_baza, bool autoaktualizacja, bool wymus_sql)
+        private static string instaluj_kompresja(RALSAVEL_ZESTAWY zestaw, RALSAVEL_PROGRAMY_ZAINSTALOWANE program, bool tylko_baza, bool autoaktualizacja, bool wymus_sql)
         {
             string sciezka_wypakuj = Path.Combine(Path.GetTempPath(), zestaw.ZESTAW_NR.ToString());
             string file = Path.Combine(sciezka_wypakuj, "pack" + zestaw.ZESTAW_NR.ToString() + ".wapro");
@@ -664,17 +664,17 @@ namespace ZalreVan
                     catch
                     {
                         File.Delete(sciezka_pobierz);
-                        zestaw.STATUS = WAPRO_ZESTAWY.statusy.uszkodzony;
+                        zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.uszkodzony;
                         zestaw.Session.CommitTransaction();
                         throw;
                     }
                     if (Directory.Exists(sciezka_wypakuj))
                     {
-                        zestaw.pliki_v.ToList().ForEach((WAPRO_VIEW_PLIKI p) =>
+                        zestaw.pliki_v.ToList().ForEach((RALSAVEL_VIEW_PLIKI p) =>
                         {
                             p.sprawdz(sciezka_wypakuj, zestaw, true, false);
                         });
-                        if (zestaw.STATUS == WAPRO_ZESTAWY.statusy.pobrany)
+                        if (zestaw.STATUS == RALSAVEL_ZESTAWY.statusy.pobrany)
                         {
                             flag = false;
                         }
@@ -683,11 +683,11 @@ namespace ZalreVan
             }
             if (flag)
             {
-                zestaw.WAPRO_ZESTAWY_PLIKIs.Reload();
-                zestaw.WAPRO_ZESTAWY_PLIKIs.Load();
-                if (zestaw.WAPRO_ZESTAWY_PLIKIs.Count == 0)
+                zestaw.RALSAVEL_ZESTAWY_PLIKIs.Reload();
+                zestaw.RALSAVEL_ZESTAWY_PLIKIs.Load();
+                if (zestaw.RALSAVEL_ZESTAWY_PLIKIs.Count == 0)
                 {
-                    zestaw.STATUS = WAPRO_ZESTAWY.statusy.uszkodzony;
+                    zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.uszkodzony;
                     zestaw.Session.CommitTransaction();
                     throw new Exception("Nie znaleziono pliku zestawu");
                 }
@@ -695,28 +695,28 @@ namespace ZalreVan
                 {
                     File.Delete(file);
                 }
-                File.WriteAllBytes(file, zestaw.WAPRO_ZESTAWY_PLIKIs.First().PLIK);
+                File.WriteAllBytes(file, zestaw.RALSAVEL_ZESTAWY_PLIKIs.First().PLIK);
                 try
                 {
                     wypakuj_spakowane(file, sciezka_wypakuj);
                 }
                 catch
                 {
-                    zestaw.STATUS = WAPRO_ZESTAWY.statusy.uszkodzony;
+                    zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.uszkodzony;
                     zestaw.Session.CommitTransaction();
                     throw;
                 }
             }
-            zestaw.pliki_v.ToList().ForEach(delegate (WAPRO_VIEW_PLIKI p)
+            zestaw.pliki_v.ToList().ForEach(delegate (RALSAVEL_VIEW_PLIKI p)
             {
                 p.sprawdz(sciezka_wypakuj, zestaw, true, false);
             });
             zestaw.Session.CommitTransaction();
-            if (zestaw.STATUS == WAPRO_ZESTAWY.statusy.uszkodzony)
+            if (zestaw.STATUS == RALSAVEL_ZESTAWY.statusy.uszkodzony)
             {
                 throw new Exception("Zestaw uszkodzony (" + zestaw.OPIS + ")");
             }
-            if (zestaw.STATUS == WAPRO_ZESTAWY.statusy.pusty)
+            if (zestaw.STATUS == RALSAVEL_ZESTAWY.statusy.do_pobrania)
             {
                 throw new Exception("Zestaw nie jest pobrany (" + zestaw.OPIS + ")");
             }
@@ -781,7 +781,7 @@ namespace ZalreVan
                 throw;
             }
         }
-        private static void przetwarzaj_pliki(WAPRO_ZESTAWY zestaw, string sciezka, WAPRO_PROGRAMY_ZAINSTALOWANE program, bool tylko_baza, bool kompresja, bool wymus_sql)
+        private static void przetwarzaj_pliki(RALSAVEL_ZESTAWY zestaw, string sciezka, RALSAVEL_PROGRAMY_ZAINSTALOWANE program, bool tylko_baza, bool kompresja, bool wymus_sql)
         {
             bool blad_zapis = false;
             instalowana_aktualizacja ls = new instalowana_aktualizacja();
@@ -802,7 +802,7 @@ namespace ZalreVan
                 //Nie instalujemy pliku gdy tylko_baza
                 if (!tylko_baza)
                 {
-                    zestaw.pliki_v.ToList().FindAll((WAPRO_VIEW_PLIKI p) => !((p.ROZSZERZENIE.ToUpper() == ".WF2" || p.ROZSZERZENIE.ToUpper() == ".WFS" || p.ROZSZERZENIE.ToUpper() == ".SQL") && !p.INSTALUJ_BAZA)).ForEach((WAPRO_VIEW_PLIKI p) =>
+                    zestaw.pliki_v.ToList().FindAll((RALSAVEL_VIEW_PLIKI p) => !((p.ROZSZERZENIE.ToUpper() == ".WF2" || p.ROZSZERZENIE.ToUpper() == ".WFS" || p.ROZSZERZENIE.ToUpper() == ".SQL") && !p.INSTALUJ_BAZA)).ForEach((RALSAVEL_VIEW_PLIKI p) =>
                     {
                         string cdate;
                         if (!p.STRUKT_WPSOLNA)
@@ -878,11 +878,11 @@ namespace ZalreVan
                                 throw new Exception("zamknij program " + zestaw.PRG_KOD.NAZWA_WYWSWIETLANA + (jestjpk ? jpk : "") + " i spróbuj ponownie." + Environment.NewLine + "Szczegóły błędu: " + ex.Message);
                             }
                             p.sprawdz(file, zestaw, kompresja, true);
-                            if (zestaw.STATUS == WAPRO_ZESTAWY.statusy.uszkodzony)
+                            if (zestaw.STATUS == RALSAVEL_ZESTAWY.statusy.uszkodzony)
                             {
                                 throw new Exception("Zestaw uszkodzony (" + zestaw.OPIS + ")");
                             }
-                            if (zestaw.STATUS == WAPRO_ZESTAWY.statusy.pusty)
+                            if (zestaw.STATUS == RALSAVEL_ZESTAWY.statusy.do_pobrania)
                             {
                                 throw new Exception("Zestaw nie jest pobrany (" + zestaw.OPIS + ")");
                             }
@@ -909,14 +909,14 @@ namespace ZalreVan
                         throw;
                     }
                 }
-                zestaw.pliki_v.ToList().FindAll((WAPRO_VIEW_PLIKI p) => (p.ROZSZERZENIE.ToUpper() == ".WF2" || p.ROZSZERZENIE.ToUpper() == ".WFS" || p.ROZSZERZENIE.ToUpper() == ".SQL") && !p.INSTALUJ_BAZA).ForEach((WAPRO_VIEW_PLIKI p) =>
+                zestaw.pliki_v.ToList().FindAll((RALSAVEL_VIEW_PLIKI p) => (p.ROZSZERZENIE.ToUpper() == ".WF2" || p.ROZSZERZENIE.ToUpper() == ".WFS" || p.ROZSZERZENIE.ToUpper() == ".SQL") && !p.INSTALUJ_BAZA).ForEach((RALSAVEL_VIEW_PLIKI p) =>
                 {
                     try
                     {
                         string sciezka_pliku_nowego = Path.Combine(sciezka, p.SERWER_NAZWA_PLIKU);
                         ls.lista_plikow.Add(p.NAZWA_DOCELOWA + p.SUMA_KONTROLNA);
                         #region Pierwsza baza
-                        BazyWapro baz = ListaBazWapro.bazy.Find((BazyWapro en) => en.prg_kod_przemapowanie == program.PRG_KOD.PRG_KOD && en.wersja == program.WERSJA && en.baza.ToUpper() == Polaczenie.bazaWAPRO.ToUpper());
+                        BazyWapro baz = ListaBazWapro.bazy.Find((BazyWapro en) => en.prg_kod_przemapowanie == program.PRG_KOD.PRG_KOD && en.wersja == program.WERSJA && en.baza.ToUpper() == Polaczenie.bazaRALSAVEL.ToUpper());
                         bool wgrane = false;
                         if (baz != null)
                         {
@@ -977,7 +977,7 @@ namespace ZalreVan
                         }
                         #endregion
                         #region pozostałe bazy
-                        ListaBazWapro.bazy.FindAll((BazyWapro en) => en.prg_kod_przemapowanie == program.PRG_KOD.PRG_KOD && en.wersja == program.WERSJA && en.baza.ToUpper() != Polaczenie.bazaWAPRO.ToUpper()).ForEach((BazyWapro baza) =>
+                        ListaBazWapro.bazy.FindAll((BazyWapro en) => en.prg_kod_przemapowanie == program.PRG_KOD.PRG_KOD && en.wersja == program.WERSJA && en.baza.ToUpper() != Polaczenie.bazaRALSAVEL.ToUpper()).ForEach((BazyWapro baza) =>
                         {
                             if (SynchronizacjaProgramow.sprawdz_baze(baza.baza, program, p.PLIK_NR, zestaw.LP))
                             {
@@ -1128,7 +1128,7 @@ namespace ZalreVan
                 }
             });
         }
-        private static void weryfikuj_zainstalowane(List<string> sciezki, WAPRO_ZESTAWY zestaw)
+        private static void weryfikuj_zainstalowane(List<string> sciezki, RALSAVEL_ZESTAWY zestaw)
         {
             if (Konfiguracja.rekord.WYLACZ_SPR_INSTAL)
             {
@@ -1136,7 +1136,7 @@ namespace ZalreVan
             }
             PipeClient.PipeClientstart(false, PipeWymiana.akcje.weryfikacja, 0, "", "");
             System.Threading.Thread.Sleep(1500);
-            zestaw.pliki_v.ToList().FindAll((WAPRO_VIEW_PLIKI p) => !((p.ROZSZERZENIE.ToUpper() == ".WF2" || p.ROZSZERZENIE.ToUpper() == ".WFS" || p.ROZSZERZENIE.ToUpper() == ".SQL") && !p.INSTALUJ_BAZA)).ForEach((WAPRO_VIEW_PLIKI p) =>
+            zestaw.pliki_v.ToList().FindAll((RALSAVEL_VIEW_PLIKI p) => !((p.ROZSZERZENIE.ToUpper() == ".WF2" || p.ROZSZERZENIE.ToUpper() == ".WFS" || p.ROZSZERZENIE.ToUpper() == ".SQL") && !p.INSTALUJ_BAZA)).ForEach((RALSAVEL_VIEW_PLIKI p) =>
             {
                 string text = sciezki.Find((string en) =>
                 {
@@ -1163,7 +1163,7 @@ namespace ZalreVan
         /// <param name="zestaw">Zestaw z którego zostały wgrane pliki</param>
         /// <param name="tylko_baza">Czy instalowana była tylko baza</param>
         /// <param name="_blady">Czy wystąpił błąd</param>
-        private static void usun_skopiowane(List<string> sciezki, WAPRO_ZESTAWY zestaw, bool tylko_baza, bool _blady)
+        private static void usun_skopiowane(List<string> sciezki, RALSAVEL_ZESTAWY zestaw, bool tylko_baza, bool _blady)
         {
             try
             {
@@ -1177,9 +1177,9 @@ namespace ZalreVan
             }
             catch (Exception er)
             {
-                if (zestaw.WAPRO_UPDATE_INSTALACJEs.ToList().Find((WAPRO_UPDATE_INSTALACJE en) => en.INSTALACJA.ToUpper() == Environment.MachineName.ToUpper()) != null)
+                if (zestaw.RALSAVEL_UPDATE_INSTALACJEs.ToList().Find((RALSAVEL_UPDATE_INSTALACJE en) => en.INSTALACJA.ToUpper() == Environment.MachineName.ToUpper()) != null)
                 {
-                    zestaw.Session.Delete((from en in zestaw.WAPRO_UPDATE_INSTALACJEs.ToList()
+                    zestaw.Session.Delete((from en in zestaw.RALSAVEL_UPDATE_INSTALACJEs.ToList()
                                            where en.INSTALACJA.ToUpper() == Environment.MachineName.ToUpper()
                                            select en).ToList());
                     zestaw.Session.CommitTransaction();
@@ -1188,7 +1188,7 @@ namespace ZalreVan
                 throw new Exception("Weryfikacja poprawności plików zakończyła się błędem. Zostały przywrócone oryginalne pliki. Spróbuj zainstalować ponownie." + Environment.NewLine + er.Message);
             }
         }
-        private static bool zamknijprogram(WAPRO_PROGRAMY_ZAINSTALOWANE program)
+        private static bool zamknijprogram(RALSAVEL_PROGRAMY_ZAINSTALOWANE program)
         {
             try
             {
@@ -1316,7 +1316,7 @@ namespace ZalreVan
             }
             catch { return null; }
         }
-        public static void zapiszstanprogramu(string katalog, WAPRO_ZESTAWY zestaw)
+        public static void zapiszstanprogramu(string katalog, RALSAVEL_ZESTAWY zestaw)
         {
             try
             {

@@ -12,7 +12,7 @@ namespace ZalreVan
     /// </summary>
     public static class Konfiguracja
     {
-        public static AlmeVik.WAPRO_UPDATE.WAPRO_KONFIGURACJA rekord { get; set; }
+        public static AlmeVik.RALSAVEL_UPDATE.RALSAVEL_KONFIGURACJA rekord { get; set; }
 
         /// <summary>
         /// Returns the working folder, creating it when absent; falls back to a WAPRO folder under
@@ -74,7 +74,7 @@ namespace ZalreVan
         public static void pobierz(bool ws)
         {
 
-            DevExpress.Xpo.XPCollection<AlmeVik.WAPRO_UPDATE.WAPRO_KONFIGURACJA> konf = new DevExpress.Xpo.XPCollection<AlmeVik.WAPRO_UPDATE.WAPRO_KONFIGURACJA>(AlmeVik.Polaczenie.uwork);
+            DevExpress.Xpo.XPCollection<AlmeVik.RALSAVEL_UPDATE.RALSAVEL_KONFIGURACJA> konf = new DevExpress.Xpo.XPCollection<AlmeVik.RALSAVEL_UPDATE.RALSAVEL_KONFIGURACJA>(AlmeVik.Polaczenie.uwork);
             // isnull maps a null HOST to an empty string so both null and empty rows match.
             konf.CriteriaString ="isnull(HOST,'') = ''";
             konf.Reload();
@@ -107,7 +107,7 @@ namespace ZalreVan
 
             }
             else {
-                rekord = new AlmeVik.WAPRO_UPDATE.WAPRO_KONFIGURACJA(AlmeVik.Polaczenie.uwork);
+                rekord = new AlmeVik.RALSAVEL_UPDATE.RALSAVEL_KONFIGURACJA(AlmeVik.Polaczenie.uwork);
 
                 rekord.DATA_ZAPISU = DateTime.Now;
                 rekord.OGOLNA = false;
@@ -126,10 +126,10 @@ namespace ZalreVan
                 rekord.DATA_INSTALACJI_NEXT = new DateTime(2018, 1, 1);
                 rekord.DATA_INSTALACJI_PREV = new DateTime(2018, 1, 1);
                 rekord.DATA_OST_SYNCHRONIZACJI = new DateTime(2018, 1, 1);
-                rekord.UPRAWNIENIA_INSTALL = AlmeVik.WAPRO_UPDATE.WAPRO_KONFIGURACJA.uprawnienia.Wszystkie;
+                rekord.UPRAWNIENIA_INSTALL = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_KONFIGURACJA.uprawnienia.Wszystkie;
                 rekord.WYLACZ_BLADY = false;
                 rekord.URUCHOM_START = true;
-                rekord.AUTO_INSTALACJA = AlmeVik.WAPRO_UPDATE.WAPRO_KONFIGURACJA.autoinstalacja.zaplanowana;
+                rekord.AUTO_INSTALACJA = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_KONFIGURACJA.autoinstalacja.zaplanowana;
                 rekord.LOGOWANIE_SQL = false;
                 rekord.KOM_WSKAZANY = false;
                 rekord.WSKAZANY_NAZWA = "";
@@ -192,9 +192,9 @@ namespace ZalreVan
                 }
                 // Any permission level other than Wszystkie always turns automatic installation
                 // off, overriding what was just set.
-                if (rekord.UPRAWNIENIA_INSTALL != AlmeVik.WAPRO_UPDATE.WAPRO_KONFIGURACJA.uprawnienia.Wszystkie)
+                if (rekord.UPRAWNIENIA_INSTALL != AlmeVik.RALSAVEL_UPDATE.RALSAVEL_KONFIGURACJA.uprawnienia.Wszystkie)
                 {
-                    rekord.AUTO_INSTALACJA = AlmeVik.WAPRO_UPDATE.WAPRO_KONFIGURACJA.autoinstalacja.wylaczona;
+                    rekord.AUTO_INSTALACJA = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_KONFIGURACJA.autoinstalacja.wylaczona;
                 }
 
                 rekord.Session.CommitTransaction();

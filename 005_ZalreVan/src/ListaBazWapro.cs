@@ -95,7 +95,7 @@ namespace ZalreVan
         /// last database checked, not any of them, and records notices and extendable licences on
         /// the way.
         /// </summary>
-        private static bool obslugalicencji(AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE program, WAPROProductInstalled product)
+        private static bool obslugalicencji(AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE program, WAPROProductInstalled product)
         {
             try {
 
@@ -313,7 +313,7 @@ namespace ZalreVan
         /// <summary>
         /// Wraps the licence check so any error is logged and reported as no active licence.
         /// </summary>
-        public static bool licencja_aktywna(WAPROProductInstalled product, AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE program)
+        public static bool licencja_aktywna(WAPROProductInstalled product, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE program)
         {
             try
             {

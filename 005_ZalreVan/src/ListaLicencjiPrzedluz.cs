@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml.Serialization;
 using AlmeVik;
-using AlmeVik.WAPRO_UPDATE;
+using AlmeVik.RALSAVEL_UPDATE;
 
 namespace ZalreVan
 {
@@ -64,7 +64,7 @@ namespace ZalreVan
         /// to expiry and due for a check; returns a newline-separated list of renewed licences, or
         /// empty on none or on error.
         /// </summary>
-        public static string przedluzLicencje(XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> _prg)
+        public static string przedluzLicencje(XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> _prg)
         {
             try
             {
@@ -75,7 +75,7 @@ namespace ZalreVan
                 int licz = 0;
                 Licencje.ForEach(en => {
 
-                    WAPRO_PROGRAMY_ZAINSTALOWANE d = _prg.ToList().Find(p => p.PRG_KOD.PRG_KOD == en.prgkod);
+                    RALSAVEL_PROGRAMY_ZAINSTALOWANE d = _prg.ToList().Find(p => p.PRG_KOD.PRG_KOD == en.prgkod);
                     if (d != null)
                     {
                         // Licences valid for more than 90 more days are skipped without touching
@@ -124,7 +124,7 @@ namespace ZalreVan
                                         s = s.Substring(i + 2).Trim();
                                     }
 
-                                    WebSeviceWapro.ActiveServiceSoapClient aps = new WebSeviceWapro.ActiveServiceSoapClient("ActiveServiceSoap");
+                                    WebSeviceRalsavel.ActiveServiceSoapClient aps = new WebSeviceRalsavel.ActiveServiceSoapClient("ActiveServiceSoap");
                                     string result = "";
                                     try
                                     {

@@ -41,7 +41,7 @@ namespace ZalreVan
             odrocz = (_program.ODROCZENIE != DateTime.MinValue);
             switch (_rodzaj_instalacji)
             {
-                case AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.wymuszona_aktualizacja:
+                case AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.wymuszona:
 
                     if (!odrocz)
                     {
@@ -49,7 +49,7 @@ namespace ZalreVan
                     }
                     labelAktualizacjaPodstawowa.Visible = true;
                     break;
-                case AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.aktualizacja_podstawowa:
+                case AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna:
                     labelAktualizacjaPodstawowa.Visible = true;
                     break;
                 case AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.zaleznosc:
@@ -58,7 +58,7 @@ namespace ZalreVan
                 case AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.instalacja:
                     labelAktualizacjaWymuszona.Visible = true;
                     break;
-                case AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.baza_danych:
+                case AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna_bazowa:
                     labelAktualizacjaBaza.Visible = true;
                     break;
                 default:
@@ -69,7 +69,7 @@ namespace ZalreVan
 
         private void simpleButton1_Click(object sender, EventArgs e)
         {
-            if (!odrocz && rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.wymuszona_aktualizacja)
+            if (!odrocz && rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.wymuszona)
             {
                 OknoOdraczanie okno = new OknoOdraczanie(program);
                 if (okno.odpowiedz)

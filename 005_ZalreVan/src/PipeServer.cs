@@ -37,8 +37,11 @@ namespace ZalreVan
             rule = new PipeAccessRule(sid, PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow);
             sec.AddAccessRule(rule);
 
-            pipeServer = new NamedPipeServerStream("wapropipe" + (usluga ? "usluga" : "aplikacja"), PipeDirection.InOut, numThreads
-            , PipeTransmissionMode.Byte, PipeOptions.None, 0, 0, sec);
+            // Access rules can be handed over on Windows only; Mono refuses a PipeSecurity.
+            pipeServer = Environment.OSVersion.Platform == PlatformID.Win32NT
+                ? new NamedPipeServerStream("wapropipe" + (usluga ? "usluga" : "aplikacja"), PipeDirection.InOut, numThreads
+            , PipeTransmissionMode.Byte, PipeOptions.None, 0, 0, sec)
+                : new NamedPipeServerStream("wapropipe" + (usluga ? "usluga" : "aplikacja"), PipeDirection.InOut, numThreads, PipeTransmissionMode.Byte, PipeOptions.None);
             server = new Thread(ServerThread);
             server.Start();
         }

@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using AlmeVik;
-using RalsavelUpdateKomunikacja.Serwis;
 using System.ServiceProcess;
 using static ZalreVan.Instalacja;
 

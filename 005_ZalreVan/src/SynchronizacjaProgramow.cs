@@ -10,7 +10,7 @@ using System.IO;
 using System.Threading;
 using System.Linq;
 using AlmeVik;
-using AlmeVik.WAPRO_UPDATE;
+using AlmeVik.RALSAVEL_UPDATE;
 using PELSANIA.RALSAVEL;
 using PELSANIA.RALSAVEL.RD.Base;
 using PELSANIA.RALSAVEL.RD;
@@ -63,7 +63,7 @@ namespace ZalreVan
                 licznik++;
                 Konfiguracja.pobierz(false);       
                 Polaczenie.uwork.BeginTransaction();
-                XPCollection<WAPRO_PROGRAMY> programy = new XPCollection<WAPRO_PROGRAMY>(Polaczenie.uwork);
+                XPCollection<RALSAVEL_PROGRAMY> programy = new XPCollection<RALSAVEL_PROGRAMY>(Polaczenie.uwork);
                 programy.Reload();
                 programy.Load();
 
@@ -72,16 +72,16 @@ namespace ZalreVan
                 if (programy.Count == 0)
                     return;
 
-                XPCollection<WAPRO_STANOWISKA> stanowiska = new XPCollection<WAPRO_STANOWISKA>(Polaczenie.uwork);
+                XPCollection<RALSAVEL_STANOWISKA> stanowiska = new XPCollection<RALSAVEL_STANOWISKA>(Polaczenie.uwork);
                 stanowiska.Reload();
                 stanowiska.Load();
                 // The machine name is compared without regard to case, and a new row stores it in
                 // upper case, so the station row is always found again on later runs.
-                WAPRO_STANOWISKA stanowisko = stanowiska.ToList().Find(en => en.STANOWISKO.ToUpper() == Environment.MachineName.ToUpper());
+                RALSAVEL_STANOWISKA stanowisko = stanowiska.ToList().Find(en => en.STANOWISKO.ToUpper() == Environment.MachineName.ToUpper());
 
                 if (stanowisko == null)
                 {
-                    stanowisko = new WAPRO_STANOWISKA(Polaczenie.uwork);
+                    stanowisko = new RALSAVEL_STANOWISKA(Polaczenie.uwork);
                     stanowisko.STANOWISKO = Environment.MachineName.ToUpper();
                     stanowisko.WERSJA_SYSTEMU = Polaczenie.GetWindowsVersionLog();
                     stanowisko.Save();
@@ -96,7 +96,7 @@ namespace ZalreVan
                     stanowisko.Session.CommitTransaction();
                 }
 
-                XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> programy_zainstalowane = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> programy_zainstalowane = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                 // Criteria string built from the machine name. It uses upper() on the column to
                 // match the upper-case names this class writes.
                 programy_zainstalowane.CriteriaString = "upper(INSTALACJA) = '" + Environment.MachineName.ToUpper() + "'";
@@ -125,7 +125,7 @@ namespace ZalreVan
                             bool zapisz = false;
                             bool nowa_licencja = Polaczenie.nowe_logowanie;
 
-                            WAPRO_PROGRAMY_ZAINSTALOWANE prs = programy_zainstalowane.ToList().Find(en => en.PRG_KOD.PRG_KOD == (int)prd.Id);
+                            RALSAVEL_PROGRAMY_ZAINSTALOWANE prs = programy_zainstalowane.ToList().Find(en => en.PRG_KOD.PRG_KOD == (int)prd.Id);
                             if (prs == null)
                             {
                                 // Only products in the central catalogue get an installation row.
@@ -133,7 +133,7 @@ namespace ZalreVan
                                 if (programy.ToList().Find(en => en.PRG_KOD == (int)prd.Id) == null)
                                     continue;
 
-                                prs = new WAPRO_PROGRAMY_ZAINSTALOWANE(Polaczenie.uwork);
+                                prs = new RALSAVEL_PROGRAMY_ZAINSTALOWANE(Polaczenie.uwork);
                                 prs.INSTALACJA = Environment.MachineName.ToUpper();
                                 prs.PRG_KOD = programy.ToList().Find(en => en.PRG_KOD == (int)prd.Id);
                                 // A new installation row always gets a licence check, and both
@@ -373,18 +373,18 @@ namespace ZalreVan
             {
                 licznik++;
                 Polaczenie.uwork.BeginTransaction();
-                XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> zainstalowane = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> zainstalowane = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                 zainstalowane.CriteriaString = "upper(INSTALACJA) = '" + Environment.MachineName.ToUpper() + "' AND AKTYWNY = 1";
                 zainstalowane.Reload();
                 zainstalowane.Load();
-                XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> zainstalowane_wszystkie = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> zainstalowane_wszystkie = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                 zainstalowane_wszystkie.CriteriaString = "AKTYWNY = 1";
                 zainstalowane_wszystkie.Reload();
                 zainstalowane_wszystkie.Load();
-                XPCollection<WAPRO_ZESTAWY> zestawy_wszystkie = new XPCollection<WAPRO_ZESTAWY>(Polaczenie.uwork);
+                XPCollection<RALSAVEL_ZESTAWY> zestawy_wszystkie = new XPCollection<RALSAVEL_ZESTAWY>(Polaczenie.uwork);
                 zestawy_wszystkie.Reload();
                 zestawy_wszystkie.Load();
-                XPCollection<WAPRO_SLOWNIK_POWIADOMIEN> powiadomienia_slownik = new XPCollection<WAPRO_SLOWNIK_POWIADOMIEN>(Polaczenie.uwork);
+                XPCollection<RALSAVEL_SLOWNIK_POWIADOMIEN> powiadomienia_slownik = new XPCollection<RALSAVEL_SLOWNIK_POWIADOMIEN>(Polaczenie.uwork);
                 powiadomienia_slownik.Reload();
                 powiadomienia_slownik.Load();
 
@@ -412,13 +412,13 @@ namespace ZalreVan
                     // The patch state read from the product folder. When it is null, the first
                     // pass over the sets changes nothing.
                     Update_info ost_akt = Instalacja.sprawdzstanprogramu(inst.KATALOG);
-                    List<WAPRO_ZESTAWY> zestawy = inst.zwroc_zestawy(true);
+                    List<RALSAVEL_ZESTAWY> zestawy = inst.zwroc_zestawy(true);
 
                     zestawy.ForEach(z =>
                     {
                         if (ost_akt != null)
                         {
-                            if (z.WAPRO_UPDATE_INSTALACJEs.ToList().Find(i => i.INSTALACJA.ToUpper() == inst.INSTALACJA.ToUpper()) == null)
+                            if (z.RALSAVEL_UPDATE_INSTALACJEs.ToList().Find(i => i.INSTALACJA.ToUpper() == inst.INSTALACJA.ToUpper()) == null)
                             {
                                 // For KSR_GESTOR only: a set the folder lists as applied, but with
                                 // no installation record for this machine, is recorded as
@@ -437,12 +437,12 @@ namespace ZalreVan
                                 if (ost_akt.lista_poprawek.Find(l => l.CompareTo(z.ZESTAW_NR) == 0) == Guid.Empty || ost_akt.lista_poprawek.Count == 0)
                                 {
                                     if (zestawy_wszystkie.ToList().Find(z2 => ((z2.ZESTAW_NR == z.ZESTAW_POWIAZANY || z.ZESTAW_NR == z2.ZESTAW_POWIAZANY) && z2.ID != z.ID &&
-                                        ((z2.WAPRO_UPDATE_INSTALACJEs.Count > 0) || (z.WAPRO_UPDATE_INSTALACJEs.Count > 0)))) == null)
+                                        ((z2.RALSAVEL_UPDATE_INSTALACJEs.Count > 0) || (z.RALSAVEL_UPDATE_INSTALACJEs.Count > 0)))) == null)
                                     {
                                         zestawy.FindAll(z2 => !z2.TYLKOSQL).ForEach(z2 =>
                                         {
-                                            if (z2.WAPRO_UPDATE_INSTALACJEs.ToList().Find(i => i.INSTALACJA.ToUpper() == inst.INSTALACJA.ToUpper()) != null)
-                                                z2.WAPRO_UPDATE_INSTALACJEs.ToList().Find(i => i.INSTALACJA.ToUpper() == inst.INSTALACJA.ToUpper()).Delete();
+                                            if (z2.RALSAVEL_UPDATE_INSTALACJEs.ToList().Find(i => i.INSTALACJA.ToUpper() == inst.INSTALACJA.ToUpper()) != null)
+                                                z2.RALSAVEL_UPDATE_INSTALACJEs.ToList().Find(i => i.INSTALACJA.ToUpper() == inst.INSTALACJA.ToUpper()).Delete();
                                         });
                                     }
                                 }
@@ -456,29 +456,29 @@ namespace ZalreVan
 
                     zestawy.ForEach(z =>
                     {
-                        if (z.WAPRO_UPDATE_INSTALACJEs.ToList().Find(i => i.INSTALACJA.ToUpper() == inst.INSTALACJA.ToUpper()) == null)
+                        if (z.RALSAVEL_UPDATE_INSTALACJEs.ToList().Find(i => i.INSTALACJA.ToUpper() == inst.INSTALACJA.ToUpper()) == null)
                         {
                             if (z.TYLKOSQL)
                             {
                                 // An SQL-only set with no installation record anywhere gets a
                                 // readiness row for this machine only when its status is
                                 // installed, and otherwise loses it.
-                                if (z.WAPRO_UPDATE_INSTALACJEs.ToList().Count == 0)
+                                if (z.RALSAVEL_UPDATE_INSTALACJEs.ToList().Count == 0)
                                 {
-                                    if (z.STATUS == WAPRO_ZESTAWY.statusy.zainstalowany)
+                                    if (z.STATUS == RALSAVEL_ZESTAWY.statusy.zainstalowany)
                                     {
-                                        if (z.WAPRO_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) == null)
+                                        if (z.RALSAVEL_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) == null)
                                         {
-                                            WAPRO_ZESTAWY_GOTOWOSC gt = new WAPRO_ZESTAWY_GOTOWOSC(z.Session);
+                                            RALSAVEL_ZESTAWY_GOTOWOSC gt = new RALSAVEL_ZESTAWY_GOTOWOSC(z.Session);
                                             gt.INSTALACJA = inst.INSTALACJA;
-                                            z.WAPRO_ZESTAWY_GOTOWOSCs.Add(gt);
+                                            z.RALSAVEL_ZESTAWY_GOTOWOSCs.Add(gt);
                                             gt.Save();
                                         }
                                     }
                                     else
                                     {
-                                        if (z.WAPRO_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) != null)
-                                            z.WAPRO_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z).Delete();
+                                        if (z.RALSAVEL_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) != null)
+                                            z.RALSAVEL_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z).Delete();
                                     }
                                 }
                                 else
@@ -486,13 +486,13 @@ namespace ZalreVan
                                     // An SQL-only set already recorded on another machine is
                                     // recorded here too, and it gets a readiness row.
                                     Instalacja.dodajdozainstalowanych(z, "");
-                                    z.WAPRO_UPDATE_INSTALACJEs.Reload();
-                                    z.WAPRO_UPDATE_INSTALACJEs.Load();
-                                    if (z.WAPRO_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) == null)
+                                    z.RALSAVEL_UPDATE_INSTALACJEs.Reload();
+                                    z.RALSAVEL_UPDATE_INSTALACJEs.Load();
+                                    if (z.RALSAVEL_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) == null)
                                     {
-                                        WAPRO_ZESTAWY_GOTOWOSC gt = new WAPRO_ZESTAWY_GOTOWOSC(z.Session);
+                                        RALSAVEL_ZESTAWY_GOTOWOSC gt = new RALSAVEL_ZESTAWY_GOTOWOSC(z.Session);
                                         gt.INSTALACJA = inst.INSTALACJA;
-                                        z.WAPRO_ZESTAWY_GOTOWOSCs.Add(gt);
+                                        z.RALSAVEL_ZESTAWY_GOTOWOSCs.Add(gt);
                                         gt.Save();
                                     }
                                 }
@@ -504,35 +504,35 @@ namespace ZalreVan
                                 // record, is recorded as installed here. Otherwise readiness
                                 // follows the set's status as above.
                                 if (zestawy_wszystkie.ToList().Find(z2 => ((z2.ZESTAW_NR == z.ZESTAW_POWIAZANY || z.ZESTAW_NR == z2.ZESTAW_POWIAZANY) && z2.ID != z.ID &&
-                                    ((z2.WAPRO_UPDATE_INSTALACJEs.Count > 0) || (z.WAPRO_UPDATE_INSTALACJEs.Count > 0)))) == null)
+                                    ((z2.RALSAVEL_UPDATE_INSTALACJEs.Count > 0) || (z.RALSAVEL_UPDATE_INSTALACJEs.Count > 0)))) == null)
                                 {
-                                    if (z.STATUS == WAPRO_ZESTAWY.statusy.zainstalowany)
+                                    if (z.STATUS == RALSAVEL_ZESTAWY.statusy.zainstalowany)
                                     {
-                                        if (z.WAPRO_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) == null)
+                                        if (z.RALSAVEL_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) == null)
                                         {
-                                            WAPRO_ZESTAWY_GOTOWOSC gt = new WAPRO_ZESTAWY_GOTOWOSC(z.Session);
+                                            RALSAVEL_ZESTAWY_GOTOWOSC gt = new RALSAVEL_ZESTAWY_GOTOWOSC(z.Session);
                                             gt.INSTALACJA = inst.INSTALACJA;
-                                            z.WAPRO_ZESTAWY_GOTOWOSCs.Add(gt);
+                                            z.RALSAVEL_ZESTAWY_GOTOWOSCs.Add(gt);
                                             gt.Save();
                                         }
                                     }
                                     else
                                     {
-                                        if (z.WAPRO_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) != null)
-                                            z.WAPRO_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z).Delete();
+                                        if (z.RALSAVEL_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) != null)
+                                            z.RALSAVEL_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z).Delete();
                                     }
                                 }
                                 else
                                 {
                                     Instalacja.dodajdozainstalowanych(z, "");
-                                    z.WAPRO_UPDATE_INSTALACJEs.Reload();
-                                    z.WAPRO_UPDATE_INSTALACJEs.Load();
+                                    z.RALSAVEL_UPDATE_INSTALACJEs.Reload();
+                                    z.RALSAVEL_UPDATE_INSTALACJEs.Load();
 
-                                    if (z.WAPRO_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) == null)
+                                    if (z.RALSAVEL_ZESTAWY_GOTOWOSCs.ToList().Find(en => en.INSTALACJA == inst.INSTALACJA && en.ID_ZEST == z) == null)
                                     {
-                                        WAPRO_ZESTAWY_GOTOWOSC gt = new WAPRO_ZESTAWY_GOTOWOSC(z.Session);
+                                        RALSAVEL_ZESTAWY_GOTOWOSC gt = new RALSAVEL_ZESTAWY_GOTOWOSC(z.Session);
                                         gt.INSTALACJA = inst.INSTALACJA;
-                                        z.WAPRO_ZESTAWY_GOTOWOSCs.Add(gt);
+                                        z.RALSAVEL_ZESTAWY_GOTOWOSCs.Add(gt);
                                         gt.Save();
                                     }
                                 }
@@ -542,7 +542,7 @@ namespace ZalreVan
 
                     // When no published set of this version is left uninstalled, the product's
                     // deferral is cleared. Only the installation row is saved.
-                    if (inst.PRG_KOD.WAPRO_ZESTAWYs.Where(z => z.WERSJA == inst.WERSJA && z.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.Opublikowany && !z.zainstalowany).FirstOrDefault() == null)
+                    if (inst.PRG_KOD.RALSAVEL_ZESTAWYs.Where(z => z.WERSJA == inst.WERSJA && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji && !z.zainstalowany).FirstOrDefault() == null)
                     {
                         if (inst.PRG_KOD.ODROCZENIE != DateTime.MinValue)
                         {
@@ -598,7 +598,7 @@ namespace ZalreVan
         /// </summary>
         public static bool sprawdz_baze(string _baza)
         {
-            XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> prgzainstalowane = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+            XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> prgzainstalowane = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
             prgzainstalowane.CriteriaString = "upper(INSTALACJA) = '" + Environment.MachineName.ToUpper() + "' and AKTYWNY = 1";
             prgzainstalowane.Reload();
             prgzainstalowane.Load();
@@ -606,7 +606,7 @@ namespace ZalreVan
             bool bazaaktualna2 = true;
             // The database is opened only if some active product has such a set.
             if (prgzainstalowane.ToList().
-                Find(en => en.zwroc_zestawy(true).FindIndex(enz => enz.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.Opublikowany && enz.zainstalowanySQL && enz.pliki_v.ToList().FindIndex(enp => ((enp.ROZSZERZENIE.ToUpper() == ".WF2") || (enp.ROZSZERZENIE.ToUpper() == ".WFS") || (enp.ROZSZERZENIE.ToUpper() == ".SQL"))) != -1) != -1) != null)
+                Find(en => en.zwroc_zestawy(true).FindIndex(enz => enz.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji && enz.zainstalowanySQL && enz.pliki_v.ToList().FindIndex(enp => ((enp.ROZSZERZENIE.ToUpper() == ".WF2") || (enp.ROZSZERZENIE.ToUpper() == ".WFS") || (enp.ROZSZERZENIE.ToUpper() == ".SQL"))) != -1) != -1) != null)
             {
                 using (var conn = Polaczenie.polacz_baza(_baza))
                 {
@@ -619,8 +619,8 @@ namespace ZalreVan
                             // The flag is reset for every product before checking, and only the
                             // product with the missing script is saved, so rows of the other
                             // products are not written by this method.
-                            prg.INSTALUJ = WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Bez_zmian;
-                            prg.zwroc_zestawy(false).FindAll(enz => enz.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.Opublikowany && enz.zainstalowanySQL && enz.pliki_v.ToList().FindIndex(enp => ((enp.ROZSZERZENIE.ToUpper() == ".WF2") || (enp.ROZSZERZENIE.ToUpper() == ".WFS") || (enp.ROZSZERZENIE.ToUpper() == ".SQL"))) != -1).ForEach(zes =>
+                            prg.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
+                            prg.zwroc_zestawy(false).FindAll(enz => enz.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji && enz.zainstalowanySQL && enz.pliki_v.ToList().FindIndex(enp => ((enp.ROZSZERZENIE.ToUpper() == ".WF2") || (enp.ROZSZERZENIE.ToUpper() == ".WFS") || (enp.ROZSZERZENIE.ToUpper() == ".SQL"))) != -1).ForEach(zes =>
                             {
                                 // Once one missing script is found, bazaaktualna2 stops all
                                 // further checks, so only the first product found is marked as
@@ -633,7 +633,7 @@ namespace ZalreVan
                                           if (!sprawdz_baze_srodek(plk, conn))
                                           {
                                               bazaaktualna2 = false;
-                                              prg.INSTALUJ = WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Wymagana;
+                                              prg.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
                                               prg.Save();
                                               bazaaktualna = false;
                                           }
@@ -664,7 +664,7 @@ namespace ZalreVan
         /// The same check for one product, limited to sets with a sequence number below _lp and
         /// skipping the file given in _plikinstalowany. Nothing is marked or saved.
         /// </summary>
-        public static bool sprawdz_baze(string _baza, WAPRO_PROGRAMY_ZAINSTALOWANE _prg, Guid _plikinstalowany, int _lp)
+        public static bool sprawdz_baze(string _baza, RALSAVEL_PROGRAMY_ZAINSTALOWANE _prg, Guid _plikinstalowany, int _lp)
         {
             bool bazaaktualna = true;
           
@@ -675,7 +675,7 @@ namespace ZalreVan
 
                 try
                 {
-                    _prg.zwroc_zestawy(false).FindAll(enz => enz.LP < _lp && enz.STATUS_SERW == WAPRO_ZESTAWY.statusy_serwera.Opublikowany && enz.zainstalowanySQL && enz.pliki_v.ToList().FindIndex(enp => ((enp.ROZSZERZENIE.ToUpper() == ".WF2") || (enp.ROZSZERZENIE.ToUpper() == ".WFS") || (enp.ROZSZERZENIE.ToUpper() == ".SQL"))) != -1).ForEach(zes =>
+                    _prg.zwroc_zestawy(false).FindAll(enz => enz.LP < _lp && enz.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji && enz.zainstalowanySQL && enz.pliki_v.ToList().FindIndex(enp => ((enp.ROZSZERZENIE.ToUpper() == ".WF2") || (enp.ROZSZERZENIE.ToUpper() == ".WFS") || (enp.ROZSZERZENIE.ToUpper() == ".SQL"))) != -1).ForEach(zes =>
                     {
                         if (!bazaaktualna)
                             return;
@@ -706,7 +706,7 @@ namespace ZalreVan
         /// True when WAPRODBSTATE has a row for the product's code and version. Any error is logged
         /// and returns false, which skips the script checks for that product.
         /// </summary>
-        private static bool sprawdz_baze_srodek_zestaw(WAPRO_PROGRAMY_ZAINSTALOWANE prg, SqlConnection conn)
+        private static bool sprawdz_baze_srodek_zestaw(RALSAVEL_PROGRAMY_ZAINSTALOWANE prg, SqlConnection conn)
         {
             try
             {
@@ -718,10 +718,10 @@ namespace ZalreVan
                 SqlParameter param_prgkod = new SqlParameter("@PRGKOD", SqlDbType.Int);
                 // WF_Server is looked up under the WFMAG code and WFMAG under WFMAG_OPT, so the
                 // code written to the database can differ from the product's own code.
-                if (prg.PRG_KOD.PRG_KOD == (int)AlmeVik.ProductCodeId.WF_Server)
-                    param_prgkod.Value = (int)AlmeVik.ProductCodeId.WFMAG;
-                else if (prg.PRG_KOD.PRG_KOD == (int)AlmeVik.ProductCodeId.WFMAG)
-                    param_prgkod.Value = (int)AlmeVik.ProductCodeId.WFMAG_OPT;
+                if (prg.PRG_KOD.PRG_KOD == (int)PELSANIA.RALSAVEL.ProductCodeId.WF_Server)
+                    param_prgkod.Value = (int)PELSANIA.RALSAVEL.ProductCodeId.WFMAG;
+                else if (prg.PRG_KOD.PRG_KOD == (int)PELSANIA.RALSAVEL.ProductCodeId.WFMAG)
+                    param_prgkod.Value = (int)PELSANIA.RALSAVEL.ProductCodeId.WFMAG_OPT;
                 else
                     param_prgkod.Value = prg.PRG_KOD.PRG_KOD;
                 command.Parameters.Add(param_prgkod);
@@ -759,7 +759,7 @@ namespace ZalreVan
         /// True when aktywnosc_wfs has a row named with the file's GUID as text. An error gives
         /// false and is logged, so a failed query reads as a missing script.
         /// </summary>
-        private static bool sprawdz_baze_srodek(WAPRO_VIEW_PLIKI plk, SqlConnection conn)
+        private static bool sprawdz_baze_srodek(RALSAVEL_VIEW_PLIKI plk, SqlConnection conn)
         {
             try
             {
@@ -812,11 +812,11 @@ namespace ZalreVan
 
                 List<lista_aktualnych_plikow> listaplikow = new List<lista_aktualnych_plikow>();
 
-                XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> prgzainstalowane = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> prgzainstalowane = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                 prgzainstalowane.CriteriaString = "upper(INSTALACJA) = '" + Environment.MachineName.ToUpper() + "' AND AKTYWNY = 1";
                 prgzainstalowane.Reload();
                 prgzainstalowane.Load();
-                WAPRO_PROGRAMY_ZAINSTALOWANE progr = prgzainstalowane.ToList().Find(en => en.PRG_KOD.PRG_KOD == _prg);
+                RALSAVEL_PROGRAMY_ZAINSTALOWANE progr = prgzainstalowane.ToList().Find(en => en.PRG_KOD.PRG_KOD == _prg);
                 if (progr == null)
                     throw new Exception("Nie znaleziono programu WAPRO od kodzie " + _prg.ToString());
 

@@ -30,7 +30,7 @@ namespace ZalreVan
 
                 // Example result: CommonPath\RALSAVEL Update\RALSAVELUpdate.exe, stored under the
                 // RALSAVELUpdate value of the user's Run key.
-                string sciezka = System.IO.Path.Combine(PELSANIA.RALSAVEL.RALSAVELProduct.CommonPath, "RALSAVEL Update");
+                string sciezka = System.IO.Path.Combine(PELSANIA.RALSAVEL.WAPROProduct.CommonPath, "RALSAVEL Update");
                 sciezka = System.IO.Path.Combine(sciezka, "RALSAVELUpdate.exe");
 
                 RegistryKey rk = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);

@@ -44,7 +44,7 @@ namespace ZalreVan
             }
             catch(Exception ex)
             {
-                Informacja.Pokaz(ex.Message, Informacja.typy.blad);
+                Informacja.Pokaz(ex.Message, Informacja.Typy.OK);
             }
             
         }

@@ -107,7 +107,8 @@ namespace AlmeVik.RALSAVEL_UPDATE
             nieinstaluj = 0,
             instaluj = 1,
             instalujbezzamkniecia = 2,
-            wymuszona_instalacja = 3
+            wymuszona_instalacja = 3,
+            instaluj_bazowa = 4
         }
         public enum rodzaje_instalacji
         {
@@ -116,7 +117,9 @@ namespace AlmeVik.RALSAVEL_UPDATE
             automatyczna_bazowa = 2,
             wymuszona_bazowa = 3,
             wymuszona = 4,
-            reczna_wymuszona = 5
+            reczna_wymuszona = 5,
+            zaleznosc = 6,
+            instalacja = 7
         }
         public DateTime OST_POWIAD_LIC
         {

@@ -1,0 +1,242 @@
+// Stand-in for the DevExpress WinForms controls (called members only, built on WinForms), not the real
+// library: bar items and popup menus (on ContextMenuStrip), alert windows, tab control, layout items.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.Utils;
+
+namespace DevExpress.XtraBars
+{
+    public enum BarItemVisibility { Always, Never }
+
+    public class BarManager : Component, ISupportInitialize
+    {
+        public BarManager() { }
+        public BarManager(IContainer container) { container?.Add(this); }
+        public Control Form { get; set; } public ImageList Images { get; set; }
+        public List<BarItem> Items { get; } = new List<BarItem>(); public List<BarDockControl> DockControls { get; } = new List<BarDockControl>();
+        public int MaxItemId { get; set; }
+        public void ForceInitialize() { }
+        public void BeginInit() { } public void EndInit() { }
+    }
+
+    public class BarDockControl : Control { public BarManager Manager { get; set; } }   // stays empty: no docked bars
+
+    public class BarItem : Component
+    {
+        BarManager manager;
+        public BarManager Manager { get => manager; set { manager = value; if (value != null && !value.Items.Contains(this)) value.Items.Add(this); } }
+        public string Caption { get; set; } public string Hint { get; set; }
+        public object Tag { get; set; }
+        public int ImageIndex { get => ImageOptions.ImageIndex; set => ImageOptions.ImageIndex = value; }
+        public ImageOptions ImageOptions { get; } = new ImageOptions(); public bool Enabled { get; set; } = true;
+        public BarItemVisibility Visibility { get; set; }
+        public event ItemClickEventHandler ItemClick;
+        public void PerformClick() { if (Enabled) ItemClick?.Invoke(this, new ItemClickEventArgs(this, null)); }
+        internal Image Image
+        {
+            get { var il = manager?.Images; int i = ImageOptions.ImageIndex; return ImageOptions.Image ?? (il != null && i >= 0 && i < il.Images.Count ? il.Images[i] : null); }
+        }
+    }
+
+    public class BarButtonItem : BarItem
+    {
+        public BarButtonItem() { }
+        public BarButtonItem(BarManager manager, string caption, int imageIndex = -1) { Manager = manager; Caption = caption; ImageIndex = imageIndex; }
+    }
+
+    // Holder: a bar item carrying a gallery; nothing shows it (the stand-in has no ribbon or docked bars).
+    public class RibbonGalleryBarItem : BarItem { public Ribbon.InRibbonGallery Gallery { get; } = new Ribbon.InRibbonGallery(); }
+
+    public class BarItemLink
+    {
+        internal BarItemLink(BarItem item) { Item = item; }
+        public BarItem Item { get; }
+    }
+
+    public class BarItemLinkCollection : Collection<BarItemLink> { public BarItemLink Add(BarItem item) { var l = new BarItemLink(item); Add(l); return l; } }
+
+    public class ItemClickEventArgs : EventArgs
+    {
+        public ItemClickEventArgs(BarItem item, BarItemLink link) { Item = item; Link = link; }
+        public BarItem Item { get; } public BarItemLink Link { get; }
+    }
+    public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
+
+    // A ContextMenuStrip built from ItemLinks at each ShowPopup; clicking an entry raises the item's ItemClick.
+    public class PopupMenu : Component, ISupportInitialize
+    {
+        ContextMenuStrip strip;
+        public PopupMenu() { }
+        public PopupMenu(IContainer container) { container?.Add(this); }
+        public BarManager Manager { get; set; } public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
+        public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
+        public void ShowPopup(Point screenPoint)
+        {
+            strip?.Dispose();
+            strip = new ContextMenuStrip();
+            foreach (var link in ItemLinks)
+            {
+                var item = link.Item;
+                if (item.Visibility != BarItemVisibility.Never)
+                    strip.Items.Add(new ToolStripMenuItem(item.Caption, item.Image, (s, e) => item.PerformClick()) { Enabled = item.Enabled, ToolTipText = item.Hint });
+            }
+            strip.Show(screenPoint);
+        }
+        public void HidePopup() => strip?.Close();
+        public void BeginInit() { } public void EndInit() { }
+    }
+}
+
+namespace DevExpress.XtraBars.Ribbon
+{
+    public class GalleryItemGroup { public string Caption { get; set; } }
+    public class GalleryItemGroupCollection : Collection<GalleryItemGroup> { public void AddRange(GalleryItemGroup[] groups) { foreach (var g in groups) Add(g); } }
+    public class InRibbonGallery
+    {
+        public GalleryItemGroupCollection Groups { get; } = new GalleryItemGroupCollection(); public bool ItemDescriptionVisible { get; set; } = true;
+    }
+}
+
+namespace DevExpress.XtraBars.Alerter
+{
+    public class AlertClickEventArgs : EventArgs
+    {
+        public AlertClickEventArgs(string caption, string text, Form alertForm) { Caption = caption; Text = text; AlertForm = alertForm; }
+        public string Caption { get; } public string Text { get; }
+        public Form AlertForm { get; }
+    }
+    public delegate void AlertClickEventHandler(object sender, AlertClickEventArgs e);
+
+    // A small borderless top-most window at the bottom right of the screen, closed after AutoFormDelay ms or on a click.
+    public class AlertControl : Component
+    {
+        static readonly List<Form> open = new List<Form>();
+        public AlertControl() { }
+        public AlertControl(IContainer container) { container?.Add(this); }
+        public int AutoFormDelay { get; set; } = 7000; public AppearanceObject AppearanceCaption { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceText { get; } = new AppearanceObject();
+        public event AlertClickEventHandler AlertClick;
+        public void Show(Form owner, string caption, string text, Image image = null)
+        {
+            if (owner != null && owner.IsHandleCreated && owner.InvokeRequired) { owner.BeginInvoke((Action)(() => Show(owner, caption, text, image))); return; }
+            var f = new Form { FormBorderStyle = FormBorderStyle.None, ShowInTaskbar = false, TopMost = true, StartPosition = FormStartPosition.Manual, Size = new Size(340, 96), BackColor = Color.White, Text = caption ?? "" };
+            int x = image != null ? 60 : 10;
+            var cap = new Label { Text = caption ?? "", Bounds = new Rectangle(x, 8, 330 - x, 20), Font = AppearanceCaption.Font ?? new Font(Control.DefaultFont, FontStyle.Bold) };
+            var txt = new Label { Text = text ?? "", Bounds = new Rectangle(x, 30, 330 - x, 58), Font = AppearanceText.Font ?? Control.DefaultFont };
+            f.Controls.AddRange(new Control[] { cap, txt, new PictureBox { Image = image, SizeMode = PictureBoxSizeMode.Zoom, Bounds = new Rectangle(10, 10, image != null ? 40 : 0, 40) } });
+            EventHandler click = (s, e) => { AlertClick?.Invoke(this, new AlertClickEventArgs(caption, text, f)); f.Close(); };
+            f.Click += click; cap.Click += click; txt.Click += click;
+            f.Paint += (s, e) => e.Graphics.DrawRectangle(Pens.Gray, 0, 0, f.Width - 1, f.Height - 1);
+            var timer = new Timer { Interval = Math.Max(1, AutoFormDelay) };
+            timer.Tick += (s, e) => f.Close();
+            f.FormClosed += (s, e) => { timer.Dispose(); open.Remove(f); };
+            var wa = Screen.PrimaryScreen.WorkingArea;
+            f.Location = new Point(wa.Right - f.Width - 8, wa.Bottom - (f.Height + 8) * (open.Count + 1));
+            open.Add(f);
+            f.Show();
+            timer.Start();
+        }
+    }
+}
+
+namespace DevExpress.XtraTab
+{
+    public class XtraTabPage : TabPage
+    {
+        public XtraTabPage() { }
+        public XtraTabPage(string text) : base(text) { }
+    }
+
+    public class TabPageChangedEventArgs : EventArgs
+    {
+        public TabPageChangedEventArgs(XtraTabPage prevPage, XtraTabPage page) { PrevPage = prevPage; Page = page; }
+        public XtraTabPage PrevPage { get; } public XtraTabPage Page { get; }
+    }
+    public delegate void TabPageChangedEventHandler(object sender, TabPageChangedEventArgs e);
+
+    // ShowTabHeader = False hides the tab strip (pages switched from code). SelectedTabPageIndex may be set from any thread.
+    public class XtraTabControl : TabControl, ISupportInitialize
+    {
+        DefaultBoolean showHeader = DefaultBoolean.Default; XtraTabPage last;
+        public XtraTabPage SelectedTabPage { get => SelectedTab as XtraTabPage; set => SelectedTab = value; }
+        public int SelectedTabPageIndex
+        {
+            get => SelectedIndex;
+            set
+            {
+                if (IsHandleCreated && InvokeRequired) BeginInvoke((Action)(() => SelectedTabPageIndex = value));
+                else if (value >= 0 && value < TabCount) SelectedIndex = value;
+            }
+        }
+        public DefaultBoolean ShowTabHeader
+        {
+            get => showHeader;
+            set
+            {
+                showHeader = value;
+                if (value != DefaultBoolean.False) return;
+                Appearance = TabAppearance.FlatButtons; SizeMode = TabSizeMode.Fixed; ItemSize = new Size(0, 1);
+            }
+        }
+        public event TabPageChangedEventHandler SelectedPageChanged;
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            base.OnSelectedIndexChanged(e);
+            var now = SelectedTabPage;
+            SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs(last, now));
+            last = now;
+        }
+        public void BeginInit() { } public void EndInit() { }
+    }
+}
+
+namespace DevExpress.XtraLayout.Utils
+{
+    public enum LayoutVisibility { Always, Never, OnlyInCustomization, OnlyInRuntime }
+}
+
+namespace DevExpress.XtraLayout
+{
+    using DevExpress.XtraLayout.Utils;
+
+    // Controls keep the positions the designer gives them; an item only shows or hides its control.
+    public class LayoutControl : Panel, ISupportInitialize
+    {
+        public LayoutControlGroup Root { get; set; } public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class BaseLayoutItem : Component, ISupportInitialize
+    {
+        LayoutVisibility visibility;
+        public string Name { get; set; } public string Text { get; set; }
+        public bool TextVisible { get; set; } = true; public Size TextSize { get; set; }
+        public Point Location { get; set; } public Size Size { get; set; }
+        public LayoutVisibility Visibility { get => visibility; set { visibility = value; Apply(); } }
+        internal virtual void Apply() { }
+        public void BeginInit() { } public void EndInit() { }
+    }
+
+    public class LayoutControlItem : BaseLayoutItem
+    {
+        Control control;
+        public Control Control { get => control; set { control = value; Apply(); } }
+        internal override void Apply()
+        {
+            bool v = Visibility == LayoutVisibility.Always || Visibility == LayoutVisibility.OnlyInRuntime;
+            if (control != null && control.IsHandleCreated && control.InvokeRequired) control.BeginInvoke((Action)(() => control.Visible = v));
+            else if (control != null) control.Visible = v;
+        }
+    }
+
+    public class EmptySpaceItem : BaseLayoutItem { }
+
+    public class LayoutControlGroup : BaseLayoutItem
+    {
+        public List<BaseLayoutItem> Items { get; } = new List<BaseLayoutItem>(); public bool GroupBordersVisible { get; set; } = true;
+    }
+}
