@@ -207,6 +207,11 @@ namespace AlmeVik
         public static bool nowe_logowanie { get; set; }
 
         /// <summary>
+        /// Informacja czy program pracuje w środowisku testowym producenta.
+        /// </summary>
+        public static bool srodowiskoTestowe { get; set; }
+
+        /// <summary>
         /// Adres serwera do którego są tworzone połaczenia.
         /// </summary>
         public static string serwerWU { get; private set; }
@@ -220,6 +225,11 @@ namespace AlmeVik
         /// Informacja o tym czy logowanie do bazy danych odbywa się przez windows.
         /// </summary>
         public static bool logowanie_windows { get; private set; }
+
+        /// <summary>
+        /// Informacja czy wyłączone jest sprawdzanie poprawności programów (polaczenieKonfig.xml).
+        /// </summary>
+        public static bool wylacz_sprawdzanie_poprawnosci { get; private set; }
 
         /// <summary>
         /// Informacja o tym czy logowanie do bazy danych udało się. Ustawiana zawsze przez aplikację logującą w ramach danego modułu.
@@ -354,6 +364,8 @@ namespace AlmeVik
                                 pk = (PolaczenieKonfig)serializer.Deserialize(reader);
                             }
                             logowanie_windows = pk.logowanieWindows;
+                    wylacz_sprawdzanie_poprawnosci = pk.WylaczSprawdzaniePoprawnosci;
+                            wylacz_sprawdzanie_poprawnosci = pk.WylaczSprawdzaniePoprawnosci;
                         }
                     }
                     catch (Exception ex)

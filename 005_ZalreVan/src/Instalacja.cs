@@ -542,7 +542,8 @@ namespace ZalreVan
                         };
                         komenda.ExecuteNonQuery();
                         ts.Complete();
-                        conn.Close();
+                        // Mono's SqlClient refuses a close after Complete ("already complete"); the scope still commits.
+                        try { conn.Close(); } catch (InvalidOperationException) { }
                     }
                 }
                 _zestaw.RALSAVEL_UPDATE_INSTALACJEs.Reload();
@@ -1140,7 +1141,7 @@ namespace ZalreVan
             {
                 string text = sciezki.Find((string en) =>
                 {
-                    string val = "\\" + ((!string.IsNullOrEmpty(p.KATALOG_DOCELOWY)) ? (p.KATALOG_DOCELOWY.ToUpper() + "\\") : "") + p.NAZWA_DOCELOWA.ToUpper() + p.ROZSZERZENIE.ToUpper();
+                    string val = Path.DirectorySeparatorChar + ((!string.IsNullOrEmpty(p.KATALOG_DOCELOWY)) ? (p.KATALOG_DOCELOWY.ToUpper() + Path.DirectorySeparatorChar) : "") + p.NAZWA_DOCELOWA.ToUpper() + p.ROZSZERZENIE.ToUpper();
                     int num = en.ToUpper().IndexOf(val);
                     return num > -1 && val.ToUpper() == en.Substring(num).ToUpper();
                 });

@@ -66,6 +66,7 @@ namespace ZalreVan
         {
             dzialanie = false;
             PipeClientstart();
+            server?.Join(10000);
         }
 
         private static void ServerThread(object data)
@@ -118,6 +119,8 @@ namespace ZalreVan
                     }
                     pipeServer.Disconnect();
                 }
+                // Under Mono a pipe left open still accepts connections; disposing it ends them as on Windows.
+                pipeServer.Dispose();
             }
             catch (Exception err)
             {

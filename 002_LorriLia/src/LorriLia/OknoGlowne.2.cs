@@ -17,7 +17,7 @@ namespace LorriLia
 {
     partial class OknoGlowne
     {
-        private void Zainstaluj(Int32 kod, VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji rodzaj_instalacji)
+        private void Zainstaluj(Int32 kod, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji rodzaj_instalacji)
         {
             // If the connection fails, the view is refreshed and nothing else happens. The lock is
             // never taken on this path.
@@ -48,9 +48,9 @@ namespace LorriLia
                 // again without blocking. The outer finally releases only the outer hold. A
                 // pending _prgAktAll value sends any mode other than SilentSelf into a SilentSelf
                 // run, unless program code 12 is being installed.
-                if (rodzaj_instalacji != VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.SilentSelf && _prgAktAll != 0 && kod != 12)
+                if (rodzaj_instalacji != AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna_wymuszona && _prgAktAll != 0 && kod != 12)
                 {
-                    Zainstaluj(_prgAktAll, VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.SilentSelf);
+                    Zainstaluj(_prgAktAll, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna_wymuszona);
                     return;
                 }
 
@@ -64,31 +64,31 @@ namespace LorriLia
                 // reflect the current installation. The filter keeps active rows for this
                 // computer's name in upper case.
                 SynchronizacjaProgramow.uaktualnij_programy(true);
-                var prgzains = new DevExpress.Xpo.XPCollection<VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                var prgzains = new DevExpress.Xpo.XPCollection<AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                 prgzains.CriteriaString = "upper(INSTALACJA) = '" + Environment.MachineName.ToUpper() + "' and AKTYWNY = 1";
                 prgzains.Reload();
                 prgzains.Load();
 
                 var prgzainsList = prgzains.ToList();
-                var prgzains_self = prgzainsList.Find(en => en.PRG_KOD.PRG_KOD == 12 && en.czy_sa_aktualizacje());
+                var prgzains_self = prgzainsList.Find(en => en.PRG_KOD.PRG_KOD == 12 && en.czy_sa_aktualizacje(true));
 
                 // When program code 12 has updates of its own and is not the code asked for, it
                 // goes first. Every other program is marked Nie and committed before the forced
                 // recursive call, so the service sees only that one program.
                 if (prgzains_self != null && prgzains_self.PRG_KOD.PRG_KOD != kod)
                 {
-                    prgzainsList.ForEach(en => en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Nie);
-                    prgzains_self.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Tak;
+                    prgzainsList.ForEach(en => en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj);
+                    prgzains_self.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
                     prgzains_self.Session.CommitTransaction();
-                    Zainstaluj(prgzains_self.PRG_KOD.PRG_KOD, VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Wymuszona);
+                    Zainstaluj(prgzains_self.PRG_KOD.PRG_KOD, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.wymuszona);
                     return;
                 }
 
                 // Only modes other than Automatyczna ask for an administrator login, and only when
                 // the configuration requires one and code 12 is not being installed. A cancelled
                 // login returns without changing any marks.
-                if (rodzaj_instalacji != VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Automatyczna &&
-                    Konfiguracja.rekord.UPRAWNIENIA_INSTALL == VALDANIA.RALSAVEL_KONFIGURACJA.uprawnienia.Administrator && kod != 12)
+                if (rodzaj_instalacji != AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna &&
+                    Konfiguracja.rekord.UPRAWNIENIA_INSTALL == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_KONFIGURACJA.uprawnienia.Administrator && kod != 12)
                 {
                     var login = new LogowanieAdministrator();
                     login.ShowDialog();
@@ -98,36 +98,36 @@ namespace LorriLia
 
                 // Each mode first clears every mark, so only programs chosen by the rules below
                 // end up marked Tak.
-                if (rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Dyzurny)
+                if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna_bazowa)
                 {
                     prgzainsList
-                        .ForEach(en => en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Nie);
+                        .ForEach(en => en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj);
 
                     prgzainsList
-                        .FindAll(en => en.czy_sa_aktualizacje() && en.AKTYWNY).ForEach(en =>
+                        .FindAll(en => en.czy_sa_aktualizacje(true) && en.AKTYWNY).ForEach(en =>
                         {
                             // In Dyzurny mode a program is marked only if some ready, uninstalled
                             // set contains nothing but .SQL files. A set with any other extension
                             // does not qualify.
-                            if (en.zwroc_zestawy().Find(z => z.czy_gotowy && !z.zainstalowany && z.pliki_v.ToList().Find(p => p.ROZSZERZENIE.ToUpper() != ".SQL") == null) != null)
-                                en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Tak;
+                            if (en.zwroc_zestawy(true).Find(z => z.czy_gotowy && !z.zainstalowany && z.pliki_v.ToList().Find(p => p.ROZSZERZENIE.ToUpper() != ".SQL") == null) != null)
+                                en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
 
                             en.Save();
                         });
                 }
-                else if (rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Przypomnij)
+                else if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.instalacja)
                 {
                     prgzainsList
-                        .ForEach(en => en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Nie);
+                        .ForEach(en => en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj);
 
                     prgzainsList
-                        .FindAll(en => en.czy_sa_aktualizacje() && en.AKTYWNY && en.PRG_KOD.PRG_KOD != 12).ForEach(en =>
+                        .FindAll(en => en.czy_sa_aktualizacje(true) && en.AKTYWNY && en.PRG_KOD.PRG_KOD != 12).ForEach(en =>
                         {
                             if (Konfiguracja.rekord.KOM_WSKAZANY && !string.IsNullOrEmpty(Konfiguracja.rekord.WSKAZANY_NAZWA) &&
                                 Environment.MachineName.ToUpper() == Konfiguracja.rekord.WSKAZANY_NAZWA.ToUpper())
                             {
-                                if (en.zwroc_zestawy().Find(z => z.czy_gotowy && !z.zainstalowany) != null)
-                                    en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Tak;
+                                if (en.zwroc_zestawy(true).Find(z => z.czy_gotowy && !z.zainstalowany) != null)
+                                    en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
                             }
                             else if (Konfiguracja.rekord.KOM_WSKAZANY)
                             {
@@ -135,15 +135,15 @@ namespace LorriLia
                                 // only once it has been downloaded for at least 3 days or is
                                 // already installed elsewhere on the network. For example, a set
                                 // downloaded on the 1st qualifies from the same time on the 4th.
-                                if (en.zwroc_zestawy().Find(z =>
+                                if (en.zwroc_zestawy(true).Find(z =>
                                     z.czy_gotowy && !z.zainstalowany && (z.DATA_POBRANIA.AddDays(3) <= DateTime.Now ||
                                     z.zainstalowany_w_sieci)) != null)
-                                    en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Tak;
+                                    en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
                             }
                             else
                             {
-                                if (en.zwroc_zestawy().Find(z => z.czy_gotowy && !z.zainstalowany) != null)
-                                    en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Tak;
+                                if (en.zwroc_zestawy(true).Find(z => z.czy_gotowy && !z.zainstalowany) != null)
+                                    en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
                             }
 
                             // If the program is running somewhere on the network, the same 3-day
@@ -151,52 +151,52 @@ namespace LorriLia
                             // the designated computer.
                             if (en.PRG_KOD.czy_uruchomiony_w_sieci())
                             {
-                                if (en.zwroc_zestawy().Find(z =>
+                                if (en.zwroc_zestawy(true).Find(z =>
                                         z.czy_gotowy && !z.zainstalowany && (z.DATA_POBRANIA.AddDays(3) <= DateTime.Now ||
                                                                              z.zainstalowany_w_sieci)) == null)
-                                    en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Nie;
+                                    en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
                             }
 
                             // A deferral date in the future always wins and clears the mark,
                             // whatever the earlier checks decided.
                             if (en.PRG_KOD.ODROCZENIE > DateTime.Now)
                             {
-                                en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Nie;
+                                en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
                             }
 
                             en.Save();
                         });
                 }
-                else if (rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.SilentCore)
+                else if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.zaleznosc)
                 {
                     prgzainsList
-                        .ForEach(en => en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Nie);
+                        .ForEach(en => en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj);
 
                     prgzainsList
-                        .FindAll(en => en.czy_sa_aktualizacje() && en.AKTYWNY && en.PRG_KOD.PRG_KOD != 12).ForEach(en =>
+                        .FindAll(en => en.czy_sa_aktualizacje(true) && en.AKTYWNY && en.PRG_KOD.PRG_KOD != 12).ForEach(en =>
                         {
-                            if (en.zwroc_zestawy().Find(z => z.czy_gotowy && !z.zainstalowany) != null)
-                                en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Tak;
+                            if (en.zwroc_zestawy(true).Find(z => z.czy_gotowy && !z.zainstalowany) != null)
+                                en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
 
                             en.Save();
                         });
                 }
 
-                if (rodzaj_instalacji != VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Dyzurny &&
-                    rodzaj_instalacji != VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Automatyczna)
+                if (rodzaj_instalacji != AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna_bazowa &&
+                    rodzaj_instalacji != AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna)
                 {
                     var listaproc = Process.GetProcesses(".").ToList();
 
                     prgzainsList
-                        .FindAll(en => en.czy_sa_aktualizacje() && en.AKTYWNY && en.INSTALUJ == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Tak).ForEach(en =>
+                        .FindAll(en => en.czy_sa_aktualizacje(true) && en.AKTYWNY && en.INSTALUJ == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj).ForEach(en =>
                         {
                             // Only one kind of set triggers the request to close a running
                             // program: ready, uninstalled, Waitngoff on the server, A_Desktop
                             // status, holding at least one non-.SQL file, and without NIE_ZAMYKAJ.
                             // Program code 12 never triggers the request.
-                            if (en.zwroc_zestawy()
-                                    .Find(z => z.czy_gotowy && !z.zainstalowany && z.STATUS_SERW == VALDANIA.RALSAVEL_ZESTAWY.statusy_serwera.Waitngoff
-                                                            && z.STATUS == VALDANIA.RALSAVEL_ZESTAWY.statusy.A_Desktop
+                            if (en.zwroc_zestawy(true)
+                                    .Find(z => z.czy_gotowy && !z.zainstalowany && z.STATUS_SERW == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji
+                                                            && z.STATUS == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_ZESTAWY.statusy.pobrany
                                                             && z.pliki_v.ToList().Find(p => p.ROZSZERZENIE.ToUpper() != ".SQL") != null
                                                             && !z.NIE_ZAMYKAJ) != null
                                 && listaproc.FindIndex(p => (p.ProcessName.ToUpper() == en.PROCES.ToUpper()
@@ -217,7 +217,7 @@ namespace LorriLia
                                 if (!pyt.odpowiedz)
                                 {
                                     _dataKomiunikatuInstal = DateTime.Now;
-                                    en.INSTALUJ = VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Nie;
+                                    en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
                                     en.Save();
                                     en.Session.CommitTransaction();
                                     return;
@@ -247,10 +247,10 @@ namespace LorriLia
                 }
 
                 // Automatyczna and SilentSelf go ahead for any active program not marked Nie, even
-                // with no pending updates. The other modes also need czy_sa_aktualizacje().
-                if (prgzainsList.Find(en => (en.czy_sa_aktualizacje()
-                                             || rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Automatyczna
-                                             || rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.SilentSelf) && en.AKTYWNY && en.INSTALUJ != VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Nie) != null)
+                // with no pending updates. The other modes also need czy_sa_aktualizacje(true).
+                if (prgzainsList.Find(en => (en.czy_sa_aktualizacje(true)
+                                             || rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna
+                                             || rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna_wymuszona) && en.AKTYWNY && en.INSTALUJ != AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj) != null)
                 {
                     if (kod == 12)
                     {
@@ -293,14 +293,14 @@ namespace LorriLia
 
                     // The pipe action depends on the mode: Automatyczna, Dyzurny and SilentSelf
                     // each have their own action, and every other mode sends pobieraj.
-                    if (rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Automatyczna)
-                        PipeClient.PipeClientstart(true, 0, true, PipeWymiana.Akcje.odswiez_popraw);
-                    else if (rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Dyzurny)
-                        PipeClient.PipeClientstart(true, 0, true, PipeWymiana.Akcje.instal_casper);
-                    else if (rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.SilentSelf)
-                        PipeClient.PipeClientstart(true, 0, true, PipeWymiana.Akcje.instal_self);
+                    if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna)
+                        PipeClient.PipeClientstart(true, PipeWymiana.akcje.instalowanie_wymuszone);
+                    else if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna_bazowa)
+                        PipeClient.PipeClientstart(true, PipeWymiana.akcje.instalowanie_bazowe);
+                    else if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna_wymuszona)
+                        PipeClient.PipeClientstart(true, PipeWymiana.akcje.instalowanie);
                     else
-                        PipeClient.PipeClientstart(true, 0, true, PipeWymiana.Akcje.pobieraj);
+                        PipeClient.PipeClientstart(true, PipeWymiana.akcje.instalowanie);
                 }
                 else
                 {
@@ -319,17 +319,17 @@ namespace LorriLia
 
                 // For SilentSelf and Wymuszona runs, this computer's earlier error rows are
                 // deleted first, so only the latest error message is stored and shown on tab 6.
-                if (rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.SilentSelf ||
-                    rodzaj_instalacji == VALDANIA.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Wymuszona)
+                if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna_wymuszona ||
+                    rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.wymuszona)
                 {
-                    var dobledow = new DevExpress.Xpo.XPCollection<VALDANIA.VALDANIA_BLEDY_INSTALACJI>(Polaczenie.uwork);
+                    var dobledow = new DevExpress.Xpo.XPCollection<AlmeVik.RALSAVEL_UPDATE.RALSAVEL_UPDATE_BLEDY_INSTALACJI>(Polaczenie.uwork);
                     dobledow.CriteriaString = "upper(INSTALACJA) = '" + Environment.MachineName.ToUpper() + "'";
                     dobledow.Reload();
                     dobledow.Load();
                     Polaczenie.uwork.Delete(dobledow);
                     Polaczenie.uwork.CommitTransaction();
 
-                    var bleddoz = new VALDANIA.VALDANIA_BLEDY_INSTALACJI(Polaczenie.uwork);
+                    var bleddoz = new AlmeVik.RALSAVEL_UPDATE.RALSAVEL_UPDATE_BLEDY_INSTALACJI(Polaczenie.uwork);
                     bleddoz.INSTALACJA = Environment.MachineName.ToUpper();
                     bleddoz.BLAD = err.Message;
                     bleddoz.Save();

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using System.Data;
 using AlmeVik;
-using AlmeVik.VALDANIA;
+using AlmeVik.RALSAVEL_UPDATE;
 using ZalreVan;
 using System.Diagnostics;
 using System.Collections.Generic;
@@ -75,7 +75,7 @@ namespace LorriLia
                     }
 
                     //sprawdzenie czy nazwa serwera to wirtualny terminal
-                    XPCollection<VALDANIA_SERWERY_TERMINALOWE> lista_seter = new XPCollection<VALDANIA_SERWERY_TERMINALOWE>(Polaczenie.uwork);
+                    XPCollection<RALSAVEL_SERWERY_TERMINALOWE> lista_seter = new XPCollection<RALSAVEL_SERWERY_TERMINALOWE>(Polaczenie.uwork);
                     // The machine counts as a terminal server only if its name is in the list,
                     // compared without case. Admin rights are then granted by name match among
                     // that server's administrators.
@@ -86,8 +86,8 @@ namespace LorriLia
                     if (lista_seter.Count > 0)
                     {
                         _trybTerminalowy = true;
-                        lista_seter[0].VALDANIA_SERWERY_TERMINALOWE_ADMINISTRATORZYs.Reload();
-                        if(lista_seter[0].VALDANIA_SERWERY_TERMINALOWE_ADMINISTRATORZYs.Select(o => o).ToList().Find(en => en.NAZWA_ADMINISTRATORA.ToUpper() == Environment.UserName.ToUpper()) != null)
+                        lista_seter[0].RALSAVEL_SERWERY_TERMINALOWE_ADMINISTRATORZYs.Reload();
+                        if(lista_seter[0].RALSAVEL_SERWERY_TERMINALOWE_ADMINISTRATORZYs.Select(o => o).ToList().Find(en => en.NAZWA_ADMINISTRATORA.ToUpper() == Environment.UserName.ToUpper()) != null)
                         {
                             _administratorTerminala = true;
                         }
@@ -106,7 +106,7 @@ namespace LorriLia
                     Uruchom_WinStart.SetStartup();
 
                     //synchronizacja wersji i linkow do dostawcow
-                    SynchronizacjaProgramow.synchronizuj(false, Polaczenie.zmiana_serwera);
+                    SynchronizacjaProgramow.synchronizuj();
 
                     //lista programow
                     lista_progrz = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
@@ -117,7 +117,7 @@ namespace LorriLia
                     {
                         // Find returns the matching code, or 0 when none is found, so a PRG_KOD of
                         // 0 or less is never flagged as a standard licence.
-                        if(ListaBazRalsavel.standardoweLicencje != null && ListaBazRalsavel.standardoweLicencje.Find(f => f == en.PRG_KOD.PRG_KOD) > 0)
+                        if(ListaBazWapro.standardoweLicencje != null && ListaBazWapro.standardoweLicencje.Find(f => f == en.PRG_KOD.PRG_KOD) > 0)
                         {
                             en.sa_licencje_standard = true;
                         }
@@ -129,11 +129,11 @@ namespace LorriLia
                     // Verification is suppressed for this one pass after a server switch or on the
                     // first opening. Both flags are cleared here, so the next refresh verifies
                     // normally.
-                    if (Polaczenie.zmiana_serwera || _pierwszeOtwarcie)
+                    if (Polaczenie.nowe_logowanie || _pierwszeOtwarcie)
                     {
                         nieweryfikujprg = true;
                         _pierwszeOtwarcie = false;
-                        Polaczenie.zmiana_serwera = false;
+                        Polaczenie.nowe_logowanie = false;
                     }
 
                     //pod pelne niezsynchronizowane dane daje zapytanie do uaktualnienia danych
@@ -164,7 +164,7 @@ namespace LorriLia
                 }
                 catch (Exception ex)
                 {
-                    LogZdarzen.dodaj_log("Odświeżanie danych podstawowych: " + ex.Message, true, Konfiguracja.czyWU());
+                    LogZdarzen.dodaj_log("Odświeżanie danych podstawowych: " + ex.Message, true);
                 }
 
                 //sprawdzenie czy tabele programy i zestawy są aktualne i pobranie od dostawcy 
@@ -183,10 +183,9 @@ namespace LorriLia
                         // method.
                         if (_ostWeryfikacja.AddHours(1) <= DateTime.Now && program_poprawny && en.PRG_KOD.PRG_KOD != 12 && !nieweryfikujprg && czySprPopr)
                         {
-                            PipeClient.PipeClientstart(true, 0, false, PipeWymiana.Akcje.WeryfikacjaPrgRownolegle, en.PRG_KOD.PRG_KOD);
-                            // The result is read from a static flag on PipeClient, so it reflects
-                            // the last pipe call made, which is the one just above.
-                            program_poprawny = !PipeClient.blad_weryfikacji_prg;
+                            // PipeClientstart zwraca false, gdy usługa zgłosi błąd weryfikacji programu
+                            // (albo nie odpowie).
+                            program_poprawny = PipeClient.PipeClientstart(true, PipeWymiana.akcje.weryfikacja_programu, en.PRG_KOD.PRG_KOD);
                             if (!program_poprawny)
                             {
                                 _prgBlad = en.PRG_KOD.PRG_KOD;
@@ -204,13 +203,13 @@ namespace LorriLia
                             odroczenie = false;
                         }
                         
-                        var aktualizacje = en.czy_sa_aktualizacje();
+                        var aktualizacje = en.czy_sa_aktualizacje(true);
                         _aktDict[en] = aktualizacje;
                         
                         if (aktualizacje)
                         {
                             _aktualizacje = true;
-                            var zestawy = en.zwroc_zestawy();
+                            var zestawy = en.zwroc_zestawy(true);
                             _zestDict[en] = zestawy;
                             // Picks the notification with the highest WAGA among ready, not yet
                             // installed packages across all programs; on equal weights the first
@@ -239,7 +238,7 @@ namespace LorriLia
                                 if (Konfiguracja.rekord.DATA_GRANICZNA_ODROCZENIE.Date.AddDays(Konfiguracja.rekord.ILOSC_DNI_ODROCZENIE) > DateTime.Today)
                                 {
                                     //sprawdzanie czy jest mozliwosc odroczenia
-                                    if (zestawy.Find(z => z.DATA_DODANIA.Date <= Konfiguracja.rekord.DATA_GRANICZNA_ODROCZENIE.Date && z.czy_gotowy && !z.zainstalowany && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.Opublikowany) == null)
+                                    if (zestawy.Find(z => z.DATA_DODANIA.Date <= Konfiguracja.rekord.DATA_GRANICZNA_ODROCZENIE.Date && z.czy_gotowy && !z.zainstalowany && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji) == null)
                                     {
                                         _aktualizacjeNieodroczone = false;
                                     }
@@ -256,7 +255,7 @@ namespace LorriLia
                         }
                     });
                 }
-                catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (4): " + ex.Message, true, Konfiguracja.czyWU()); }
+                catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (4): " + ex.Message, true); }
 
                 this.InvokeIfRequired(() =>
                 {
@@ -267,7 +266,7 @@ namespace LorriLia
                         // shortcut.
                         wuspr = lista_progrz.ToList().Find(en => en.PRG_KOD.PRG_KOD == 12 && _aktDict.TryGetValue(en, out bool w) && w); //znajdz update
 
-                    }catch(Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (7): " + ex.Message, true, Konfiguracja.czyWU()); }
+                    }catch(Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (7): " + ex.Message, true); }
                 });
 
                 if (slownik != null)
@@ -291,7 +290,7 @@ namespace LorriLia
                             return zestawy.Find(z => z.zainstalowany_w_sieci) != null && en.PRG_KOD.PRG_KOD != 12;
                         });
                     }
-                    catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (5): " + ex.Message, true, Konfiguracja.czyWU()); }
+                    catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (5): " + ex.Message, true); }
 
                     if (prza != null)
                     {
@@ -332,16 +331,16 @@ namespace LorriLia
                             // SQL-only package with no uninstalled, published, non-SQL package of
                             // a lower LP ahead of it. The earlier regular package must be
                             // installed first.
-                            RALSAVEL_ZESTAWY zest = zestawy.Find(z => !z.zainstalowany && z.TYLKOSQL && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.Opublikowany && z.STATUS == RALSAVEL_ZESTAWY.statusy.Aktywny);
+                            RALSAVEL_ZESTAWY zest = zestawy.Find(z => !z.zainstalowany && z.TYLKOSQL && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji && z.STATUS == RALSAVEL_ZESTAWY.statusy.pobrany);
                             RALSAVEL_ZESTAWY starszy = null;
                             if (zest != null)
                             {
-                                starszy = zestawy.Find(z => !z.zainstalowany && !z.TYLKOSQL && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.Opublikowany && z.LP < zest.LP);
+                                starszy = zestawy.Find(z => !z.zainstalowany && !z.TYLKOSQL && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji && z.LP < zest.LP);
                             }
                             return zest != null && starszy == null;
                         });
                     }
-                    catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (6): " + ex.Message, true, Konfiguracja.czyWU()); }
+                    catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (6): " + ex.Message, true); }
 
                     if (prza_baza != null)
                     {
@@ -373,7 +372,7 @@ namespace LorriLia
                     {
                         wu = lista_progrz.ToList().Find(en => en.PRG_KOD.PRG_KOD == 12 && _aktDict.TryGetValue(en, out bool w) && w);
                     }
-                    catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (7): " + ex.Message, true, Konfiguracja.czyWU()); }
+                    catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (7): " + ex.Message, true); }
 
                     if (wu != null)
                     {
@@ -425,7 +424,7 @@ namespace LorriLia
                 lista_progrz.Select(o => o).ToList().ForEach(en =>
                 {
                     //automaczne uruchomienie instalacji
-                    if (en.INSTALUJ == RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Uruchom)
+                    if (en.INSTALUJ == RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.wymuszona_instalacja)
                     {
                         licznik2--;
                         // The check sits inside the per-program loop, so the zero test is made
@@ -435,7 +434,7 @@ namespace LorriLia
                         {
                             if (Environment.OSVersion.Version.Major >= 6) //sprawdzenie czy to vista lub wyżej
                             {
-                                if (TestAktyn() && SprBazyDostep() && (Konfiguracja.rekord.WYWOLANIE_INSTALACJI == Configuration.uruch_pars.Wlasciwe || Konfiguracja.rekord.WYWOLANIE_INSTALACJI == Configuration.uruch_pars.Brak))
+                                if (TestAktyn() && SprBazyDostep() && (Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Wlasciwe || Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Brak))
                                 {
                                     Process biezacyproces = Process.GetCurrentProcess();
                                     string userbz = Funkcje.GetProcessOwner(biezacyproces.Id); //pobranie uzytkownika biezacego procesu
@@ -456,7 +455,7 @@ namespace LorriLia
 
                                     // Only the last matching process id is kept, so with several
                                     // matches only one of them is brought forward.
-                                    if (licz > 0 && Konfiguracja.rekord.WYWOLANIE_INSTALACJI == Configuration.uruch_pars.Brak)
+                                    if (licz > 0 && Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Brak)
                                     {
                                         if (id_prcesuotwrtego > 0)
                                         {
@@ -474,7 +473,7 @@ namespace LorriLia
                                         // wait has no timeout and blocks the calling thread until
                                         // that process exists; exiting earlier would end this
                                         // updater before the installer has taken over.
-                                        PipeClient.PipeClientstart(true, 0, false, PipeWymiana.Akcje.InstalacjaWU, 12);
+                                        PipeClient.PipeClientstart(true, PipeWymiana.akcje.instalowanie, 12);
                                         // Spins on the current thread with no sleep between
                                         // checks.
                                         while (!Funkcje.applicationProcessExists("VALDANIA_INSTALACJA"))
@@ -485,29 +484,29 @@ namespace LorriLia
                                         this.InvokeIfRequired(() => Environment.Exit(0));
                                     }
                                 }
-                                else if (Konfiguracja.rekord.WYWOLANIE_INSTALACJI == Configuration.uruch_pars.Nie || Konfiguracja.rekord.WYWOLANIE_INSTALACJI == Configuration.uruch_pars.Brak)
+                                else if (Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Nie || Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Brak)
                                 {
                                     // When automatic start is refused or not configured, the
                                     // Uruchom flag is reset to Dezaktywuj and committed, so the
                                     // next refresh does not try to start the same installation
                                     // again.
-                                    prza = lista_progrz.ToList().Find(pz => pz.INSTALUJ == RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Uruchom);
+                                    prza = lista_progrz.ToList().Find(pz => pz.INSTALUJ == RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.wymuszona_instalacja);
 
                                     if (prza != null)
                                     {
                                         try
                                         {
-                                            prza.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Dezaktywuj;
+                                            prza.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
                                             prza.Save();
                                             prza.Session.CommitTransaction();
                                         }
-                                        catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (8): " + ex.Message, true, Konfiguracja.czyWU()); }
+                                        catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (8): " + ex.Message, true); }
                                     }
                                 }
                                 else if (Konfiguracja.rekord.PARAMETRY_URUCHOMIENIA == Translator.format_xml(false))
                                 {
                                     //wykonanie z parametrem -start
-                                    PipeClient.PipeClientstart(true, 0, false, PipeWymiana.Akcje.InstalacjaWU, 12);
+                                    PipeClient.PipeClientstart(true, PipeWymiana.akcje.instalowanie, 12);
                                     while (!Funkcje.applicationProcessExists("VALDANIA_INSTALACJA"))
                                     {
 
@@ -520,17 +519,17 @@ namespace LorriLia
                             {
                                 // On Windows versions below 6, automatic start is never attempted;
                                 // the pending flag is cleared instead.
-                                prza = lista_progrz.ToList().Find(pz => pz.INSTALUJ == RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Uruchom);
+                                prza = lista_progrz.ToList().Find(pz => pz.INSTALUJ == RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.wymuszona_instalacja);
 
                                 if (prza != null)
                                 {
                                     try
                                     {
-                                        prza.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Dezaktywuj;
+                                        prza.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
                                         prza.Save();
                                         prza.Session.CommitTransaction();
                                     }
-                                    catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (8): " + ex.Message, true, Konfiguracja.czyWU()); }
+                                    catch (Exception ex) { LogZdarzen.dodaj_log("Odświeżanie danych (8): " + ex.Message, true); }
                                 }
                             }
                         }
@@ -538,7 +537,7 @@ namespace LorriLia
                 });
                 // Sent on every refresh that reaches this point, whether or not anything was
                 // installed.
-                PipeClient.PipeClientstart(true, 0, false, PipeWymiana.Akcje.InstalacjaKrytyczna);
+                PipeClient.PipeClientstart(true, PipeWymiana.akcje.weryfikacja);
             }
             catch (Exception ex)
             {
@@ -548,7 +547,7 @@ namespace LorriLia
                     // lost connection do not flood the log.
                     if (Polaczenie.polaczono)
                     {
-                        LogZdarzen.dodaj_log("Błąd podczas odświeżania danych " + ex.Message, true, Konfiguracja.czyWU());
+                        LogZdarzen.dodaj_log("Błąd podczas odświeżania danych " + ex.Message, true);
                     }
                 });
             }

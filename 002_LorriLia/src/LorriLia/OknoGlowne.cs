@@ -20,7 +20,7 @@ using System.Drawing;
 using DevExpress.XtraEditors.Repository;
 using LorriLia.Properties;
 using System.Diagnostics.Eventing.Reader;
-using AlmeVik.WAPRO_UPDATE;
+using AlmeVik.RALSAVEL_UPDATE;
 using AlmeVik;
 using ZalreVan;
 using System.Threading;
@@ -101,7 +101,7 @@ namespace LorriLia
                     });
                     if (Polaczenie.polaczono)
                     {
-                        LogZdarzen.dodaj_log("Wystąpił błąd podczas uruchamiania usługi!\r\nUsługę można uruchomić z poziomu usług systemu Windows\r\n" + ex.Message, true, Konfiguracja.czyWU());
+                        LogZdarzen.dodaj_log("Wystąpił błąd podczas uruchamiania usługi!\r\nUsługę można uruchomić z poziomu usług systemu Windows\r\n" + ex.Message, true);
                     }
                 }
 
@@ -113,7 +113,7 @@ namespace LorriLia
                 {
                     if (Polaczenie.polaczono)
                     {
-                        LogZdarzen.dodaj_log("Wystąpił błąd podczas inicjajcji serwera komunikacji!" + ex.Message, true, Konfiguracja.czyWU());
+                        LogZdarzen.dodaj_log("Wystąpił błąd podczas inicjajcji serwera komunikacji!" + ex.Message, true);
                     }
                     Informacja.Pokaz("Wystąpił błąd podczas uruchamiania aplikacji: " + ex.Message, Informacja.Typy.OK);
                 }
@@ -143,7 +143,7 @@ namespace LorriLia
                     {
                         Polaczenie.polacz(false);
                         notifyIcon1.Visible = true;
-                        notifyIcon1.Icon = Resources.wapro_update1;
+                        notifyIcon1.Icon = Resources.ralsavel_update1;
                         xtraTabGlowny.SelectedTabPageIndex = 1;
                         PobierzAktualizacje();
                     }
@@ -165,7 +165,7 @@ namespace LorriLia
         {
             try
             {
-                WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE rekord = (WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE)
+                AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE rekord = (AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE)
                         gridView1.GetRow(gridView1.FocusedRowHandle);
                 if (rekord == null) throw new Exception("Nie znaleziono rekordu");
 
@@ -203,15 +203,15 @@ namespace LorriLia
 
         private void item_instaluj_aktualizacjeall_ItemClick(object sender, ItemClickEventArgs e)
         {
-            XPCollection<WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE> x = new XPCollection<WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+            XPCollection<AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE> x = new XPCollection<AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
             x.CriteriaString = "upper(INSTALACJA) = '" + Environment.MachineName.ToUpper() + "' and AKTYWNY = 1";
             x.Reload();
             x.Load();
-            x.ToList().FindAll(en => en.czy_sa_aktualizacje(false, false) &&
+            x.ToList().FindAll(en => en.czy_sa_aktualizacje(false) &&
                       en.AKTYWNY)
-                .ForEach(en => { en.INSTALUJ = AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Instaluj; });
+                .ForEach(en => { en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj; });
             x.Session.CommitTransaction();
-            Zainstaluj(0, AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Lista);
+            Zainstaluj(0, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna);
         }
 
         private void NowaWersja()
@@ -229,10 +229,10 @@ namespace LorriLia
                     Informacja.Pokaz("Do pobrania wersji programu potrzebne jest połączenie z serwerem WAPRO.", Informacja.Typy.OK);
                 });
             }
-            WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE rekord;
+            AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE rekord;
             try
             {
-                rekord = (WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE)gridView1.GetRow(gridView1.FocusedRowHandle);
+                rekord = (AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE)gridView1.GetRow(gridView1.FocusedRowHandle);
                 if (rekord == null) throw new Exception("Nie znaleziono rekordu");
 
                 if (string.IsNullOrEmpty(rekord.PRG_KOD.ADRES_INSTAL) == false)
@@ -250,7 +250,7 @@ namespace LorriLia
                         ostrzezenie.ShowDialog();
                         if (ostrzezenie.czytak)
                         {
-                            notifyIcon1.Icon = Resources.wapro_update1;
+                            notifyIcon1.Icon = Resources.ralsavel_update1;
                             xtraTabGlowny.SelectedTabPageIndex = 2;
                             Task.Factory.StartNew(() =>
                             {
@@ -260,7 +260,7 @@ namespace LorriLia
                     }
                     else
                     {
-                        notifyIcon1.Icon = Resources.wapro_update1;
+                        notifyIcon1.Icon = Resources.ralsavel_update1;
                         xtraTabGlowny.SelectedTabPageIndex = 2;
                         Task.Factory.StartNew(() =>
                         {
@@ -278,7 +278,7 @@ namespace LorriLia
             }
         }
 
-        private void PobieranieWersji(WAPRO_UPDATE.WAPRO_PROGRAMY prg)
+        private void PobieranieWersji(AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY prg)
         {
             if (_trybPodglad)
             {
@@ -339,7 +339,7 @@ namespace LorriLia
                         timerGlowny.Stop();
                         timerPowiadomienia.Stop();
                         Cursor.Current = Cursors.Arrow;
-                        AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE rekord = (AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE)gridView1.GetRow(gridView1.FocusedRowHandle);
+                        AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE rekord = (AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE)gridView1.GetRow(gridView1.FocusedRowHandle);
                         if (rekord == null) throw new Exception("Nie znaleziono rekordu");
                         Okno_szczegoly _ok = new Okno_szczegoly(rekord);
                         _ok.ShowDialog();
@@ -376,43 +376,43 @@ namespace LorriLia
                 xpCollectionGlowne.CriteriaString = "upper(INSTALACJA) = '" + Environment.MachineName.ToUpper() + "' and AKTYWNY = 1";
                 xpCollectionGlowne.Reload();
                 xpCollectionGlowne.Load();
-                AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE rekord = (AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE)gridView1.GetRow(gridView1.FocusedRowHandle);
+                AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE rekord = (AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE)gridView1.GetRow(gridView1.FocusedRowHandle);
                 if (rekord == null) throw new Exception("Nie znaleziono rekordu");
-                XPCollection<WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE> x = new XPCollection<WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
+                XPCollection<AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE> x = new XPCollection<AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Polaczenie.uwork);
                 x.CriteriaString = "upper(INSTALACJA) = '" + Environment.MachineName.ToUpper() + "' and AKTYWNY = 1";
                 x.Reload();
                 x.Load();
-                x.ToList().FindAll(en => en.czy_sa_aktualizacje(true, true) &&
+                x.ToList().FindAll(en => en.czy_sa_aktualizacje(true) &&
                           en.AKTYWNY)
-                    .ForEach(en => { en.INSTALUJ = AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.NieInstaluj; });
+                    .ForEach(en => { en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj; });
                 if (Konfiguracja.rekord.ILOSC_DNI_ODROCZENIE > 0)
                 {
                     if (Konfiguracja.rekord.DATA_GRANICZNA_ODROCZENIE.Date.AddDays(Konfiguracja.rekord.ILOSC_DNI_ODROCZENIE) > DateTime.Today)
                     {
                         bool bWymuszenie = false;
-                        if (rekord.zwroc_zestawy(false, false).Find(z => z.DATA_DODANIA.Date <= Konfiguracja.rekord.DATA_GRANICZNA_ODROCZENIE.Date &&
+                        if (rekord.zwroc_zestawy(false).Find(z => z.DATA_DODANIA.Date <= Konfiguracja.rekord.DATA_GRANICZNA_ODROCZENIE.Date &&
                                                                          z.czy_gotowy &&
                                                                          z.zainstalowany == false &&
-                                                                         z.STATUS_SERW == AlmeVik.WAPRO_UPDATE.WAPRO_ZESTAWY.statusy_serwera.Aktywny) != null) bWymuszenie = true;
+                                                                         z.STATUS_SERW == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji) != null) bWymuszenie = true;
                         if (bWymuszenie == false)
                             throw new Exception("Instalacja aktualizacji została odroczona do dnia " + Konfiguracja.rekord.DATA_GRANICZNA_ODROCZENIE.Date.AddDays(Konfiguracja.rekord.ILOSC_DNI_ODROCZENIE).ToShortDateString());
 
-                        rekord.INSTALUJ = AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Instaluj;
+                        rekord.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
                         rekord.Session.CommitTransaction();
-                        Zainstaluj(rekord.PRG_KOD.PRG_KOD, AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Lista);
+                        Zainstaluj(rekord.PRG_KOD.PRG_KOD, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna);
                     }
                     else
                     {
-                        rekord.INSTALUJ = AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Instaluj;
+                        rekord.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
                         rekord.Session.CommitTransaction();
-                        Zainstaluj(rekord.PRG_KOD.PRG_KOD, AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Lista);
+                        Zainstaluj(rekord.PRG_KOD.PRG_KOD, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna);
                     }
                 }
                 else
                 {
-                    rekord.INSTALUJ = AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.Instaluj;
+                    rekord.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj;
                     rekord.Session.CommitTransaction();
-                    Zainstaluj(rekord.PRG_KOD.PRG_KOD, AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.Lista);
+                    Zainstaluj(rekord.PRG_KOD.PRG_KOD, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna);
                 }
             }
             catch (Exception ex)
@@ -453,7 +453,7 @@ namespace LorriLia
                     Odswiez();
                     return;
                 }
-                AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE rekord = (AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE)
+                AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE rekord = (AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE)
                         gridView1.GetRow(gridView1.FocusedRowHandle);
                 if (rekord == null) throw new Exception("Nie znaleziono rekordu");
 
@@ -468,7 +468,7 @@ namespace LorriLia
                 nieinformuj.ItemClick += item_nie_pokazuj_wersji_ItemClick;
                 BarButtonItem informuj = new BarButtonItem(barManager1, "Pokazuj informacje o nowej wersji programu", 10);
                 informuj.ItemClick += item_nie_pokazuj_wersji_ItemClick;
-                bool bAktualizacja = rekord.czy_sa_aktualizacje(false, false);
+                bool bAktualizacja = rekord.czy_sa_aktualizacje(false);
                 if (bAktualizacja && rekord.WERSJA_AKTYWNOSC == false && rekord.PRG_KOD.PRG_KOD != 13)
                 {
                     if (rekord.NIE_POKAZUJ_INFO_WERSJA == false)
@@ -518,7 +518,7 @@ namespace LorriLia
             {
                 try
                 {
-                    AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE rekord = (AlmeVik.WAPRO_UPDATE.WAPRO_PROGRAMY_ZAINSTALOWANE)
+                    AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE rekord = (AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE)
                         gridView1.GetRow(gridView1.FocusedRowHandle);
                     if (rekord == null) throw new Exception("Nie znaleziono rekordu");
                     rekord.KOMUNIKAT = "";

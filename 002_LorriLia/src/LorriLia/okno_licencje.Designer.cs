@@ -4,7 +4,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using AlmeVik.WAPRO_UPDATE;
+using AlmeVik.RALSAVEL_UPDATE;
 
 namespace LorriLia
 {
@@ -291,7 +291,7 @@ namespace LorriLia
 			// xpCollection2
 			// 
 			this.xpCollection2.DisplayableProperties = resources.GetString("xpCollection2.DisplayableProperties");
-			this.xpCollection2.ObjectType = typeof(AlmeVik.WAPRO_UPDATE.WAPRO_ZESTAWY);
+			this.xpCollection2.ObjectType = typeof(AlmeVik.RALSAVEL_UPDATE.RALSAVEL_ZESTAWY);
 			// 
 			// zamknij
 			// 

@@ -8,29 +8,29 @@ using DevExpress.Utils.Drawing;
 using DevExpress.XtraEditors;
 using LorriLia.Properties;
 using AlmeVik;
-using AlmeVik.WAPRO_UPDATE;
+using AlmeVik.RALSAVEL_UPDATE;
 using ZalreVan;
 
 namespace LorriLia
 {
 	public partial class okno_licencje : XtraForm
 	{
-		private WAPRO_PROGRAMY_ZAINSTALOWANE _program;
+		private RALSAVEL_PROGRAMY_ZAINSTALOWANE _program;
 
-		public okno_licencje(WAPRO_PROGRAMY_ZAINSTALOWANE program)
+		public okno_licencje(RALSAVEL_PROGRAMY_ZAINSTALOWANE program)
 		{
 			InitializeComponent();
 			_program = program;
 			// Runs before the grid is filled, since the grid reads the shared licence list this
 			// call checks and may update.
-			ListaBazWapro.sprawdzLicencje(_program, ex30_only: false, try_to_update: true, _only_one: false);
+			ListaBazWapro.licencja_aktywna(new PELSANIA.RALSAVEL.WAPROProductInstalled((PELSANIA.RALSAVEL.ProductCodeId)_program.PRG_KOD.PRG_KOD), _program);
 			labelWersjaSQL.Text = Polaczenie.GetWindowsVersion();
 			// Rows are kept only for this program code and version with an expiry year of 2015 or
 			// later, so older records never reach the grid.
 			gridControl1.DataSource = ListaLicencjiPrzedluz.Licencje.FindAll((ListaLicencjiPrzedluz.Licencja en) => en.prgkod == program.PRG_KOD.PRG_KOD && en.wersja == program.WERSJA && en.data_waznosci.Year >= 2015);
 			// The trial notice is based on the unfiltered list, so a 30-day licence shows it even
 			// if its expiry year falls below 2015.
-			if (ListaLicencjiPrzedluz.Licencje.Find((ListaLicencjiPrzedluz.Licencja en) => en.prgkod == program.PRG_KOD.PRG_KOD && en.wersja == program.WERSJA && en.wariant30dni) != null)
+			if (ListaLicencjiPrzedluz.Licencje.Find((ListaLicencjiPrzedluz.Licencja en) => en.prgkod == program.PRG_KOD.PRG_KOD && en.wersja == program.WERSJA && en.stan == PELSANIA.RALSAVEL.Administrator.WaproAdmin.LicenseState.Wstepna) != null)
 			{
 				labelControl1.Visible = true;
 			}
@@ -42,7 +42,7 @@ namespace LorriLia
 
 		private void BtnhlpUruchom()
 		{
-			Pomoc.Show(this, Pomoc.Kontekst.OfertaPROW);
+			Pomoc.Show(this, Pomoc.Kontekst.brak);
 		}
 
 		private void btnhlp_Click(object sender, EventArgs e)
@@ -113,7 +113,7 @@ namespace LorriLia
 				ListaLicencjiPrzedluz.Licencja obj = ((sender as DevExpress.XtraGrid.Views.Grid.GridView).GetRow(e.RowHandle) as ListaLicencjiPrzedluz.Licencja);
 				if (obj != null)
 				{
-					if (obj.stanAktywnosci == ListaLicencjiPrzedluz.Licencja.stanlicencji.Wazna)
+					if (obj.data_waznosci >= DateTime.Today)
 					{
 						e.RepositoryItem = repOK;
 					}

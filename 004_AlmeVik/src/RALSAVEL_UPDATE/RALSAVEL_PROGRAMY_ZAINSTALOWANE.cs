@@ -308,6 +308,12 @@ namespace AlmeVik.RALSAVEL_UPDATE
         /// </summary>
         [NonPersistent]
         public bool sa_licencje_standard { get; set; }
+        /// <summary>
+        /// Not stored; set by the caller when the updates are to be accepted rather than installed
+        /// (the app's shortcut captions).
+        /// </summary>
+        [NonPersistent]
+        public bool akceptacja_aktualizacji { get; set; }
     }
 
 }
