@@ -1,6 +1,8 @@
 #!/bin/bash
 # Builds everything and runs all tests under Mono; the last line reads "N passed, N failed".
 cd "$(dirname "$0")"
+# The tests of forms need an X display.
+if [ -z "$DISPLAY" ] && command -v xvfb-run >/dev/null; then exec xvfb-run -a -s "-screen 0 1280x1024x24" "$0" "$@"; fi
 set -o pipefail
 dotnet build RALSAVELUpdate.sln -nologo -v q -clp:ErrorsOnly || exit 1
 export MONO_IOMAP=all MONO_EVENTLOG_TYPE="local:$PWD/tests/bin/Debug/eventlog"

@@ -127,7 +127,19 @@ static class Program
         var s = new Server(settings);
         if (port != null) s.port = int.Parse(port);
         if (data != null) s.DataFolder = Path.GetFullPath(data);
+        bool nowy = !File.Exists(Path.Combine(s.DataFolder, "master.sqlite"));
         s.Start();
+        // Statements of the settings' <Init> run once, on a new master (e.g. the maker's empty database register).
+        var init = new XmlDocument();
+        init.Load(settings);
+        var login = s.Logins.First();
+        foreach (XmlElement e in init.DocumentElement.SelectNodes("Init"))
+            if (nowy)
+                using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + s.Port + ";Initial Catalog=master;USER ID=" + login.Key + ";Password=" + login.Value))
+                {
+                    c.Open();
+                    new System.Data.SqlClient.SqlCommand(e.InnerText, c).ExecuteNonQuery();
+                }
         Console.WriteLine("listening on 127.0.0.1," + s.Port);
         Thread.Sleep(Timeout.Infinite);
     }
