@@ -28,14 +28,17 @@ namespace Tests
         {
             Assert.True(Polaczenie.inicjuj_polaczenie(srv.Adres, "", false));
             srv.Sql("master", "CREATE TABLE WAPRODBREG (PRGKOD int NULL, DBNAZWA nvarchar(128) NULL)");
-            // Message boxes (e.g. the service check, which Mono cannot do) are answered as a user would.
+            // Message boxes (e.g. the service check, which Mono cannot do) and the question on closing are answered as a user would.
             zamykanie.Tick += (s, e) =>
             {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Assembly == typeof(Form).Assembly).ToList())
-                {
-                    komunikaty++;
-                    f.Close();
-                }
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                    if (f is ZalreVan.OknoZamknij)
+                        Pole<SimpleButton>(f, "instaluj").PerformClick();
+                    else if (f.GetType().Assembly == typeof(Form).Assembly)
+                    {
+                        komunikaty++;
+                        f.Close();
+                    }
             };
             zamykanie.Start();
         }

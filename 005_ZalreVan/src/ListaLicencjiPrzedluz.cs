@@ -36,6 +36,7 @@ namespace ZalreVan
             public WaproAdmin.LicenseState stan { get; set; }
             public int liczba_stanowisk { get; set; }
             public int pakiet { get; set; }
+            public string wariant_opis { get { return wariant + (wariant365 ? " 365" : ""); } }
         }
 
         public static List<Licencja> Licencje { get; private set; }

@@ -33,7 +33,7 @@ namespace ZalreVan
                 string sciezka = System.IO.Path.Combine(PELSANIA.RALSAVEL.WAPROProduct.CommonPath, "RALSAVEL Update");
                 sciezka = System.IO.Path.Combine(sciezka, "RALSAVELUpdate.exe");
 
-                RegistryKey rk = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
+                RegistryKey rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
                 if (Konfiguracja.rekord.URUCHOM_START)
                     rk.SetValue("RALSAVELUpdate", sciezka);
                 else

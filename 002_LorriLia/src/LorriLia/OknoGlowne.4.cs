@@ -126,7 +126,7 @@ namespace LorriLia
                     }
                     finally
                     {
-                        this.InvokeIfRequired(() => { Cursor = Cursors.Default; timerGlowny.Start(); });
+                        this.InvokeIfRequired(() => { Cursor = Cursors.Default; timerGlowny.Start(); btWszystkie.Visible = MenuWszystkich() != null; });
                     }
                 }
             });
@@ -298,6 +298,90 @@ namespace LorriLia
             {
                 Odswiez();
             }
+        }
+
+        /// <summary>
+        /// Menu instalacji wszystkich programów stosowne do ostatniego odświeżenia: aktualizacje i nowe wersje, same
+        /// aktualizacje, same nowe wersje; null, gdy nie ma ani jednych, ani drugich.
+        /// </summary>
+        private PopupMenu MenuWszystkich()
+        {
+            return _aktualizacje && _czyNowaWersja ? _menuButtonAll : _aktualizacje ? _menuButtonAllAkt : _czyNowaWersja ? _menuButtonAllWer : null;
+        }
+
+        private void btWszystkie_Click(object sender, EventArgs e)
+        {
+            MenuWszystkich()?.ShowPopup(btWszystkie.PointToScreen(new System.Drawing.Point(0, btWszystkie.Height)));
+        }
+
+        private void btPomoc_Click(object sender, EventArgs e)
+        {
+            Pomoc.Show(this, Pomoc.Kontekst.glowne);
+        }
+
+        /// <summary>
+        /// Przypomnienie o aktualizacjach czekających na instalację, gdy okno jest schowane w zasobniku, a konfiguracja
+        /// nie wyłącza powiadomień (to samo powiadomienie nie jest powtarzane).
+        /// </summary>
+        private void timerPowiadomienia_Tick(object sender, EventArgs e)
+        {
+            if (!Visible && _aktualizacjeNieodroczone && !Konfiguracja.rekord.WYLACZ_AUTO_POWIADOMIENIA)
+                PokazPowiadomienie(labelNaglowek.Text, "", 0, false);
+        }
+
+        private void alertControl1_AlertClick(object sender, DevExpress.XtraBars.Alerter.AlertClickEventArgs e)
+        {
+            PokazProgram();
+        }
+
+        private void notifyIcon1_MouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            PokazProgram();
+        }
+
+        private void menuPokaz_Click(object sender, EventArgs e)
+        {
+            PokazProgram();
+        }
+
+        /// <summary>
+        /// Pobranie aktualizacji z serwera producenta na żądanie, jak przy starcie programu.
+        /// </summary>
+        private void menuPobierz_Click(object sender, EventArgs e)
+        {
+            PokazProgram();
+            if (Polaczenie.CheckForInternetConnection() == false)
+            {
+                Informacja.Pokaz("Brak połączenia z Internetem", Informacja.Typy.OK);
+                return;
+            }
+            notifyIcon1.Icon = Properties.Resources.ralsavel_update1;
+            xtraTabGlowny.SelectedTabPageIndex = 1;
+            PobierzAktualizacje();
+        }
+
+        private void menuZamknij_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        /// <summary>
+        /// Zminimalizowane okno chowa się do zasobnika (PokazProgram przywraca je).
+        /// </summary>
+        private void OknoGlowne_Resize(object sender, EventArgs e)
+        {
+            if (WindowState == FormWindowState.Minimized)
+                Visible = false;
+        }
+
+        /// <summary>
+        /// Zamknięcie okna przez użytkownika kończy program: pytanie (w trybie powiadomień o powiadomieniach systemów),
+        /// bez zgody okno zostaje.
+        /// </summary>
+        private void OknoGlowne_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (e.CloseReason == CloseReason.UserClosing)
+                e.Cancel = !(_trybWU ? new OknoZamknij2().odpowiedz : new OknoZamknij().odpowiedz);
         }
 
         private void OknoGlowne_FormClosed(object sender, FormClosedEventArgs e)

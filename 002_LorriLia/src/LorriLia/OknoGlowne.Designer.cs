@@ -50,6 +50,11 @@ namespace LorriLia
             this.labelNaglowek = new DevExpress.XtraEditors.LabelControl();
             this.labelInfoRozliczenia = new DevExpress.XtraEditors.LabelControl();
             this.simpleButton1 = new DevExpress.XtraEditors.SimpleButton();
+            this.btWszystkie = new DevExpress.XtraEditors.SimpleButton();
+            this.btPomoc = new DevExpress.XtraEditors.SimpleButton();
+            this.menuPokaz = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuPobierz = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuZamknij = new System.Windows.Forms.ToolStripMenuItem();
             this.hideContainer_uaktualnij = new System.Windows.Forms.Panel();
             this.hideContainer_baza = new System.Windows.Forms.Panel();
             this.hideContainer_wu = new System.Windows.Forms.Panel();
@@ -126,10 +131,27 @@ namespace LorriLia
             // 
             this.notifyIcon1.Icon = global::LorriLia.Properties.Resources.ralsavel_update1;
             this.notifyIcon1.Text = "RALSAVEL Update";
+            this.notifyIcon1.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.notifyIcon1_MouseDoubleClick);
             // 
             // contextMenuStrip1
             // 
+            this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.menuPokaz, this.menuPobierz, this.menuZamknij });
             this.contextMenuStrip1.Name = "contextMenuStrip1";
+            this.menuPokaz.Name = "menuPokaz";
+            this.menuPokaz.Text = "Otwórz RALSAVEL Update";
+            this.menuPokaz.Click += new System.EventHandler(this.menuPokaz_Click);
+            this.menuPobierz.Image = global::LorriLia.Properties.Resources.internet_download;
+            this.menuPobierz.Name = "menuPobierz";
+            this.menuPobierz.Text = "Pobierz aktualizacje";
+            this.menuPobierz.Click += new System.EventHandler(this.menuPobierz_Click);
+            this.menuZamknij.Image = global::LorriLia.Properties.Resources.Zasób_8;
+            this.menuZamknij.Name = "menuZamknij";
+            this.menuZamknij.Text = "Zamknij";
+            this.menuZamknij.Click += new System.EventHandler(this.menuZamknij_Click);
+            // 
+            // alertControl1 (kliknięcie powiadomienia pokazuje okno)
+            // 
+            this.alertControl1.AlertClick += new DevExpress.XtraBars.Alerter.AlertClickEventHandler(this.alertControl1_AlertClick);
             // 
             // timerGlowny (odświeżanie listy)
             // 
@@ -143,6 +165,7 @@ namespace LorriLia
             // timerPowiadomienia
             // 
             this.timerPowiadomienia.Interval = 60000;
+            this.timerPowiadomienia.Tick += new System.EventHandler(this.timerPowiadomienia_Tick);
             // 
             // timerInstalacja (postęp instalacji zgłaszany przez usługę)
             // 
@@ -184,6 +207,8 @@ namespace LorriLia
             this.panelNaglowek.Controls.Add(this.labelNaglowek);
             this.panelNaglowek.Controls.Add(this.labelInfoRozliczenia);
             this.panelNaglowek.Controls.Add(this.simpleButton1);
+            this.panelNaglowek.Controls.Add(this.btWszystkie);
+            this.panelNaglowek.Controls.Add(this.btPomoc);
             this.panelNaglowek.Controls.Add(this.hideContainer_uaktualnij);
             this.panelNaglowek.Controls.Add(this.hideContainer_baza);
             this.panelNaglowek.Controls.Add(this.hideContainer_wu);
@@ -214,22 +239,46 @@ namespace LorriLia
             this.simpleButton1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.simpleButton1.ImageOptions.Image = global::LorriLia.Properties.Resources.time_refresh;
             this.simpleButton1.ImageOptions.Location = DevExpress.XtraEditors.ImageLocation.MiddleLeft;
-            this.simpleButton1.Location = new System.Drawing.Point(772, 14);
+            this.simpleButton1.Location = new System.Drawing.Point(740, 14);
             this.simpleButton1.Name = "simpleButton1";
             this.simpleButton1.Size = new System.Drawing.Size(100, 28);
             this.simpleButton1.TabIndex = 2;
             this.simpleButton1.Text = "Odśwież";
             this.simpleButton1.Click += new System.EventHandler(this.simpleButton1_Click);
             // 
+            // btWszystkie (menu instalacji wszystkich programów, gdy lista ma aktualizacje lub nowe wersje)
+            // 
+            this.btWszystkie.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.btWszystkie.ImageOptions.Image = global::LorriLia.Properties.Resources.install_all;
+            this.btWszystkie.ImageOptions.Location = DevExpress.XtraEditors.ImageLocation.MiddleLeft;
+            this.btWszystkie.Location = new System.Drawing.Point(600, 14);
+            this.btWszystkie.Name = "btWszystkie";
+            this.btWszystkie.Size = new System.Drawing.Size(136, 28);
+            this.btWszystkie.TabIndex = 3;
+            this.btWszystkie.Text = "Zainstaluj wszystkie";
+            this.btWszystkie.Visible = false;
+            this.btWszystkie.Click += new System.EventHandler(this.btWszystkie_Click);
+            // 
+            // btPomoc
+            // 
+            this.btPomoc.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.btPomoc.ImageOptions.Image = global::LorriLia.Properties.Resources.button_help;
+            this.btPomoc.ImageOptions.Location = DevExpress.XtraEditors.ImageLocation.MiddleCenter;
+            this.btPomoc.Location = new System.Drawing.Point(844, 14);
+            this.btPomoc.Name = "btPomoc";
+            this.btPomoc.Size = new System.Drawing.Size(28, 28);
+            this.btPomoc.TabIndex = 4;
+            this.btPomoc.Click += new System.EventHandler(this.btPomoc_Click);
+            // 
             // hideContainer_uaktualnij, hideContainer_baza, hideContainer_wu (skróty instalacji)
             // 
-            this.hideContainer_uaktualnij.Location = new System.Drawing.Point(400, 8);
+            this.hideContainer_uaktualnij.Location = new System.Drawing.Point(228, 8);
             this.hideContainer_uaktualnij.Name = "hideContainer_uaktualnij";
             this.hideContainer_uaktualnij.Size = new System.Drawing.Size(120, 48);
-            this.hideContainer_baza.Location = new System.Drawing.Point(524, 8);
+            this.hideContainer_baza.Location = new System.Drawing.Point(352, 8);
             this.hideContainer_baza.Name = "hideContainer_baza";
             this.hideContainer_baza.Size = new System.Drawing.Size(120, 48);
-            this.hideContainer_wu.Location = new System.Drawing.Point(648, 8);
+            this.hideContainer_wu.Location = new System.Drawing.Point(476, 8);
             this.hideContainer_wu.Name = "hideContainer_wu";
             this.hideContainer_wu.Size = new System.Drawing.Size(120, 48);
             // 
@@ -450,7 +499,10 @@ namespace LorriLia
             this.Name = "OknoGlowne";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "RALSAVEL Update";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.OknoGlowne_FormClosing);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.OknoGlowne_FormClosed);
+            this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.btPomoc_Click);
+            this.Resize += new System.EventHandler(this.OknoGlowne_Resize);
             this.Load += new System.EventHandler(this.OknoGlowne_Load);
             ((System.ComponentModel.ISupportInitialize)(this.barManager1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.xpCollectionGlowne)).EndInit();
@@ -502,6 +554,11 @@ namespace LorriLia
         private DevExpress.XtraEditors.LabelControl labelNaglowek;
         private DevExpress.XtraEditors.LabelControl labelInfoRozliczenia;
         private DevExpress.XtraEditors.SimpleButton simpleButton1;
+        private DevExpress.XtraEditors.SimpleButton btWszystkie;
+        private DevExpress.XtraEditors.SimpleButton btPomoc;
+        private System.Windows.Forms.ToolStripMenuItem menuPokaz;
+        private System.Windows.Forms.ToolStripMenuItem menuPobierz;
+        private System.Windows.Forms.ToolStripMenuItem menuZamknij;
         private System.Windows.Forms.Panel hideContainer_uaktualnij;
         private System.Windows.Forms.Panel hideContainer_baza;
         private System.Windows.Forms.Panel hideContainer_wu;

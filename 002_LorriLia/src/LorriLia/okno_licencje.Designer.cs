@@ -165,7 +165,7 @@ namespace LorriLia
 			this.colnumer.AppearanceHeader.Font = new System.Drawing.Font("Arial", 9F);
 			this.colnumer.AppearanceHeader.Options.UseFont = true;
 			this.colnumer.Caption = "Numer";
-			this.colnumer.FieldName = "numerOpis";
+			this.colnumer.FieldName = "numer";
 			this.colnumer.MaxWidth = 100;
 			this.colnumer.MinWidth = 100;
 			this.colnumer.Name = "colnumer";
@@ -187,7 +187,7 @@ namespace LorriLia
 			this.colDataWaznosciOpis.AppearanceHeader.Options.UseFont = true;
 			this.colDataWaznosciOpis.Caption = "Data ważności";
 			this.colDataWaznosciOpis.ColumnEdit = this.repOK;
-			this.colDataWaznosciOpis.FieldName = "DataWaznosciOpis";
+			this.colDataWaznosciOpis.FieldName = "data_waznosci";
 			this.colDataWaznosciOpis.MaxWidth = 130;
 			this.colDataWaznosciOpis.MinWidth = 130;
 			this.colDataWaznosciOpis.Name = "colDataWaznosciOpis";
@@ -212,7 +212,7 @@ namespace LorriLia
 			this.colsortowanie.AppearanceCell.Options.UseForeColor = true;
 			this.colsortowanie.AppearanceHeader.Font = new System.Drawing.Font("Arial", 9F);
 			this.colsortowanie.AppearanceHeader.Options.UseFont = true;
-			this.colsortowanie.FieldName = "sortowanie";
+			this.colsortowanie.FieldName = "baza";
 			this.colsortowanie.MinWidth = 30;
 			this.colsortowanie.Name = "colsortowanie";
 			this.colsortowanie.SortMode = DevExpress.XtraGrid.ColumnSortMode.Value;
@@ -242,7 +242,7 @@ namespace LorriLia
 			this.colsortowanie2.AppearanceCell.Options.UseForeColor = true;
 			this.colsortowanie2.AppearanceHeader.Font = new System.Drawing.Font("Arial", 9F);
 			this.colsortowanie2.AppearanceHeader.Options.UseFont = true;
-			this.colsortowanie2.FieldName = "sortowanie2";
+			this.colsortowanie2.FieldName = "data_waznosci";
 			this.colsortowanie2.Name = "colsortowanie2";
 			this.colsortowanie2.SortMode = DevExpress.XtraGrid.ColumnSortMode.Value;
 			// 
@@ -255,7 +255,7 @@ namespace LorriLia
 			this.colkliencka.AppearanceHeader.Font = new System.Drawing.Font("Arial", 9F);
 			this.colkliencka.AppearanceHeader.Options.UseFont = true;
 			this.colkliencka.Caption = "Typ";
-			this.colkliencka.FieldName = "kliencka";
+			this.colkliencka.FieldName = "typ";
 			this.colkliencka.MaxWidth = 100;
 			this.colkliencka.MinWidth = 100;
 			this.colkliencka.Name = "colkliencka";

@@ -24,6 +24,7 @@ namespace LorriLia
 			// Runs before the grid is filled, since the grid reads the shared licence list this
 			// call checks and may update.
 			ListaBazWapro.licencja_aktywna(new PELSANIA.RALSAVEL.WAPROProductInstalled((PELSANIA.RALSAVEL.ProductCodeId)_program.PRG_KOD.PRG_KOD), _program);
+			ListaLicencjiPrzedluz.przedluzLicencje(new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(_program.Session) { CriteriaString = "ID = " + _program.ID });
 			labelWersjaSQL.Text = Polaczenie.GetWindowsVersion();
 			// Rows are kept only for this program code and version with an expiry year of 2015 or
 			// later, so older records never reach the grid.
