@@ -276,6 +276,8 @@ namespace LorriLia
                 return;
 
             timerInstalacja.Stop();
+            // usługa zapisała instalację w bazie: obiekty wczytane wcześniej przez aplikację są nieaktualne
+            Polaczenie.uwork?.DropIdentityMap();
             if (PipeWymiana.stat_czy_wersja_sql_min)
                 new OstrzezenieWersjaSQL().ShowDialog();
             // programy zamknięte na czas instalacji są uruchamiane ponownie
