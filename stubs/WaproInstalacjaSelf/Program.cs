@@ -4,23 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
+using ZalreVan;
 
 namespace WaproInstalacjaSelf
 {
-    /// <summary>
-    /// One entry of install_info.xml (same element names as ZalreVan.plik_do_instalacji).
-    /// </summary>
-    public class plik_do_instalacji
-    {
-        public int id_zestawu { get; set; }
-        public Guid nr_zest { get; set; }
-        public Guid nr_pliku { get; set; }
-        public string sciezka { get; set; }
-        public string sciezka_docelowa { get; set; }
-        public bool odinstaluj { get; set; }
-        public bool nowy { get; set; }
-    }
-
     static class Program
     {
         /// <summary>
