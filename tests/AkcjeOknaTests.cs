@@ -152,11 +152,11 @@ namespace Tests
         RALSAVEL_PROGRAMY_ZAINSTALOWANE Wiersz() => new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(Nowa()).Single(p => p.PRG_KOD.PRG_KOD == 3);
         static bool Zainstalowany(RALSAVEL_ZESTAWY z) => new XPCollection<RALSAVEL_ZESTAWY>(Nowa()).Single(x => x.ID == z.ID).zainstalowany;
 
-        /// <summary>A downloaded set of the program's version whose pack holds one file (as in InstalacjaTests).</summary>
+        /// <summary>A downloaded set of the program's version whose pack holds one file (as in InstalacjaTests); SQL-only for a script.</summary>
         RALSAVEL_ZESTAWY Zestaw(int lp = 1, string plik = "modul.dll", string tresc = "nowa wersja")
         {
             UnitOfWork uw = Polaczenie.uwork;
-            RALSAVEL_ZESTAWY z = new RALSAVEL_ZESTAWY(uw) { ZESTAW_NR = Guid.NewGuid(), PRG_KOD = program, WERSJA = "8.80.0", LP = lp, OPIS = "Poprawka " + lp, DATA_DODANIA = DateTime.Today, STATUS = RALSAVEL_ZESTAWY.statusy.pobrany, STATUS_SERW = RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji };
+            RALSAVEL_ZESTAWY z = new RALSAVEL_ZESTAWY(uw) { ZESTAW_NR = Guid.NewGuid(), PRG_KOD = program, WERSJA = "8.80.0", LP = lp, OPIS = "Poprawka " + lp, TYLKOSQL = plik.EndsWith(".sql"), DATA_DODANIA = DateTime.Today, STATUS = RALSAVEL_ZESTAWY.statusy.pobrany, STATUS_SERW = RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji };
             uw.CommitTransaction();
             byte[] dane = Encoding.UTF8.GetBytes(tresc);
             MemoryStream paczka = new MemoryStream();
@@ -213,6 +213,28 @@ namespace Tests
             Assert.Equal("nowa wersja", File.ReadAllText(Path.Combine(katalog, "modul.dll")));
             Assert.True(uruchomiony.WaitForExit(10000));
             Assert.True(Czekaj(() => Odswiezone() && Pole<LabelControl>("labelNaglowek").Text.StartsWith("Wszystkie programy są aktualne")));
+        }
+
+        [Fact]
+        public void SkrotBazyWNaglowkuInstalujeSkryptPrzezUsluge()
+        {
+            const string baza = "WAPRO_AKCJE_RD";
+            srv.Sql("master", "INSERT INTO WAPRODBREG (PRGKOD, DBNAZWA) VALUES (3, '" + baza + "')");
+            srv.Sql("master", "CREATE DATABASE " + baza);
+            srv.Sql(baza, "CREATE TABLE WAPRODBSTATE (PRGKOD int, PRGWER varchar(20))");
+            srv.Sql(baza, "INSERT INTO WAPRODBSTATE (PRGKOD, PRGWER) VALUES (3, '8.80.0')");
+            srv.Sql(baza, "CREATE TABLE aktywnosc_wfs (Nazwa_scr varchar(100), Rozmiar int, Opis nvarchar(500), Data datetime)");
+            Zestaw(1, "skrypt.sql", "CREATE TABLE POPRAWKA (NR int)\r\nGO\r\nINSERT INTO POPRAWKA (NR) VALUES (7)\r\nGO\r\n");
+            Otworz();
+            // Only the database shortcut is shown, with the program's name; a click installs through the service.
+            Assert.Equal(new[] { false, true, false }, new[] { "hideContainer_uaktualnij", "hideContainer_baza", "hideContainer_wu" }.Select(n => Pole<Panel>(n).Visible));
+            RibbonGalleryBarItem skrot = Pole<RibbonGalleryBarItem>("linkLabelPrgBazaGalleryD");
+            Assert.Equal("RALSAVEL RD", skrot.Caption);
+            skrot.PerformClick();
+            Assert.Equal(4, Zakladka);
+            Assert.True(Czekaj(() => !Pole<Timer>("timerInstalacja").Enabled));
+            Assert.Equal(7L, Convert.ToInt64(srv.Sql(baza, "select NR from POPRAWKA")));
+            Assert.Equal("Poprawka 1", srv.Sql(baza, "select Opis from aktywnosc_wfs"));
         }
 
         [Fact]

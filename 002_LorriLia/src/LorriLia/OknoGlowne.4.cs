@@ -316,6 +316,25 @@ namespace LorriLia
             MenuWszystkich()?.ShowPopup(btWszystkie.PointToScreen(new System.Drawing.Point(0, btWszystkie.Height)));
         }
 
+        /// <summary>
+        /// Skróty instalacji w nagłówku (przygotowane w odswiez_dane, program w Tag): aktualizacja zainstalowana już w
+        /// sieci, aktualizacja samej bazy, aktualizacja programu 12.
+        /// </summary>
+        private void linkLabelPrgAktInstGalleryD_ItemClick(object sender, ItemClickEventArgs e)
+        {
+            Zainstaluj(((AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE)e.Item.Tag).PRG_KOD.PRG_KOD, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.instalacja);
+        }
+
+        private void linkLabelPrgBazaGalleryD_ItemClick(object sender, ItemClickEventArgs e)
+        {
+            Zainstaluj(((AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE)e.Item.Tag).PRG_KOD.PRG_KOD, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna_bazowa);
+        }
+
+        private void linkLabelPrgWUGalleryD_ItemClick(object sender, ItemClickEventArgs e)
+        {
+            Zainstaluj(((AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE)e.Item.Tag).PRG_KOD.PRG_KOD, AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.zaleznosc);
+        }
+
         private void btPomoc_Click(object sender, EventArgs e)
         {
             Pomoc.Show(this, Pomoc.Kontekst.glowne);

@@ -43,6 +43,12 @@ namespace LorriLia
             this.linkLabelPrgAktInstGalleryD = new DevExpress.XtraBars.RibbonGalleryBarItem();
             this.linkLabelPrgBazaGalleryD = new DevExpress.XtraBars.RibbonGalleryBarItem();
             this.linkLabelPrgWUGalleryD = new DevExpress.XtraBars.RibbonGalleryBarItem();
+            this.barUaktualnij = new DevExpress.XtraBars.Bar();
+            this.barBaza = new DevExpress.XtraBars.Bar();
+            this.barWU = new DevExpress.XtraBars.Bar();
+            this.standaloneBarDockControlUaktualnij = new DevExpress.XtraBars.StandaloneBarDockControl();
+            this.standaloneBarDockControlBaza = new DevExpress.XtraBars.StandaloneBarDockControl();
+            this.standaloneBarDockControlWU = new DevExpress.XtraBars.StandaloneBarDockControl();
             this.layoutControlItemProgramInst = new DevExpress.XtraLayout.LayoutControlItem();
             this.layoutControlItemBaza = new DevExpress.XtraLayout.LayoutControlItem();
             this.layoutControlItemWU = new DevExpress.XtraLayout.LayoutControlItem();
@@ -200,6 +206,24 @@ namespace LorriLia
             this.linkLabelPrgBazaGalleryD.Manager = this.barManager1;
             this.linkLabelPrgWUGalleryD.Gallery.Groups.AddRange(new DevExpress.XtraBars.Ribbon.GalleryItemGroup[] { new DevExpress.XtraBars.Ribbon.GalleryItemGroup() });
             this.linkLabelPrgWUGalleryD.Manager = this.barManager1;
+            this.linkLabelPrgAktInstGalleryD.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.linkLabelPrgAktInstGalleryD_ItemClick);
+            this.linkLabelPrgBazaGalleryD.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.linkLabelPrgBazaGalleryD_ItemClick);
+            this.linkLabelPrgWUGalleryD.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.linkLabelPrgWUGalleryD_ItemClick);
+            // 
+            // barUaktualnij, barBaza, barWU: each shortcut in its panel's standalone dock
+            // 
+            this.barUaktualnij.StandaloneBarDockControl = this.standaloneBarDockControlUaktualnij;
+            this.barUaktualnij.AddItem(this.linkLabelPrgAktInstGalleryD);
+            this.barBaza.StandaloneBarDockControl = this.standaloneBarDockControlBaza;
+            this.barBaza.AddItem(this.linkLabelPrgBazaGalleryD);
+            this.barWU.StandaloneBarDockControl = this.standaloneBarDockControlWU;
+            this.barWU.AddItem(this.linkLabelPrgWUGalleryD);
+            this.standaloneBarDockControlUaktualnij.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.standaloneBarDockControlUaktualnij.Name = "standaloneBarDockControlUaktualnij";
+            this.standaloneBarDockControlBaza.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.standaloneBarDockControlBaza.Name = "standaloneBarDockControlBaza";
+            this.standaloneBarDockControlWU.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.standaloneBarDockControlWU.Name = "standaloneBarDockControlWU";
             // 
             // panelNaglowek
             // 
@@ -272,12 +296,15 @@ namespace LorriLia
             // 
             // hideContainer_uaktualnij, hideContainer_baza, hideContainer_wu (skróty instalacji)
             // 
+            this.hideContainer_uaktualnij.Controls.Add(this.standaloneBarDockControlUaktualnij);
             this.hideContainer_uaktualnij.Location = new System.Drawing.Point(228, 8);
             this.hideContainer_uaktualnij.Name = "hideContainer_uaktualnij";
             this.hideContainer_uaktualnij.Size = new System.Drawing.Size(120, 48);
+            this.hideContainer_baza.Controls.Add(this.standaloneBarDockControlBaza);
             this.hideContainer_baza.Location = new System.Drawing.Point(352, 8);
             this.hideContainer_baza.Name = "hideContainer_baza";
             this.hideContainer_baza.Size = new System.Drawing.Size(120, 48);
+            this.hideContainer_wu.Controls.Add(this.standaloneBarDockControlWU);
             this.hideContainer_wu.Location = new System.Drawing.Point(476, 8);
             this.hideContainer_wu.Name = "hideContainer_wu";
             this.hideContainer_wu.Size = new System.Drawing.Size(120, 48);
@@ -547,6 +574,12 @@ namespace LorriLia
         private DevExpress.XtraBars.RibbonGalleryBarItem linkLabelPrgAktInstGalleryD;
         private DevExpress.XtraBars.RibbonGalleryBarItem linkLabelPrgBazaGalleryD;
         private DevExpress.XtraBars.RibbonGalleryBarItem linkLabelPrgWUGalleryD;
+        private DevExpress.XtraBars.Bar barUaktualnij;
+        private DevExpress.XtraBars.Bar barBaza;
+        private DevExpress.XtraBars.Bar barWU;
+        private DevExpress.XtraBars.StandaloneBarDockControl standaloneBarDockControlUaktualnij;
+        private DevExpress.XtraBars.StandaloneBarDockControl standaloneBarDockControlBaza;
+        private DevExpress.XtraBars.StandaloneBarDockControl standaloneBarDockControlWU;
         private DevExpress.XtraLayout.LayoutControlItem layoutControlItemProgramInst;
         private DevExpress.XtraLayout.LayoutControlItem layoutControlItemBaza;
         private DevExpress.XtraLayout.LayoutControlItem layoutControlItemWU;

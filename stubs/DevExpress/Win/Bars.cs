@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms controls (called members only, built on WinForms), not the real
-// library: bar items and popup menus (on ContextMenuStrip), alert windows, tab control, layout items.
+// library: bar items, standalone bars and popup menus (on ContextMenuStrip), alert windows, tab control, layout items.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -29,8 +29,10 @@ namespace DevExpress.XtraBars
     {
         BarManager manager;
         public BarManager Manager { get => manager; set { manager = value; if (value != null && !value.Items.Contains(this)) value.Items.Add(this); } }
-        public string Caption { get; set; } public string Hint { get; set; }
-        public object Tag { get; set; }
+        string caption;
+        public string Caption { get => caption; set { caption = value; Changed?.Invoke(); } }
+        public string Hint { get; set; } public object Tag { get; set; }
+        internal event Action Changed;
         public int ImageIndex { get => ImageOptions.ImageIndex; set => ImageOptions.ImageIndex = value; }
         public ImageOptions ImageOptions { get; } = new ImageOptions(); public bool Enabled { get; set; } = true;
         public BarItemVisibility Visibility { get; set; }
@@ -48,8 +50,51 @@ namespace DevExpress.XtraBars
         public BarButtonItem(BarManager manager, string caption, int imageIndex = -1) { Manager = manager; Caption = caption; ImageIndex = imageIndex; }
     }
 
-    // Holder: a bar item carrying a gallery; nothing shows it (the stand-in has no ribbon or docked bars).
+    // A bar item carrying a gallery; shown in a StandaloneBarDockControl, with the first group's caption.
     public class RibbonGalleryBarItem : BarItem { public Ribbon.InRibbonGallery Gallery { get; } = new Ribbon.InRibbonGallery(); }
+
+    // A bar shown in a StandaloneBarDockControl (the stand-in docks bars nowhere else).
+    public class Bar : Component
+    {
+        StandaloneBarDockControl dock;
+        public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
+        public StandaloneBarDockControl StandaloneBarDockControl { get => dock; set { dock = value; value.Bar = this; } }
+        public BarItemLink AddItem(BarItem item) { item.Changed += () => dock?.Invalidate(); return ItemLinks.Add(item); }
+    }
+
+    // Paints its bar's items side by side: a gallery item's group caption over the item's image and caption. The hint is the
+    // tooltip; a click raises the item's ItemClick.
+    public class StandaloneBarDockControl : Control
+    {
+        readonly ToolTip tip = new ToolTip();
+        internal Bar Bar { get; set; }
+        public StandaloneBarDockControl() { SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true); }
+        List<BarItem> Items() { var l = new List<BarItem>(); if (Bar != null) foreach (var k in Bar.ItemLinks) if (k.Item.Visibility != BarItemVisibility.Never) l.Add(k.Item); return l; }
+        BarItem At(int x) { var l = Items(); return l.Count == 0 ? null : l[Math.Min(l.Count - 1, Math.Max(0, x) * l.Count / Math.Max(1, Width))]; }
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            var l = Items();
+            for (int i = 0; i < l.Count; i++)
+            {
+                var r = new Rectangle(i * Width / l.Count, 0, Width / l.Count, Height);
+                var groups = (l[i] as RibbonGalleryBarItem)?.Gallery.Groups;
+                string group = groups != null && groups.Count > 0 ? groups[0].Caption : null;
+                int top = r.Top;
+                if (!string.IsNullOrEmpty(group))
+                {
+                    TextRenderer.DrawText(e.Graphics, group, Font, new Rectangle(r.Left, top, r.Width, Font.Height), SystemColors.GrayText, TextFormatFlags.EndEllipsis);
+                    top += Font.Height + 2;
+                }
+                var image = l[i].Image;
+                if (image != null) e.Graphics.DrawImage(image, r.Left, top, 24, 24);
+                int x = r.Left + (image != null ? 28 : 0);
+                using (var f = new Font(Font, FontStyle.Underline))
+                    TextRenderer.DrawText(e.Graphics, l[i].Caption, f, new Rectangle(x, top, r.Right - x, 24), Color.RoyalBlue, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+            }
+        }
+        protected override void OnMouseMove(MouseEventArgs e) { string h = At(e.X)?.Hint; if (tip.GetToolTip(this) != h) tip.SetToolTip(this, h); base.OnMouseMove(e); }
+        protected override void OnMouseClick(MouseEventArgs e) { At(e.X)?.PerformClick(); base.OnMouseClick(e); }
+    }
 
     public class BarItemLink
     {
