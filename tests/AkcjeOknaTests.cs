@@ -153,10 +153,10 @@ namespace Tests
         static bool Zainstalowany(RALSAVEL_ZESTAWY z) => new XPCollection<RALSAVEL_ZESTAWY>(Nowa()).Single(x => x.ID == z.ID).zainstalowany;
 
         /// <summary>A downloaded set of the program's version whose pack holds one file (as in InstalacjaTests); SQL-only for a script.</summary>
-        RALSAVEL_ZESTAWY Zestaw(int lp = 1, string plik = "modul.dll", string tresc = "nowa wersja")
+        RALSAVEL_ZESTAWY Zestaw(int lp = 1, string plik = "modul.dll", string tresc = "nowa wersja", RALSAVEL_PROGRAMY prg = null)
         {
             UnitOfWork uw = Polaczenie.uwork;
-            RALSAVEL_ZESTAWY z = new RALSAVEL_ZESTAWY(uw) { ZESTAW_NR = Guid.NewGuid(), PRG_KOD = program, WERSJA = "8.80.0", LP = lp, OPIS = "Poprawka " + lp, TYLKOSQL = plik.EndsWith(".sql"), DATA_DODANIA = DateTime.Today, STATUS = RALSAVEL_ZESTAWY.statusy.pobrany, STATUS_SERW = RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji };
+            RALSAVEL_ZESTAWY z = new RALSAVEL_ZESTAWY(uw) { ZESTAW_NR = Guid.NewGuid(), PRG_KOD = prg ?? program, AUTOPOPRAWKA = prg != null, WERSJA = "8.80.0", LP = lp, OPIS = "Poprawka " + lp, TYLKOSQL = plik.EndsWith(".sql"), DATA_DODANIA = DateTime.Today, STATUS = RALSAVEL_ZESTAWY.statusy.pobrany, STATUS_SERW = RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji };
             uw.CommitTransaction();
             byte[] dane = Encoding.UTF8.GetBytes(tresc);
             MemoryStream paczka = new MemoryStream();
@@ -235,6 +235,47 @@ namespace Tests
             Assert.True(Czekaj(() => !Pole<Timer>("timerInstalacja").Enabled));
             Assert.Equal(7L, Convert.ToInt64(srv.Sql(baza, "select NR from POPRAWKA")));
             Assert.Equal("Poprawka 1", srv.Sql(baza, "select Opis from aktywnosc_wfs"));
+        }
+
+        [Fact]
+        public void SamoaktualizacjaProgramu12ZWierszaBezLicencji()
+        {
+            const string klucz12 = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\WU_AKCJE_WU";
+            string katalog12 = Path.Combine(katalog, "wu"), gui = Path.Combine(Application.StartupPath, "RalsavelInstalacjaSelfGUI.exe");
+            Directory.CreateDirectory(katalog12);
+            File.WriteAllText(Path.Combine(katalog12, "wu.dll"), "stara wersja");
+            using (RegistryKey k = Registry.LocalMachine.CreateSubKey(klucz12))
+            {
+                k.SetValue("DisplayName", "WU Akcje WU");
+                k.SetValue("InstallLocation", katalog12);
+                k.SetValue("DisplayVersion", Polaczenie.wersja);
+            }
+            RALSAVEL_PROGRAMY wu = new RALSAVEL_PROGRAMY(Polaczenie.uwork) { PRG_KOD = 12, NAZWA_WYWSWIETLANA = "RALSAVEL Update", NAZWA_W_REJESTRZE = "WU Akcje WU", NAZWA_EXE = "RALSAVELUpdate.exe", WERSJA_AKT = Polaczenie.wersja };
+            Polaczenie.uwork.CommitTransaction();
+            // The app starts the self-installation window from its own folder (under the test runner, the runner's).
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../stubs/RalsavelInstalacjaSelfGUI/bin/Debug/RalsavelInstalacjaSelfGUI.exe"), gui, true);
+            try
+            {
+                Otworz();
+                // Licensed meanwhile on this computer (as in OknoGlowneTests).
+                srv.Sql("RALSAVEL_UPDATE", "update RALSAVEL_PROGRAMY_ZAINSTALOWANE set AKTYWNY = 1 where PRG_KOD = 12");
+                Zestaw(1, "wu.dll", "nowa wersja", wu);
+                Odswiez();
+                GridView widok = Pole<GridView>("gridView1");
+                widok.FocusedRowHandle = Enumerable.Range(0, Wierszy).Single(i => ((RALSAVEL_PROGRAMY_ZAINSTALOWANE)widok.GetRow(i)).PRG_KOD.PRG_KOD == 12);
+                // The self-installation window is started, then the request goes to the service.
+                Opcje("Zainstaluj aktualizacje do bieżącej wersji");
+                Assert.Equal(4, Zakladka);
+                Assert.True(Czekaj(() => !Pole<Timer>("timerInstalacja").Enabled));
+                // The service's installation reads the licences again: without one program 12 is deactivated and nothing is installed.
+                Assert.False(Convert.ToBoolean(srv.Sql("RALSAVEL_UPDATE", "select AKTYWNY from RALSAVEL_PROGRAMY_ZAINSTALOWANE where PRG_KOD = 12")));
+                Assert.Equal("stara wersja", File.ReadAllText(Path.Combine(katalog12, "wu.dll")));
+            }
+            finally
+            {
+                File.Delete(gui);
+                Registry.LocalMachine.DeleteSubKeyTree(klucz12, false);
+            }
         }
 
         [Fact]
