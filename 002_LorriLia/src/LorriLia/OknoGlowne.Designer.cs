@@ -238,7 +238,7 @@ namespace LorriLia
             this.panelNaglowek.Controls.Add(this.hideContainer_wu);
             this.panelNaglowek.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelNaglowek.Name = "panelNaglowek";
-            this.panelNaglowek.Size = new System.Drawing.Size(884, 64);
+            this.panelNaglowek.Size = new System.Drawing.Size(884, 112);
             this.panelNaglowek.TabIndex = 0;
             // 
             // labelNaglowek
@@ -297,17 +297,17 @@ namespace LorriLia
             // hideContainer_uaktualnij, hideContainer_baza, hideContainer_wu (skróty instalacji)
             // 
             this.hideContainer_uaktualnij.Controls.Add(this.standaloneBarDockControlUaktualnij);
-            this.hideContainer_uaktualnij.Location = new System.Drawing.Point(228, 8);
+            this.hideContainer_uaktualnij.Location = new System.Drawing.Point(12, 60);
             this.hideContainer_uaktualnij.Name = "hideContainer_uaktualnij";
-            this.hideContainer_uaktualnij.Size = new System.Drawing.Size(120, 48);
+            this.hideContainer_uaktualnij.Size = new System.Drawing.Size(240, 48);
             this.hideContainer_baza.Controls.Add(this.standaloneBarDockControlBaza);
-            this.hideContainer_baza.Location = new System.Drawing.Point(352, 8);
+            this.hideContainer_baza.Location = new System.Drawing.Point(260, 60);
             this.hideContainer_baza.Name = "hideContainer_baza";
-            this.hideContainer_baza.Size = new System.Drawing.Size(120, 48);
+            this.hideContainer_baza.Size = new System.Drawing.Size(240, 48);
             this.hideContainer_wu.Controls.Add(this.standaloneBarDockControlWU);
-            this.hideContainer_wu.Location = new System.Drawing.Point(476, 8);
+            this.hideContainer_wu.Location = new System.Drawing.Point(508, 60);
             this.hideContainer_wu.Name = "hideContainer_wu";
-            this.hideContainer_wu.Size = new System.Drawing.Size(120, 48);
+            this.hideContainer_wu.Size = new System.Drawing.Size(240, 48);
             // 
             // xtraTabGlowny: 0 lista, 1 pobieranie aktualizacji, 2 pobieranie wersji, 4 instalacja, 6 błędy
             // 
