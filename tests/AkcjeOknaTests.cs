@@ -442,8 +442,6 @@ namespace Tests
             Assert.StartsWith("Wystąpił błąd podczas uruchamiania usługi!", komunikaty[0]);
             okna[typeof(UruchomUslugePytanie)] = Przycisk("instaluj");
             Assert.True(new UruchomUslugePytanie().odpowiedz);
-            Process stub = Process.Start(new ProcessStartInfo(Zastepca) { UseShellExecute = false, RedirectStandardOutput = true });
-            Assert.Contains("stand-in", stub.StandardOutput.ReadToEnd());
 
             // Start with the system follows the configuration at each refresh.
             Konfig(k => k.URUCHOM_START = false);

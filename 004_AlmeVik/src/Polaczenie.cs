@@ -364,7 +364,6 @@ namespace AlmeVik
                                 pk = (PolaczenieKonfig)serializer.Deserialize(reader);
                             }
                             logowanie_windows = pk.logowanieWindows;
-                    wylacz_sprawdzanie_poprawnosci = pk.WylaczSprawdzaniePoprawnosci;
                             wylacz_sprawdzanie_poprawnosci = pk.WylaczSprawdzaniePoprawnosci;
                         }
                     }

@@ -41,8 +41,7 @@ namespace ZalreVan
             }
             catch (Exception ex)
             {
-                // Any failure, including a Run key that cannot be opened, is logged rather than
-                // thrown.
+                // Any failure, such as a Run key the user may not write, is logged rather than thrown.
                 LogZdarzen.dodaj_log("Wystąpił błąd podczas ustawiania automatycznego uruchamiania!\r\n" + ex.Message, true);
             }
         }

@@ -1,5 +1,5 @@
 // Stand-in for the maker's update server: the ActiveServiceSoap web service (SOAP 1.1) and its file
-// servers, answering from a data folder; its licence operations always refuse. Not the real service.
+// servers, answering from a data folder; the licence operation the app calls is refused. Not the real service.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,8 +21,7 @@ namespace UpdateServerStub
     /// this server, path "pliki"), PobierzProgramy - programy.xml, SprawdzAktualizacje - the Zestaw elements of
     /// zestawy.xml whose PRG_KOD and WERSJA match a Program of the request, with ROZMIAR and SUMA_KONTROLNA
     /// of their files filled in from the files when missing; GetStats - "OK". "{PORT}" in the files becomes the
-    /// port. The other operations of the contract (licences, activation) get a refusing fault, anything else
-    /// a fault too.
+    /// port. The licence operation PobierzParametryLicencji gets a refusing fault, anything else a fault too.
     /// </summary>
     public class Server
     {
@@ -30,20 +29,13 @@ namespace UpdateServerStub
         /// <summary>The password of pack&lt;ZESTAW_NR&gt;.wapro archives, the one the installer names.</summary>
         public const string HasloPaczki = "ZIP_PASSWORD_PLACEHOLDER";
         static readonly XNamespace ns = Ns, soap = "http://schemas.xmlsoap.org/soap/envelope/";
-        static readonly HashSet<string> licencyjne = new HashSet<string> {
-            "retActivCode", "checkTransaction", "checkConnection", "checkConnectionV2", "checkActivLicense", "authorizeUser",
-            "makeOrder", "changeOrderDelivery", "addOrderPayment", "checkOrderPaymentStatus", "getCertificate",
-            "checkCertificate", "checkProgVer", "getBOConfig", "checkCustomer", "cofRegisterRequest", "checkCustomerLicense",
-            "PobierzWskazniki", "PobierzParametryLicencji", "SprawdzWersjeUslugSubskrypcyjnych",
-            "SprawdzDostepUslugSubskrypcyjnych", "PodajDateSerwera" };
+        static readonly HashSet<string> licencyjne = new HashSet<string> { "PobierzParametryLicencji" };
         HttpListener listener;
 
         public string DataFolder { get; set; }
         public int Port { get; set; }
         /// <summary>One line per request when set.</summary>
         public TextWriter Log { get; set; }
-        /// <summary>The _stats texts received by GetStats, oldest first.</summary>
-        public List<string> Statystyki { get; } = new List<string>();
 
         public Server(string dataFolder, int port)
         {
@@ -144,10 +136,7 @@ namespace UpdateServerStub
                         new XAttribute("SERWER", "activation.example:" + Port), new XAttribute("SCIEZKA", "pliki")))).ToString();
                     break;
                 case "SprawdzAktualizacje": wynik = Zestawy(Parametr(wywolanie, "zapytanie")).ToString(); break;
-                case "GetStats":
-                    lock (Statystyki) Statystyki.Add(Parametr(wywolanie, "_stats"));
-                    wynik = "OK";
-                    break;
+                case "GetStats": wynik = "OK"; break;
                 default: return Koperta(Blad("Client", "Nieznana operacja " + operacja + "."));
             }
             kod = 200;

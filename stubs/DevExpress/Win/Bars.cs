@@ -10,20 +10,16 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarItemVisibility { Always, Never }
 
     public class BarManager : Component, ISupportInitialize
     {
         public BarManager() { }
         public BarManager(IContainer container) { container?.Add(this); }
         public Control Form { get; set; } public ImageList Images { get; set; }
-        public List<BarItem> Items { get; } = new List<BarItem>(); public List<BarDockControl> DockControls { get; } = new List<BarDockControl>();
-        public int MaxItemId { get; set; }
+        public List<BarItem> Items { get; } = new List<BarItem>();
         public void ForceInitialize() { }
         public void BeginInit() { } public void EndInit() { }
     }
-
-    public class BarDockControl : Control { public BarManager Manager { get; set; } }   // stays empty: no docked bars
 
     public class BarItem : Component
     {
@@ -35,7 +31,6 @@ namespace DevExpress.XtraBars
         internal event Action Changed;
         public int ImageIndex { get => ImageOptions.ImageIndex; set => ImageOptions.ImageIndex = value; }
         public ImageOptions ImageOptions { get; } = new ImageOptions(); public bool Enabled { get; set; } = true;
-        public BarItemVisibility Visibility { get; set; }
         public event ItemClickEventHandler ItemClick;
         public void PerformClick() { if (Enabled) ItemClick?.Invoke(this, new ItemClickEventArgs(this, null)); }
         internal Image Image
@@ -69,7 +64,7 @@ namespace DevExpress.XtraBars
         readonly ToolTip tip = new ToolTip();
         internal Bar Bar { get; set; }
         public StandaloneBarDockControl() { SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true); }
-        List<BarItem> Items() { var l = new List<BarItem>(); if (Bar != null) foreach (var k in Bar.ItemLinks) if (k.Item.Visibility != BarItemVisibility.Never) l.Add(k.Item); return l; }
+        List<BarItem> Items() { var l = new List<BarItem>(); if (Bar != null) foreach (var k in Bar.ItemLinks) l.Add(k.Item); return l; }
         BarItem At(int x) { var l = Items(); return l.Count == 0 ? null : l[Math.Min(l.Count - 1, Math.Max(0, x) * l.Count / Math.Max(1, Width))]; }
         protected override void OnPaint(PaintEventArgs e)
         {
@@ -126,12 +121,10 @@ namespace DevExpress.XtraBars
             foreach (var link in ItemLinks)
             {
                 var item = link.Item;
-                if (item.Visibility != BarItemVisibility.Never)
-                    strip.Items.Add(new ToolStripMenuItem(item.Caption, item.Image, (s, e) => item.PerformClick()) { Enabled = item.Enabled, ToolTipText = item.Hint });
+                strip.Items.Add(new ToolStripMenuItem(item.Caption, item.Image, (s, e) => item.PerformClick()) { Enabled = item.Enabled, ToolTipText = item.Hint });
             }
             strip.Show(screenPoint);
         }
-        public void HidePopup() => strip?.Close();
         public void BeginInit() { } public void EndInit() { }
     }
 }
@@ -148,12 +141,7 @@ namespace DevExpress.XtraBars.Ribbon
 
 namespace DevExpress.XtraBars.Alerter
 {
-    public class AlertClickEventArgs : EventArgs
-    {
-        public AlertClickEventArgs(string caption, string text, Form alertForm) { Caption = caption; Text = text; AlertForm = alertForm; }
-        public string Caption { get; } public string Text { get; }
-        public Form AlertForm { get; }
-    }
+    public class AlertClickEventArgs : EventArgs { }
     public delegate void AlertClickEventHandler(object sender, AlertClickEventArgs e);
 
     // A small borderless top-most window at the bottom right of the screen, closed after AutoFormDelay ms or on a click.
@@ -162,18 +150,17 @@ namespace DevExpress.XtraBars.Alerter
         static readonly List<Form> open = new List<Form>();
         public AlertControl() { }
         public AlertControl(IContainer container) { container?.Add(this); }
-        public int AutoFormDelay { get; set; } = 7000; public AppearanceObject AppearanceCaption { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceText { get; } = new AppearanceObject();
+        public int AutoFormDelay { get; set; } = 7000;
         public event AlertClickEventHandler AlertClick;
         public void Show(Form owner, string caption, string text, Image image = null)
         {
             if (owner != null && owner.IsHandleCreated && owner.InvokeRequired) { owner.BeginInvoke((Action)(() => Show(owner, caption, text, image))); return; }
             var f = new Form { FormBorderStyle = FormBorderStyle.None, ShowInTaskbar = false, TopMost = true, StartPosition = FormStartPosition.Manual, Size = new Size(340, 96), BackColor = Color.White, Text = caption ?? "" };
             int x = image != null ? 60 : 10;
-            var cap = new Label { Text = caption ?? "", Bounds = new Rectangle(x, 8, 330 - x, 20), Font = AppearanceCaption.Font ?? new Font(Control.DefaultFont, FontStyle.Bold) };
-            var txt = new Label { Text = text ?? "", Bounds = new Rectangle(x, 30, 330 - x, 58), Font = AppearanceText.Font ?? Control.DefaultFont };
+            var cap = new Label { Text = caption ?? "", Bounds = new Rectangle(x, 8, 330 - x, 20), Font = new Font(Control.DefaultFont, FontStyle.Bold) };
+            var txt = new Label { Text = text ?? "", Bounds = new Rectangle(x, 30, 330 - x, 58), Font = Control.DefaultFont };
             f.Controls.AddRange(new Control[] { cap, txt, new PictureBox { Image = image, SizeMode = PictureBoxSizeMode.Zoom, Bounds = new Rectangle(10, 10, image != null ? 40 : 0, 40) } });
-            EventHandler click = (s, e) => { AlertClick?.Invoke(this, new AlertClickEventArgs(caption, text, f)); f.Close(); };
+            EventHandler click = (s, e) => { AlertClick?.Invoke(this, new AlertClickEventArgs()); f.Close(); };
             f.Click += click; cap.Click += click; txt.Click += click;
             f.Paint += (s, e) => e.Graphics.DrawRectangle(Pens.Gray, 0, 0, f.Width - 1, f.Height - 1);
             var timer = new Timer { Interval = Math.Max(1, AutoFormDelay) };
@@ -196,18 +183,10 @@ namespace DevExpress.XtraTab
         public XtraTabPage(string text) : base(text) { }
     }
 
-    public class TabPageChangedEventArgs : EventArgs
-    {
-        public TabPageChangedEventArgs(XtraTabPage prevPage, XtraTabPage page) { PrevPage = prevPage; Page = page; }
-        public XtraTabPage PrevPage { get; } public XtraTabPage Page { get; }
-    }
-    public delegate void TabPageChangedEventHandler(object sender, TabPageChangedEventArgs e);
-
     // ShowTabHeader = False hides the tab strip (pages switched from code). SelectedTabPageIndex may be set from any thread.
     public class XtraTabControl : TabControl, ISupportInitialize
     {
-        DefaultBoolean showHeader = DefaultBoolean.Default; XtraTabPage last;
-        public XtraTabPage SelectedTabPage { get => SelectedTab as XtraTabPage; set => SelectedTab = value; }
+        DefaultBoolean showHeader = DefaultBoolean.Default;
         public int SelectedTabPageIndex
         {
             get => SelectedIndex;
@@ -227,21 +206,13 @@ namespace DevExpress.XtraTab
                 Appearance = TabAppearance.FlatButtons; SizeMode = TabSizeMode.Fixed; ItemSize = new Size(0, 1);
             }
         }
-        public event TabPageChangedEventHandler SelectedPageChanged;
-        protected override void OnSelectedIndexChanged(EventArgs e)
-        {
-            base.OnSelectedIndexChanged(e);
-            var now = SelectedTabPage;
-            SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs(last, now));
-            last = now;
-        }
         public void BeginInit() { } public void EndInit() { }
     }
 }
 
 namespace DevExpress.XtraLayout.Utils
 {
-    public enum LayoutVisibility { Always, Never, OnlyInCustomization, OnlyInRuntime }
+    public enum LayoutVisibility { Always, Never, OnlyInRuntime }
 }
 
 namespace DevExpress.XtraLayout
@@ -249,17 +220,10 @@ namespace DevExpress.XtraLayout
     using DevExpress.XtraLayout.Utils;
 
     // Controls keep the positions the designer gives them; an item only shows or hides its control.
-    public class LayoutControl : Panel, ISupportInitialize
-    {
-        public LayoutControlGroup Root { get; set; } public void BeginInit() { }
-        public void EndInit() { }
-    }
-
     public class BaseLayoutItem : Component, ISupportInitialize
     {
         LayoutVisibility visibility;
         public string Name { get; set; } public string Text { get; set; }
-        public bool TextVisible { get; set; } = true; public Size TextSize { get; set; }
         public Point Location { get; set; } public Size Size { get; set; }
         public LayoutVisibility Visibility { get => visibility; set { visibility = value; Apply(); } }
         internal virtual void Apply() { }
@@ -276,12 +240,5 @@ namespace DevExpress.XtraLayout
             if (control != null && control.IsHandleCreated && control.InvokeRequired) control.BeginInvoke((Action)(() => control.Visible = v));
             else if (control != null) control.Visible = v;
         }
-    }
-
-    public class EmptySpaceItem : BaseLayoutItem { }
-
-    public class LayoutControlGroup : BaseLayoutItem
-    {
-        public List<BaseLayoutItem> Items { get; } = new List<BaseLayoutItem>(); public bool GroupBordersVisible { get; set; } = true;
     }
 }

@@ -12,8 +12,8 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-    public enum FormBorderEffect { Default, None, Shadow, Glow }
-    public enum ImageLocation { Default, TopCenter, TopLeft, TopRight, MiddleCenter, MiddleLeft, MiddleRight, BottomCenter, BottomLeft, BottomRight }
+    public enum FormBorderEffect { Default, Shadow, Glow }
+    public enum ImageLocation { Default, TopCenter, MiddleCenter, MiddleLeft, MiddleRight, BottomCenter }
     public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
 
     public class XtraForm : Form
@@ -125,66 +125,22 @@ namespace DevExpress.XtraEditors
 
     public class TextEdit : TextBox, ISupportInitialize
     {
-        public TextEdit() { Properties = CreateProperties(); Properties.Changed += ApplyProperties; }
-        protected virtual RepositoryItemTextEdit CreateProperties() => new RepositoryItemTextEdit();
-        public RepositoryItemTextEdit Properties { get; }
-        protected virtual void ApplyProperties()
+        public TextEdit() { Properties.Changed += ApplyProperties; }
+        public RepositoryItemTextEdit Properties { get; } = new RepositoryItemTextEdit();
+        void ApplyProperties()
         {
-            ReadOnly = Properties.ReadOnly; PasswordChar = Properties.PasswordChar;
-            if (Properties.MaxLength > 0) MaxLength = Properties.MaxLength;
+            PasswordChar = Properties.PasswordChar;
             Properties.Appearance.ApplyTo(this);
         }
-        public object EditValue { get => Text; set => Text = value?.ToString() ?? ""; }
-        public event EventHandler EditValueChanged;
-        protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); EditValueChanged?.Invoke(this, e); }
         public void BeginInit() { } public void EndInit() { }
-    }
-
-    public class MemoEdit : TextEdit
-    {
-        public MemoEdit() { Multiline = true; ScrollBars = ScrollBars.Vertical; }
-        protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemMemoEdit();
-        public new RepositoryItemMemoEdit Properties => (RepositoryItemMemoEdit)base.Properties;
-        protected override void ApplyProperties() { base.ApplyProperties(); WordWrap = Properties.WordWrap; }
-    }
-
-    public class CheckEdit : CheckBox, ISupportInitialize
-    {
-        public CheckEdit()
-        {
-            Properties.Changed += () => { Text = Properties.Caption; AutoCheck = !Properties.ReadOnly; Properties.Appearance.ApplyTo(this); };
-            CheckedChanged += (s, e) => EditValueChanged?.Invoke(this, e);
-        }
-        public RepositoryItemCheckEdit Properties { get; } = new RepositoryItemCheckEdit();
-        public object EditValue { get => Checked; set => Checked = value != null && value != DBNull.Value && Convert.ToBoolean(value); }
-        public event EventHandler EditValueChanged;
-        public void BeginInit() { } public void EndInit() { }
-    }
-
-    public class PictureEdit : PictureBox, ISupportInitialize
-    {
-        public PictureEdit()
-        {
-            Properties.Changed += () =>
-            {
-                var m = Properties.SizeMode;
-                SizeMode = m == PictureSizeMode.Clip ? PictureBoxSizeMode.Normal : m == PictureSizeMode.Stretch ? PictureBoxSizeMode.StretchImage : PictureBoxSizeMode.Zoom;
-                Properties.Appearance.ApplyTo(this);
-            };
-        }
-        public RepositoryItemPictureEdit Properties { get; } = new RepositoryItemPictureEdit();
-        public object EditValue { get => Image; set => Image = value as Image; }
-        void ISupportInitialize.BeginInit() { }
-        void ISupportInitialize.EndInit() { }
     }
 }
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
-    public enum PictureSizeMode { Clip, Stretch, Zoom, Squeeze }
-    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
-    public enum ButtonPredefines { Ellipsis, Glyph, Close, Delete, OK, Plus, Minus, Search, Clear, DropDown, Combo }
+    public enum BorderStyles { Default, NoBorder }
+    public enum TextEditStyles { Standard, HideTextEditor }
+    public enum ButtonPredefines { Ellipsis, Delete }
 
     public class EditorButton
     {
@@ -209,29 +165,22 @@ namespace DevExpress.XtraEditors.Repository
     // Editor settings; the control or grid column using the item applies them when Changed is raised.
     public class RepositoryItem : Component, ISupportInitialize
     {
-        bool readOnly;
         public RepositoryItem() { Appearance.Changed += (s, e) => OnChanged(); }
         internal event Action Changed;
         protected void OnChanged() => Changed?.Invoke();
         protected void Set<T>(ref T field, T value) { field = value; OnChanged(); }
         public string Name { get; set; } public AppearanceObject Appearance { get; } = new AppearanceObject();
-        public bool ReadOnly { get => readOnly; set => Set(ref readOnly, value); }
         public void BeginInit() { } public void EndInit() { }
     }
 
     public class RepositoryItemTextEdit : RepositoryItem
     {
-        int maxLength; char passwordChar;
-        public int MaxLength { get => maxLength; set => Set(ref maxLength, value); }
+        char passwordChar;
         public char PasswordChar { get => passwordChar; set => Set(ref passwordChar, value); }
         public ImageOptions ContextImageOptions { get; } = new ImageOptions();   // drawn left of the text in grid cells
     }
 
-    public class RepositoryItemMemoEdit : RepositoryItemTextEdit
-    {
-        bool wordWrap = true;
-        public bool WordWrap { get => wordWrap; set => Set(ref wordWrap, value); }
-    }
+    public class RepositoryItemMemoEdit : RepositoryItemTextEdit { }
 
     // In a grid column: a button cell; its click raises ButtonClick with the first button.
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
@@ -240,18 +189,6 @@ namespace DevExpress.XtraEditors.Repository
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection(); public TextEditStyles TextEditStyle { get; set; }
         public event ButtonPressedEventHandler ButtonClick;
         public void PerformClick(EditorButton button) => ButtonClick?.Invoke(this, new ButtonPressedEventArgs(button));
-    }
-
-    public class RepositoryItemCheckEdit : RepositoryItem
-    {
-        string caption = "";
-        public string Caption { get => caption; set => Set(ref caption, value ?? ""); }
-    }
-
-    public class RepositoryItemPictureEdit : RepositoryItem
-    {
-        PictureSizeMode sizeMode;
-        public PictureSizeMode SizeMode { get => sizeMode; set => Set(ref sizeMode, value); }
     }
 
     public class RepositoryItemProgressBar : RepositoryItem

@@ -16,11 +16,10 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid
 {
-    public enum ColumnSortMode { Default, Value, DisplayText, Custom }
+    public enum ColumnSortMode { Default, Value }
 
     public class GridControl : Control, ISupportInitialize
     {
@@ -69,7 +68,6 @@ namespace DevExpress.XtraGrid
         internal bool Initializing => init > 0;
         public void BeginInit() => init++;
         public void EndInit() { if (init > 0 && --init == 0) (mainView as ColumnView)?.OnDataSourceChanged(); }
-        public void RefreshDataSource() => (mainView as ColumnView)?.RefreshData();
         protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); (MainView as ColumnView)?.Sync(); }
         protected override void Dispose(bool disposing) { if (disposing && dataSource is IBindingList b) b.ListChanged -= OnListChanged; base.Dispose(disposing); }
     }
@@ -86,8 +84,7 @@ namespace DevExpress.XtraGrid.Columns
 {
     public class OptionsColumn
     {
-        public bool AllowEdit { get; set; } = true; public bool ReadOnly { get; set; }
-        public DefaultBoolean AllowSort { get; set; } = DefaultBoolean.Default; public bool FixedWidth { get; set; }
+        public bool FixedWidth { get; set; }
     }
 
     public class GridColumn : Component
@@ -107,16 +104,6 @@ namespace DevExpress.XtraGrid.Columns
         public int VisibleIndex { get => visibleIndex; set { visibleIndex = value; visible = value >= 0; Changed(); } }
         public RepositoryItem ColumnEdit { get => edit; set => Set(ref edit, value); }
         public ColumnSortMode SortMode { get; set; }
-        public ColumnSortOrder SortOrder
-        {
-            get => View?.SortInfo.FirstOrDefault(s => s.Column == this)?.SortOrder ?? ColumnSortOrder.None;
-            set
-            {
-                var si = View?.SortInfo; if (si == null) return;
-                foreach (var s in si.Where(s => s.Column == this).ToList()) si.Remove(s);
-                if (value != ColumnSortOrder.None) si.Add(new GridColumnSortInfo(this, value));
-            }
-        }
         public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
         public AppearanceObject AppearanceHeader { get; } = new AppearanceObject(); public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
         public override string ToString() => Caption;
@@ -127,8 +114,6 @@ namespace DevExpress.XtraGrid.Columns
         readonly ColumnView view;
         internal GridColumnCollection(ColumnView v) { view = v; }
         public void AddRange(GridColumn[] columns) { foreach (var c in columns) Add(c); }
-        public GridColumn ColumnByFieldName(string fieldName) => this.FirstOrDefault(c => c.FieldName == fieldName);
-        public GridColumn this[string fieldName] => ColumnByFieldName(fieldName) ?? this.FirstOrDefault(c => c.Name == fieldName);
         protected override void InsertItem(int index, GridColumn item) { base.InsertItem(index, item); item.View = view; view.OnColumnsChanged(); }
         protected override void RemoveItem(int index) { this[index].View = null; base.RemoveItem(index); view.OnColumnsChanged(); }
         protected override void ClearItems() { foreach (var c in this) c.View = null; base.ClearItems(); view.OnColumnsChanged(); }
@@ -145,7 +130,6 @@ namespace DevExpress.XtraGrid.Columns
         readonly ColumnView view;
         internal GridColumnSortInfoCollection(ColumnView v) { view = v; }
         public void AddRange(GridColumnSortInfo[] infos) { foreach (var i in infos) Add(i); }
-        public void ClearAndAddRange(GridColumnSortInfo[] infos) { Items.Clear(); AddRange(infos); }
         protected override void InsertItem(int index, GridColumnSortInfo item) { base.InsertItem(index, item); view.RefreshData(); }
         protected override void RemoveItem(int index) { base.RemoveItem(index); view.RefreshData(); }
         protected override void ClearItems() { base.ClearItems(); view.RefreshData(); }
@@ -154,7 +138,7 @@ namespace DevExpress.XtraGrid.Columns
 
 namespace DevExpress.XtraGrid.Views.Base
 {
-    public enum ShowFilterPanelMode { Default, ShowAlways, Never }
+    public enum ShowFilterPanelMode { Default, Never }
 
     public abstract class BaseView : Component, ISupportInitialize
     {
@@ -175,29 +159,7 @@ namespace DevExpress.XtraGrid.Views.Base
         internal virtual void OnDataSourceChanged() { }
         public void BeginInit() => init++;
         public void EndInit() { if (init > 0 && --init == 0) OnDataSourceChanged(); }
-        public event EventHandler DoubleClick;
-        protected void RaiseDoubleClick(EventArgs e) => DoubleClick?.Invoke(this, e);
     }
-
-    public class FocusedRowChangedEventArgs : EventArgs
-    {
-        public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle) { PrevFocusedRowHandle = prevFocusedRowHandle; FocusedRowHandle = focusedRowHandle; }
-        public int PrevFocusedRowHandle { get; } public int FocusedRowHandle { get; }
-    }
-    public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
-
-    public class RowCellCustomDrawEventArgs : EventArgs
-    {
-        internal RowCellCustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance, GridColumn column, int rowHandle, object value, string text)
-        { Cache = cache; Bounds = bounds; Appearance = appearance; Column = column; RowHandle = rowHandle; CellValue = value; DisplayText = text; }
-        public GraphicsCache Cache { get; }
-        public Graphics Graphics => Cache.Graphics;
-        public Rectangle Bounds { get; } public AppearanceObject Appearance { get; }
-        public GridColumn Column { get; } public int RowHandle { get; }
-        public object CellValue { get; } public string DisplayText { get; set; }
-        public bool Handled { get; set; }
-    }
-    public delegate void RowCellCustomDrawEventHandler(object sender, RowCellCustomDrawEventArgs e);
 
     // The engine: rows are read from the data source (sorted by SortInfo) into a list that the DataGridView
     // shows as unbound rows. Changes are pushed later on the UI thread; GetRow reads the list at once.
@@ -207,7 +169,6 @@ namespace DevExpress.XtraGrid.Views.Base
         bool dirty = true, columnsDirty = true, pending, syncing; int focused;
         protected ColumnView() { Columns = new GridColumnCollection(this); SortInfo = new GridColumnSortInfoCollection(this); }
         public GridColumnCollection Columns { get; } public GridColumnSortInfoCollection SortInfo { get; }
-        public event FocusedRowChangedEventHandler FocusedRowChanged;
         internal DataGridView Dgv => GridControl?.Grid;
 
         internal override void OnDataSourceChanged() { columnsDirty = true; RefreshData(); }
@@ -269,15 +230,12 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public int RowCount { get { EnsureRows(); return rows.Count; } }
         public object GetRow(int rowHandle) { EnsureRows(); var r = rows; return rowHandle >= 0 && rowHandle < r.Count ? r[rowHandle] : null; }
-        public object GetFocusedRow() => GetRow(FocusedRowHandle);
-        public object GetRowCellValue(int rowHandle, GridColumn column) => column == null ? null : GetValue(GetRow(rowHandle), column.FieldName);
         public object GetRowCellValue(int rowHandle, string fieldName) => GetValue(GetRow(rowHandle), fieldName);
         public int FocusedRowHandle
         {
             get { int n = RowCount; return n == 0 ? GridControl.InvalidRowHandle : Math.Max(0, Math.Min(focused, n - 1)); }
-            set { int prev = FocusedRowHandle; focused = Math.Max(0, value); ShowFocus(); RaiseFocus(prev); }
+            set { focused = Math.Max(0, value); ShowFocus(); }
         }
-        void RaiseFocus(int prev) { int now = FocusedRowHandle; if (now != prev) FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prev, now)); }
         void ShowFocus()
         {
             var g = Dgv;
@@ -296,7 +254,6 @@ namespace DevExpress.XtraGrid.Views.Base
             pending = false;
             var g = Dgv;
             if (g == null || g.IsDisposed || GridControl.Initializing || init > 0) return;
-            int prev = FocusedRowHandle;
             dirty = true; EnsureRows();
             syncing = true;
             try
@@ -309,7 +266,6 @@ namespace DevExpress.XtraGrid.Views.Base
             }
             finally { syncing = false; }
             ShowFocus();
-            RaiseFocus(prev);
         }
 
         void BuildColumns(DataGridView g)
@@ -327,8 +283,8 @@ namespace DevExpress.XtraGrid.Views.Base
                 var type = gc.FieldName.Contains('.') ? null : props?.Find(gc.FieldName, false)?.PropertyType;
                 DataGridViewColumn dc =
                     gc.ColumnEdit is RepositoryItemButtonEdit be ? new DataGridViewButtonColumn { Text = be.Buttons.FirstOrDefault()?.Caption ?? "...", UseColumnTextForButtonValue = be.TextEditStyle == DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor || gc.FieldName == "" }
-                    : gc.ColumnEdit is RepositoryItemCheckEdit || type == typeof(bool) || type == typeof(bool?) ? new DataGridViewCheckBoxColumn()
-                    : gc.ColumnEdit is RepositoryItemPictureEdit || typeof(Image).IsAssignableFrom(type ?? typeof(object)) ? new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Zoom }
+                    : type == typeof(bool) || type == typeof(bool?) ? new DataGridViewCheckBoxColumn()
+                    : typeof(Image).IsAssignableFrom(type ?? typeof(object)) ? new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Zoom }
                     : (DataGridViewColumn)new DataGridViewTextBoxColumn();
                 if (dc is DataGridViewImageColumn) dc.DefaultCellStyle.NullValue = null;
                 bool fixedW = gc.OptionsColumn.FixedWidth || (gc.MaxWidth > 0 && gc.MaxWidth <= gc.MinWidth);
@@ -355,7 +311,7 @@ namespace DevExpress.XtraGrid.Views.Base
         void OnCurrentCellChanged(object s, EventArgs e)
         {
             if (syncing || Dgv.CurrentCell == null) return;
-            int prev = FocusedRowHandle; focused = Dgv.CurrentCell.RowIndex; RaiseFocus(prev);
+            focused = Dgv.CurrentCell.RowIndex;
         }
         void OnCellContentClick(object s, DataGridViewCellEventArgs e)
         {
@@ -368,22 +324,12 @@ namespace DevExpress.XtraGrid.Views.Base
 
 namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 {
-    public enum GridHitTest { None, Column, ColumnPanel, RowCell, RowIndicator, EmptyRow }
-
-    public class GridHitInfo
-    {
-        public GridHitTest HitTest { get; internal set; } public Point HitPoint { get; internal set; }
-        public GridColumn Column { get; internal set; } public int RowHandle { get; internal set; } = GridControl.InvalidRowHandle;
-        public bool InRow => HitTest == GridHitTest.RowCell || HitTest == GridHitTest.RowIndicator;
-        public bool InRowCell => HitTest == GridHitTest.RowCell;
-        public bool InColumn => HitTest == GridHitTest.Column;
-    }
+    internal static class NamespaceMarker { }   // the namespace only has to exist
 }
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-    public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
-    public enum GridMenuType { User, Summary, Column, Group, Row, AutoFilter }
+    public enum DrawFocusRectStyle { None, CellFocus }
 
     public abstract class ViewOptions
     {
@@ -391,7 +337,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         protected void Set<T>(ref T f, T v) { f = v; Changed?.Invoke(); }
     }
     // Editing is not offered by the stand-in (the grid is read-only); Editable is kept.
-    public class GridOptionsBehavior : ViewOptions { public bool Editable { get; set; } = true; public bool ReadOnly { get; set; } }
+    public class GridOptionsBehavior : ViewOptions { public bool Editable { get; set; } = true; }
     public class GridOptionsCustomization : ViewOptions { public bool AllowFilter { get; set; } = true; public bool AllowGroup { get; set; } = true; public bool AllowSort { get; set; } = true; }
     public class GridOptionsDetail : ViewOptions { public bool AllowOnlyOneMasterRowExpanded { get; set; } public bool ShowDetailTabs { get; set; } = true; }
     public class GridOptionsMenu : ViewOptions { public bool EnableColumnMenu { get; set; } = true; public bool EnableFooterMenu { get; set; } = true; public bool EnableGroupPanelMenu { get; set; } = true; }
@@ -429,7 +375,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         internal ColumnHeaderCustomDrawEventArgs(GraphicsCache cache, Drawing.GridColumnInfoArgs info, AppearanceObject appearance) { Cache = cache; Info = info; Appearance = appearance; }
         public GraphicsCache Cache { get; }
-        public Graphics Graphics => Cache.Graphics;
         public Drawing.GridColumnInfoArgs Info { get; }
         public GridColumn Column => Info.Column;
         public Rectangle Bounds => Info.Bounds;
@@ -437,22 +382,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool Handled { get; set; }
     }
     public delegate void ColumnHeaderCustomDrawEventHandler(object sender, ColumnHeaderCustomDrawEventArgs e);
-
-    public class RowCellClickEventArgs : MouseEventArgs
-    {
-        internal RowCellClickEventArgs(MouseEventArgs m, int rowHandle, GridColumn column, object value) : base(m.Button, m.Clicks, m.X, m.Y, m.Delta) { RowHandle = rowHandle; Column = column; CellValue = value; }
-        public int RowHandle { get; } public GridColumn Column { get; }
-        public object CellValue { get; } public bool Handled { get; set; }
-    }
-    public delegate void RowCellClickEventHandler(object sender, RowCellClickEventArgs e);
-
-    public class PopupMenuShowingEventArgs : EventArgs
-    {
-        internal PopupMenuShowingEventArgs(GridMenuType type, GridHitInfo hit, Point point) { MenuType = type; HitInfo = hit; Point = point; }
-        public GridMenuType MenuType { get; } public GridHitInfo HitInfo { get; }
-        public Point Point { get; } public bool Allow { get; set; } = true;
-    }
-    public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
 
     public class GridView : ColumnView
     {
@@ -474,9 +403,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public DrawFocusRectStyle FocusRectStyle { get; set; } = DrawFocusRectStyle.CellFocus;
         public event CustomRowCellEditEventHandler CustomRowCellEdit;
         public event ColumnHeaderCustomDrawEventHandler CustomDrawColumnHeader;
-        public event RowCellCustomDrawEventHandler CustomDrawCell;
-        public event RowCellClickEventHandler RowCellClick;
-        public event PopupMenuShowingEventHandler PopupMenuShowing;
 
         internal override void ApplyOptions(DataGridView g)
         {
@@ -502,45 +428,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             return a.RepositoryItem;
         }
 
-        public GridHitInfo CalcHitInfo(Point pt)
-        {
-            var hi = new GridHitInfo { HitPoint = pt };
-            var g = Dgv; if (g == null) return hi;
-            var t = g.HitTest(pt.X, pt.Y);
-            if (t.ColumnIndex >= 0) hi.Column = g.Columns[t.ColumnIndex].Tag as GridColumn;
-            if (t.RowIndex >= 0) hi.RowHandle = t.RowIndex;
-            hi.HitTest = t.Type == DataGridViewHitTestType.Cell ? GridHitTest.RowCell : t.Type == DataGridViewHitTestType.RowHeader ? GridHitTest.RowIndicator
-                : t.Type == DataGridViewHitTestType.ColumnHeader ? GridHitTest.Column : t.Type == DataGridViewHitTestType.TopLeftHeader ? GridHitTest.ColumnPanel
-                : g.ClientRectangle.Contains(pt) ? GridHitTest.EmptyRow : GridHitTest.None;
-            return hi;
-        }
-
         internal override void Attach(DataGridView g, bool on)
         {
             base.Attach(g, on);
-            if (on) { g.CellPainting += OnCellPainting; g.CellMouseClick += OnCellMouseClick; g.MouseUp += OnMouseUp; g.MouseDoubleClick += OnDoubleClick; g.ColumnHeaderMouseClick += OnHeaderClick; }
-            else { g.CellPainting -= OnCellPainting; g.CellMouseClick -= OnCellMouseClick; g.MouseUp -= OnMouseUp; g.MouseDoubleClick -= OnDoubleClick; g.ColumnHeaderMouseClick -= OnHeaderClick; }
-        }
-        void OnCellMouseClick(object s, DataGridViewCellMouseEventArgs e)
-        {
-            if (e.RowIndex < 0 || e.ColumnIndex < 0) return;
-            if (e.Button == MouseButtons.Right) FocusedRowHandle = e.RowIndex;
-            var r = Dgv.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false);
-            var gc = (GridColumn)Dgv.Columns[e.ColumnIndex].Tag;
-            RowCellClick?.Invoke(this, new RowCellClickEventArgs(new MouseEventArgs(e.Button, e.Clicks, r.X + e.X, r.Y + e.Y, e.Delta), e.RowIndex, gc, GetRowCellValue(e.RowIndex, gc)));
-        }
-        void OnMouseUp(object s, MouseEventArgs e)
-        {
-            if (e.Button != MouseButtons.Right || PopupMenuShowing == null) return;
-            var hi = CalcHitInfo(e.Location);
-            PopupMenuShowing(this, new PopupMenuShowingEventArgs(hi.InRow ? GridMenuType.Row : hi.HitTest == GridHitTest.Column ? GridMenuType.Column : GridMenuType.User, hi, e.Location));
-        }
-        void OnDoubleClick(object s, MouseEventArgs e) => RaiseDoubleClick(new DXMouseEventArgs(e));
-        void OnHeaderClick(object s, DataGridViewCellMouseEventArgs e)
-        {
-            var gc = e.ColumnIndex < 0 ? null : (GridColumn)Dgv.Columns[e.ColumnIndex].Tag;
-            if (e.Button != MouseButtons.Left || gc == null || !OptionsCustomization.AllowSort || gc.OptionsColumn.AllowSort == DefaultBoolean.False) return;
-            SortInfo.ClearAndAddRange(new[] { new GridColumnSortInfo(gc, gc.SortOrder == ColumnSortOrder.Ascending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending) });
+            if (on) g.CellPainting += OnCellPainting;
+            else g.CellPainting -= OnCellPainting;
         }
 
         void OnCellPainting(object s, DataGridViewCellPaintingEventArgs e)
@@ -560,16 +452,6 @@ namespace DevExpress.XtraGrid.Views.Grid
                 var item = EditorFor(e.RowIndex, gc);
                 item?.Appearance.ApplyTo(e.CellStyle);
                 bool sel = (e.State & DataGridViewElementStates.Selected) != 0;
-                if (CustomDrawCell != null)
-                {
-                    var app = new AppearanceObject { Font = e.CellStyle.Font, ForeColor = sel ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor, BackColor = sel ? e.CellStyle.SelectionBackColor : e.CellStyle.BackColor };
-                    var a = new RowCellCustomDrawEventArgs(cache, e.CellBounds, app, gc, e.RowIndex, GetRowCellValue(e.RowIndex, gc), e.FormattedValue?.ToString() ?? "");
-                    CustomDrawCell(this, a);
-                    if (a.Handled) { e.Handled = true; return; }
-                    e.CellStyle.Font = app.Font;
-                    if (sel) { e.CellStyle.SelectionForeColor = app.ForeColor; e.CellStyle.SelectionBackColor = app.BackColor; }
-                    else { e.CellStyle.ForeColor = app.ForeColor; e.CellStyle.BackColor = app.BackColor; }
-                }
                 var image = (item as RepositoryItemTextEdit)?.ContextImageOptions.Image;
                 if (image == null || !(Dgv.Columns[e.ColumnIndex] is DataGridViewTextBoxColumn)) return;
                 var r = e.CellBounds; int size = Math.Min(16, r.Height - 2);
@@ -586,5 +468,5 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Views.Layout
 {
-    public class LayoutView : ColumnView { }   // shown as plain rows
+    internal static class NamespaceMarker { }   // the namespace only has to exist
 }

@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms controls (called members only, built on WinForms), not the real
-// library: appearance, drawing, look-and-feel, skin and splash-screen holders.
+// library: appearance, drawing, look-and-feel and skin holders.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -92,12 +92,6 @@ namespace DevExpress.Utils
     public class HyperlinkClickEventArgs : EventArgs { public string Link { get; set; } public string Text { get; set; } }
     public delegate void HyperlinkClickEventHandler(object sender, HyperlinkClickEventArgs e);
 
-    public class DXMouseEventArgs : MouseEventArgs
-    {
-        public DXMouseEventArgs(MouseEventArgs e) : base(e.Button, e.Clicks, e.X, e.Y, e.Delta) { }
-        public bool Handled { get; set; }
-    }
-
     // Holder: never shows tooltips.
     public class ToolTipController : Component
     {
@@ -113,7 +107,7 @@ namespace DevExpress.Utils.Extensions
 
 namespace DevExpress.Utils.Drawing
 {
-    [Flags] public enum ObjectState { Normal = 0, Hot = 1, Pressed = 2, Disabled = 4, Selected = 8 }
+    [Flags] public enum ObjectState { Normal = 0, Hot = 1, Pressed = 2 }
 
     public class GraphicsCache : IDisposable
     {
@@ -123,7 +117,6 @@ namespace DevExpress.Utils.Drawing
         public Graphics Graphics { get; }
         public Brush GetSolidBrush(Color c) { if (!brushes.TryGetValue(c, out var b)) brushes[c] = b = new SolidBrush(c); return b; }
         public void FillRectangle(Color c, Rectangle r) => Graphics.FillRectangle(GetSolidBrush(c), r);
-        public void DrawString(string s, Font f, Brush b, Rectangle r, StringFormat sf) => Graphics.DrawString(s, f, b, r, sf);
         public void Dispose() { foreach (var b in brushes.Values) b.Dispose(); brushes.Clear(); }
     }
 
@@ -185,13 +178,6 @@ namespace DevExpress.LookAndFeel
         public string SkinName { get => UseDefaultLookAndFeel && this != Default ? Default.SkinName : skin; set => skin = value; }
         public void SetSkinStyle(string skinName) => SkinName = skinName;
     }
-
-    public class DefaultLookAndFeel : Component
-    {
-        public DefaultLookAndFeel() { }
-        public DefaultLookAndFeel(IContainer container) { container?.Add(this); }
-        public UserLookAndFeel LookAndFeel => UserLookAndFeel.Default;
-    }
 }
 
 namespace DevExpress.Skins
@@ -246,17 +232,10 @@ namespace DevExpress.UserSkins
 
 namespace DevExpress.XtraSplashScreen
 {
-    // Holder: remembers whether a splash form was asked for; shows nothing.
-    public class SplashScreenManager : Component
-    {
-        public static bool IsSplashFormVisible { get; private set; }
-        public static void ShowForm(Type splashFormType) => IsSplashFormVisible = true;
-        public static void CloseForm(bool throwExceptionIfAlreadyClosed = true) => IsSplashFormVisible = false;
-    }
+    internal static class NamespaceMarker { }   // the namespace only has to exist
 }
 
 namespace DevExpress.Data
 {
     public enum ColumnSortOrder { None, Ascending, Descending }
-    public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object }
 }

@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 
 namespace DevExpress.Xpo.DB
 {
-    public enum AutoCreateOption { DatabaseAndSchema, SchemaOnly, None, SchemaAlreadyExists }
+    public enum AutoCreateOption { None, SchemaAlreadyExists }
 
     public enum SortingDirection { Ascending, Descending }
 

@@ -24,12 +24,11 @@ namespace DevExpress.Xpo
         public SortingCollection(params SortProperty[] properties) { foreach (var p in properties) Add(p); }
     }
 
-    // Loads on first use after creation or Reload (Criteria and Sorting in the SQL); Filter is applied in
-    // memory; deleted objects drop out.
+    // Loads on first use after creation or Reload (Criteria and Sorting in the SQL); deleted objects drop out.
     public abstract class XPBaseCollection : Component, IBindingList, ITypedList, ISupportInitialize
     {
         Session session;
-        CriteriaOperator criteria, filter;
+        CriteriaOperator criteria;
         SortingCollection sorting;
         List<object> items = new List<object>();
         List<object> view;                      // visible items; replaced, never changed in place
@@ -47,16 +46,7 @@ namespace DevExpress.Xpo
         public Session Session { get => session; set { session = value; Reload(); } }
         public Type ObjectType => objectType;
         public CriteriaOperator Criteria { get => criteria; set { criteria = value; Reload(); } }
-        public string CriteriaString
-        {
-            get => ReferenceEquals(criteria, null) ? null : criteria.ToString();
-            set => Criteria = CriteriaOperator.Parse(value);
-        }
-        public CriteriaOperator Filter
-        {
-            get => filter;
-            set { lock (Sync) { filter = value; view = null; } OnListChanged(ListChangedType.Reset, -1); }
-        }
+        public string CriteriaString { set => Criteria = CriteriaOperator.Parse(value); }
         public SortingCollection Sorting { get => sorting ?? (sorting = new SortingCollection()); set { sorting = value; Reload(); } }
         public string DisplayableProperties { get; set; }
         public int Count => View.Count;
@@ -96,7 +86,7 @@ namespace DevExpress.Xpo
                     int stamp = session == null ? 0 : session.Stamp;
                     if (view == null || viewStamp != stamp)
                     {
-                        view = items.Where(o => !((PersistentBase)o).isDeleted && (ReferenceEquals(filter, null) || true.Equals(filter.Evaluate(o)))).ToList();
+                        view = items.Where(o => !((PersistentBase)o).isDeleted).ToList();
                         viewStamp = stamp;
                     }
                     return view;
@@ -198,10 +188,8 @@ namespace DevExpress.Xpo
     {
         public XPCollection() { }
         public XPCollection(IContainer container) { container.Add(this); }
-        public XPCollection(Session session, Type objectType) : base(session, objectType) { }
 
         public new Type ObjectType { get => objectType; set { objectType = value; Reload(); } }
-        public object this[int index] => View[index];
     }
 
     public class XPCollection<T> : XPBaseCollection, IEnumerable<T> where T : class
@@ -211,7 +199,6 @@ namespace DevExpress.Xpo
 
         public T this[int index] => (T)View[index];
         public void Add(T newObject) => AddItem(newObject);
-        public bool Remove(T theObject) => RemoveItem(theObject);
         public new IEnumerator<T> GetEnumerator() => View.Cast<T>().GetEnumerator();
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress XPO criteria (DevExpress.Data.Filtering): only the subset this project writes,
-// translated to T-SQL for ADO.NET or evaluated in memory. Not the real DevExpress library.
+// translated to T-SQL for ADO.NET. Not the real DevExpress library.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,8 +18,6 @@ namespace DevExpress.Data.Filtering
 
         // T-SQL text; ? values go to parameters and appear as @pN.
         internal abstract string ToSql(List<object> parameters);
-        // Value against an object's public properties (client-side Filter).
-        internal abstract object Evaluate(object target);
 
         internal static string Text(object value) => Convert.ToString(value, CultureInfo.InvariantCulture);
     }
@@ -32,8 +30,6 @@ namespace DevExpress.Data.Filtering
 
         public BinaryOperator(CriteriaOperator left, string op, CriteriaOperator right) { this.left = left; this.op = op; this.right = right; }
 
-        public override string ToString() => left + " " + op + " " + right;
-
         internal override string ToSql(List<object> parameters)
         {
             var value = right as OperandValue;
@@ -41,27 +37,6 @@ namespace DevExpress.Data.Filtering
                 return left.ToSql(parameters) + (op == "=" ? " is null" : " is not null");
             return left.ToSql(parameters) + " " + op + " " + right.ToSql(parameters);
         }
-
-        internal override object Evaluate(object target)
-        {
-            object a = left.Evaluate(target), b = right.Evaluate(target);
-            if (a == null || b == null) return op == "=" ? a == b : op == "<>" && a != b;
-            int c;
-            if (IsNumber(a) && IsNumber(b)) c = Convert.ToDecimal(a).CompareTo(Convert.ToDecimal(b));
-            else if (a is string || b is string) c = string.Compare(Text(a), Text(b), StringComparison.OrdinalIgnoreCase);
-            else c = ((IComparable)a).CompareTo(a.GetType() == b.GetType() ? b : Convert.ChangeType(b, a.GetType(), CultureInfo.InvariantCulture));
-            switch (op)
-            {
-                case "=": return c == 0;
-                case "<>": return c != 0;
-                case "<": return c < 0;
-                case "<=": return c <= 0;
-                case ">": return c > 0;
-                default: return c >= 0;
-            }
-        }
-
-        static bool IsNumber(object v) => v is Enum || v is bool || (Type.GetTypeCode(v.GetType()) >= TypeCode.SByte && Type.GetTypeCode(v.GetType()) <= TypeCode.Decimal);
     }
 
     sealed class GroupOperator : CriteriaOperator
@@ -75,29 +50,17 @@ namespace DevExpress.Data.Filtering
             this.operands = operands.Where(o => !ReferenceEquals(o, null)).ToList();
         }
 
-        public override string ToString() => Join(o => o.ToString(), isOr ? " Or " : " And ");
         internal override string ToSql(List<object> parameters) => Join(o => o.ToSql(parameters), isOr ? " or " : " and ");
 
         string Join(Func<CriteriaOperator, string> format, string separator) =>
             string.Join(separator, operands.Select(o => o is GroupOperator ? "(" + format(o) + ")" : format(o)));
-
-        internal override object Evaluate(object target) =>
-            isOr ? operands.Any(o => true.Equals(o.Evaluate(target))) : operands.All(o => true.Equals(o.Evaluate(target)));
     }
 
     sealed class OperandProperty : CriteriaOperator
     {
         readonly string name;
         public OperandProperty(string name) { this.name = name; }
-        public override string ToString() => "[" + name + "]";
         internal override string ToSql(List<object> parameters) => "[" + name + "]";
-
-        internal override object Evaluate(object target)
-        {
-            var property = target.GetType().GetProperty(name);
-            if (property == null) throw new InvalidOperationException("Property '" + name + "' not found on " + target.GetType().Name + ".");
-            return property.GetValue(target, null);
-        }
     }
 
     // A literal (int or string, written into the SQL) or a ? parameter (sent as @pN).
@@ -107,9 +70,6 @@ namespace DevExpress.Data.Filtering
         public OperandValue(object value, bool isParameter) { Value = value; this.isParameter = isParameter; }
         public object Value { get; }
 
-        public override string ToString() =>
-            Value == null ? "null" : Value is string ? "'" + ((string)Value).Replace("'", "''") + "'" : Value is DateTime ? "#" + ((DateTime)Value).ToString("s") + "#" : Text(Value);
-
         internal override string ToSql(List<object> parameters)
         {
             if (!isParameter && Value is string) return "N'" + ((string)Value).Replace("'", "''") + "'";
@@ -117,8 +77,6 @@ namespace DevExpress.Data.Filtering
             parameters.Add(Value);
             return "@p" + (parameters.Count - 1);
         }
-
-        internal override object Evaluate(object target) => Value;
     }
 
     // upper(x) -> UPPER(x), isnull(x, y) -> ISNULL(x,y).
@@ -135,15 +93,7 @@ namespace DevExpress.Data.Filtering
                 throw new NotSupportedException("Criteria function " + name + " with " + args.Count + " argument(s) is not supported.");
         }
 
-        public override string ToString() => (name == "UPPER" ? "Upper" : "IsNull") + "(" + string.Join(", ", args) + ")";
         internal override string ToSql(List<object> parameters) => name + "(" + string.Join(",", args.Select(a => a.ToSql(parameters))) + ")";
-
-        internal override object Evaluate(object target)
-        {
-            object value = args[0].Evaluate(target);
-            if (name == "ISNULL") return value ?? args[1].Evaluate(target);
-            return value == null ? null : Text(value).ToUpperInvariant();
-        }
     }
 
     sealed class CriteriaParser
