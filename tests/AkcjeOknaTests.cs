@@ -238,44 +238,78 @@ namespace Tests
         }
 
         [Fact]
-        public void SamoaktualizacjaProgramu12ZWierszaBezLicencji()
+        public void SkrotInstalacjiZSieciInstalujeZestaw()
         {
-            const string klucz12 = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\WU_AKCJE_WU";
-            string katalog12 = Path.Combine(katalog, "wu"), gui = Path.Combine(Application.StartupPath, "RalsavelInstalacjaSelfGUI.exe");
-            Directory.CreateDirectory(katalog12);
-            File.WriteAllText(Path.Combine(katalog12, "wu.dll"), "stara wersja");
-            using (RegistryKey k = Registry.LocalMachine.CreateSubKey(klucz12))
+            RALSAVEL_ZESTAWY z = Zestaw();
+            new RALSAVEL_UPDATE_INSTALACJE(Polaczenie.uwork) { ID_ZEST = z, INSTALACJA = "INNY-KOMPUTER", DATA_INSTALACJI = DateTime.Now };
+            Polaczenie.uwork.CommitTransaction();
+            Otworz();
+            // Installed elsewhere on the network: the first shortcut; a click installs the set here.
+            Assert.Equal(new[] { true, false, false }, new[] { "hideContainer_uaktualnij", "hideContainer_baza", "hideContainer_wu" }.Select(n => Pole<Panel>(n).Visible));
+            RibbonGalleryBarItem skrot = Pole<RibbonGalleryBarItem>("linkLabelPrgAktInstGalleryD");
+            Assert.Equal("RALSAVEL RD", skrot.Caption);
+            skrot.PerformClick();
+            Assert.Equal(4, Zakladka);
+            Assert.True(Czekaj(() => Zainstalowany(z) && !Pole<Timer>("timerInstalacja").Enabled));
+            Assert.Equal("nowa wersja", File.ReadAllText(Path.Combine(katalog, "modul.dll")));
+        }
+
+        const string Klucz12 = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\WU_AKCJE_WU";
+        string Katalog12 => Path.Combine(katalog, "wu");
+        static string Gui => Path.Combine(Application.StartupPath, "RalsavelInstalacjaSelfGUI.exe");
+
+        /// <summary>
+        /// The window open with program 12 installed here and licensed meanwhile (as in OknoGlowneTests), with a fetched
+        /// AUTOPOPRAWKA set; the self-installation window in the app's folder (under the test runner, the runner's).
+        /// </summary>
+        void OtworzZProgramem12()
+        {
+            Directory.CreateDirectory(Katalog12);
+            File.WriteAllText(Path.Combine(Katalog12, "wu.dll"), "stara wersja");
+            using (RegistryKey k = Registry.LocalMachine.CreateSubKey(Klucz12))
             {
                 k.SetValue("DisplayName", "WU Akcje WU");
-                k.SetValue("InstallLocation", katalog12);
+                k.SetValue("InstallLocation", Katalog12);
                 k.SetValue("DisplayVersion", Polaczenie.wersja);
             }
             RALSAVEL_PROGRAMY wu = new RALSAVEL_PROGRAMY(Polaczenie.uwork) { PRG_KOD = 12, NAZWA_WYWSWIETLANA = "RALSAVEL Update", NAZWA_W_REJESTRZE = "WU Akcje WU", NAZWA_EXE = "RALSAVELUpdate.exe", WERSJA_AKT = Polaczenie.wersja };
             Polaczenie.uwork.CommitTransaction();
-            // The app starts the self-installation window from its own folder (under the test runner, the runner's).
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../stubs/RalsavelInstalacjaSelfGUI/bin/Debug/RalsavelInstalacjaSelfGUI.exe"), gui, true);
-            try
-            {
-                Otworz();
-                // Licensed meanwhile on this computer (as in OknoGlowneTests).
-                srv.Sql("RALSAVEL_UPDATE", "update RALSAVEL_PROGRAMY_ZAINSTALOWANE set AKTYWNY = 1 where PRG_KOD = 12");
-                Zestaw(1, "wu.dll", "nowa wersja", wu);
-                Odswiez();
-                GridView widok = Pole<GridView>("gridView1");
-                widok.FocusedRowHandle = Enumerable.Range(0, Wierszy).Single(i => ((RALSAVEL_PROGRAMY_ZAINSTALOWANE)widok.GetRow(i)).PRG_KOD.PRG_KOD == 12);
-                // The self-installation window is started, then the request goes to the service.
-                Opcje("Zainstaluj aktualizacje do bieżącej wersji");
-                Assert.Equal(4, Zakladka);
-                Assert.True(Czekaj(() => !Pole<Timer>("timerInstalacja").Enabled));
-                // The service's installation reads the licences again: without one program 12 is deactivated and nothing is installed.
-                Assert.False(Convert.ToBoolean(srv.Sql("RALSAVEL_UPDATE", "select AKTYWNY from RALSAVEL_PROGRAMY_ZAINSTALOWANE where PRG_KOD = 12")));
-                Assert.Equal("stara wersja", File.ReadAllText(Path.Combine(katalog12, "wu.dll")));
-            }
-            finally
-            {
-                File.Delete(gui);
-                Registry.LocalMachine.DeleteSubKeyTree(klucz12, false);
-            }
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../stubs/RalsavelInstalacjaSelfGUI/bin/Debug/RalsavelInstalacjaSelfGUI.exe"), Gui, true);
+            Otworz();
+            srv.Sql("RALSAVEL_UPDATE", "update RALSAVEL_PROGRAMY_ZAINSTALOWANE set AKTYWNY = 1 where PRG_KOD = 12");
+            Zestaw(1, "wu.dll", "nowa wersja", wu);
+            Odswiez();
+        }
+
+        [Fact]
+        public void SamoaktualizacjaProgramu12ZWierszaBezLicencji()
+        {
+            OtworzZProgramem12();
+            GridView widok = Pole<GridView>("gridView1");
+            widok.FocusedRowHandle = Enumerable.Range(0, Wierszy).Single(i => ((RALSAVEL_PROGRAMY_ZAINSTALOWANE)widok.GetRow(i)).PRG_KOD.PRG_KOD == 12);
+            // The self-installation window is started, then the request goes to the service.
+            Opcje("Zainstaluj aktualizacje do bieżącej wersji");
+            Assert.Equal(4, Zakladka);
+            Assert.True(Czekaj(() => !Pole<Timer>("timerInstalacja").Enabled));
+            // The service's installation reads the licences again: without one program 12 is deactivated and nothing is installed.
+            Assert.False(Convert.ToBoolean(srv.Sql("RALSAVEL_UPDATE", "select AKTYWNY from RALSAVEL_PROGRAMY_ZAINSTALOWANE where PRG_KOD = 12")));
+            Assert.Equal("stara wersja", File.ReadAllText(Path.Combine(Katalog12, "wu.dll")));
+        }
+
+        [Fact]
+        public void SkrotAktualizatoraInstalujeZestawyInnychProgramow()
+        {
+            RALSAVEL_ZESTAWY z = Zestaw();
+            OtworzZProgramem12();
+            // Program 12 with updates: its own shortcut; a click starts the self-installation window and installs the
+            // other programs' sets through the service.
+            Assert.True(Pole<Panel>("hideContainer_wu").Visible);
+            RibbonGalleryBarItem skrot = Pole<RibbonGalleryBarItem>("linkLabelPrgWUGalleryD");
+            Assert.Equal("RALSAVEL Update", skrot.Caption);
+            skrot.PerformClick();
+            Assert.Equal(4, Zakladka);
+            Assert.True(Czekaj(() => Zainstalowany(z) && !Pole<Timer>("timerInstalacja").Enabled));
+            Assert.Equal("nowa wersja", File.ReadAllText(Path.Combine(katalog, "modul.dll")));
         }
 
         [Fact]
@@ -472,6 +506,8 @@ namespace Tests
             usluga.DoCallBack(PipeServer.stop);
             AppDomain.Unload(usluga);
             Registry.LocalMachine.DeleteSubKeyTree(Klucz, false);
+            Registry.LocalMachine.DeleteSubKeyTree(Klucz12, false);
+            File.Delete(Gui);
             File.Delete(Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), "start_info.xml"));
             Array.ForEach(Process.GetProcessesByName("RD"), p => p.Kill());
             Directory.Delete(katalog, true);
