@@ -10,7 +10,6 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraBars
 {
-
     public class BarManager : Component, ISupportInitialize
     {
         public BarManager() { }
