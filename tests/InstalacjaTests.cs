@@ -68,7 +68,7 @@ namespace Tests
         /// A downloaded, published set of the program's version whose pack pack&lt;nr&gt;.wapro (in the database) holds
         /// the given files; each file's row carries its size and MD5.
         /// </summary>
-        RALSAVEL_ZESTAWY Zestaw(int lp, bool tylkoSql, int wersjaSql, params string[] nazwyTresci)
+        RALSAVEL_ZESTAWY Zestaw(int lp, bool tylkoSql, int wersjaSql, params object[] nazwyTresci)
         {
             UnitOfWork uw = Polaczenie.uwork;
             RALSAVEL_ZESTAWY z = new RALSAVEL_ZESTAWY(uw) { ZESTAW_NR = Guid.NewGuid(), PRG_KOD = program, WERSJA = "8.80.0", LP = lp, OPIS = "Poprawka " + lp, TYLKOSQL = tylkoSql, WERSJA_MINIMALNA = wersjaSql, DATA_DODANIA = DateTime.Today, STATUS = RALSAVEL_ZESTAWY.statusy.pobrany, STATUS_SERW = RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji };
@@ -83,9 +83,10 @@ namespace Tests
                     zip.BeginUpdate();
                     for (int i = 0; i < nazwyTresci.Length; i += 2)
                     {
-                        byte[] dane = Encoding.UTF8.GetBytes(nazwyTresci[i + 1]);
-                        zip.Add(new Dane(dane), nazwyTresci[i]);
-                        new RALSAVEL_UPDATE_PLIKI(uw) { ID_ZEST = z, PLIK_NR = Guid.NewGuid(), NAZWA_DOCELOWA = Path.GetFileNameWithoutExtension(nazwyTresci[i]), ROZSZERZENIE = Path.GetExtension(nazwyTresci[i]), KATALOG_DOCELOWY = "", SERWER_NAZWA_PLIKU = nazwyTresci[i], ROZMIAR = dane.Length, SUMA_KONTROLNA = BitConverter.ToString(MD5.Create().ComputeHash(dane)).Replace("-", "").ToLower(), STATUS = RALSAVEL_UPDATE_PLIKI.statusy.pobrany };
+                        string nazwa = (string)nazwyTresci[i];
+                        byte[] dane = nazwyTresci[i + 1] as byte[] ?? Encoding.UTF8.GetBytes((string)nazwyTresci[i + 1]);
+                        zip.Add(new Dane(dane), nazwa);
+                        new RALSAVEL_UPDATE_PLIKI(uw) { ID_ZEST = z, PLIK_NR = Guid.NewGuid(), NAZWA_DOCELOWA = Path.GetFileNameWithoutExtension(nazwa), ROZSZERZENIE = Path.GetExtension(nazwa), KATALOG_DOCELOWY = "", SERWER_NAZWA_PLIKU = nazwa, ROZMIAR = dane.Length, SUMA_KONTROLNA = BitConverter.ToString(MD5.Create().ComputeHash(dane)).Replace("-", "").ToLower(), STATUS = RALSAVEL_UPDATE_PLIKI.statusy.pobrany };
                     }
                     zip.CommitUpdate();
                 }
@@ -121,6 +122,22 @@ namespace Tests
             Assert.Equal(7L, Convert.ToInt64(srv.Sql(Baza, "select NR from POPRAWKA")));
             Assert.True(File.Exists(Path.Combine(katalog, "WAPROUpdateLOG.xml")));
             Assert.True(new XPCollection<RALSAVEL_ZESTAWY>(new UnitOfWork { ConnectionString = Polaczenie.uwork.ConnectionString }).Single(x => x.ID == z.ID).zainstalowany);
+        }
+
+        [Fact]
+        public void NowszyPlikProgramuPodnosiWersjeProgramu()
+        {
+            // The program's own exe, named in lower case, in a newer version than the program's.
+            string exe = Path.Combine(katalog, "rd.exe");
+            new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(new System.CodeDom.Compiler.CompilerParameters { OutputAssembly = exe, GenerateExecutable = true }, "[assembly: System.Reflection.AssemblyFileVersion(\"8.81.0.0\")] class A { static void Main() { } }");
+            byte[] nowy = File.ReadAllBytes(exe);
+            File.WriteAllText(exe, "stara wersja");
+            Zestaw(1, false, 0, "rd.exe", nowy);
+            srv.Sql("RALSAVEL_UPDATE", "update RALSAVEL_UPDATE_PLIKI set NUMER_WERSJI = '8.81.0.0'");
+            Instaluj(PipeWymiana.akcje.instalowanie);
+
+            Assert.False(PipeWymiana.stat_blady);
+            Assert.StartsWith("8.81.0", Convert.ToString(srv.Sql("RALSAVEL_UPDATE", "select WERSJA from RALSAVEL_PROGRAMY_ZAINSTALOWANE")));
         }
 
         [Fact]

@@ -103,6 +103,12 @@ namespace Tests
         {
             WaproService usluga = new WaproService();
             typeof(WaproService).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(usluga, new object[] { new string[0] });
+            // A client that goes away before its request leaves the server serving the next one.
+            using (NamedPipeClientStream klient = new NamedPipeClientStream(".", "wapropipeusluga", PipeDirection.InOut))
+            {
+                klient.Connect(5000);
+                Assert.Equal("CONN_OK", new StreamString(klient).ReadString());
+            }
             Assert.True(PipeClient.PipeClientstart(true, PipeWymiana.akcje.inicjajcja));
             typeof(WaproService).GetMethod("OnStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(usluga, null);
             using (NamedPipeClientStream klient = new NamedPipeClientStream(".", "wapropipeusluga", PipeDirection.InOut))

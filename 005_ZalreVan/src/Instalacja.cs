@@ -448,6 +448,7 @@ namespace ZalreVan
                 catch (Exception ex)
                 {
                     AlmeVik.LogZdarzen.dodaj_log("Instalowanie aktualizacji - błąd " + ex.Message, true);
+                    uruchomPonownieZatrzymane();
                     try
                     {
                         PipeClient.PipeClientstart(false, PipeWymiana.akcje.blad, 0, "", "");
@@ -573,7 +574,7 @@ namespace ZalreVan
         {
             string sciezka_wypakuj = Path.Combine(Path.GetTempPath(), zestaw.ZESTAW_NR.ToString());
             Directory.CreateDirectory(sciezka_wypakuj);
-            zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.pobrany;
+            zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.do_pobrania;
 
             if (Konfiguracja.sprawdz_dostep_do_sciezki_sieciowej())
             {
@@ -746,14 +747,17 @@ namespace ZalreVan
                         {
                             string file = ze.Name;
                             byte[] buffer = new byte[4096];
-                            Stream instream = zf.GetInputStream(ze);
-
-                            string fullPath = Path.Combine(outFolder, file);
+                            string fullPath = Path.GetFullPath(Path.Combine(outFolder, file));
+                            if (!fullPath.StartsWith(Path.GetFullPath(outFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
+                            {
+                                throw new Exception("Plik " + file + " wskazuje poza folder zestawu");
+                            }
                             if (File.Exists(fullPath))
                             {
                                 File.Delete(fullPath);
                             }
 
+                            using (Stream instream = zf.GetInputStream(ze))
                             using (FileStream outstream = File.Create(fullPath))
                             {
                                 StreamUtils.Copy(instream, outstream, buffer);
@@ -831,7 +835,7 @@ namespace ZalreVan
                             }
                             if (File.Exists(file))
                             {
-                                if (program.PRG_KOD.NAZWA_EXE.ToUpper() == p.NAZWA_DOCELOWA + p.ROZSZERZENIE)
+                                if (program.PRG_KOD.NAZWA_EXE.ToUpper() == (p.NAZWA_DOCELOWA + p.ROZSZERZENIE).ToUpper())
                                 {
                                     if (Convert.ToInt32(program.WERSJA.Replace(".", "")) < Convert.ToInt32(p.NUMER_WERSJI.Substring(0, 7).Replace(".", "")))
                                     {
@@ -873,6 +877,7 @@ namespace ZalreVan
                             {
                                 ls.lista_plikow.Add(file);
                                 File.Copy(file2, file, true);
+                                lista_zmienionych.Add(file);
                             }
                             catch (Exception ex)
                             {
@@ -887,7 +892,6 @@ namespace ZalreVan
                             {
                                 throw new Exception("Zestaw nie jest pobrany (" + zestaw.OPIS + ")");
                             }
-                            lista_zmienionych.Add(file);
                             PipeClient.PipeClientstart(false, PipeWymiana.akcje.progress, 0, "", "");
                         }
                         catch (Exception ex)
@@ -1288,7 +1292,8 @@ namespace ZalreVan
                         if (s.Status == ServiceControllerStatus.Stopped)
                     {
                             s.Start();
-                            s.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 5));
+                            try { s.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 5)); }
+                            catch (System.ServiceProcess.TimeoutException) { }
                         }
                     });
                 });
@@ -1305,12 +1310,14 @@ namespace ZalreVan
             try
             {
                 string nazwaUslugi = serviceName.Replace("\\", "\\\\").Replace("'", "\\'");
-                var managementObjectSearcher = new System.Management.ManagementObjectSearcher(
-                    new System.Management.WqlObjectQuery(string.Format("SELECT * FROM Win32_Service WHERE Name = '{0}'", nazwaUslugi)));
-
-                foreach (var managementObject in managementObjectSearcher.Get())
+                using (var managementObjectSearcher = new System.Management.ManagementObjectSearcher(
+                    new System.Management.WqlObjectQuery(string.Format("SELECT * FROM Win32_Service WHERE Name = '{0}'", nazwaUslugi))))
+                using (var wyniki = managementObjectSearcher.Get())
                 {
-                    return managementObject.GetPropertyValue("PathName").ToString();
+                    foreach (var managementObject in wyniki)
+                    {
+                        return managementObject.GetPropertyValue("PathName").ToString();
+                    }
                 }
 
                 return null;

@@ -71,9 +71,10 @@ namespace ZalreVan
                     {
                         SqlTablicereader.Close();
                     }
+                    SqlTablice.Dispose();
+                    PolaczenieLokalneSQL.Close();
                 }
                 SqlTablicereader = null;
-                PolaczenieLokalneSQL.Close();
                 // Clearing the pools drops cached connections so later connections are opened
                 // fresh.
                 SqlConnection.ClearPool(PolaczenieLokalneSQL);

@@ -72,6 +72,7 @@ namespace ZalreVan
             if (!odrocz && rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.wymuszona)
             {
                 OknoOdraczanie okno = new OknoOdraczanie(program);
+                okno.Dispose();
                 if (okno.odpowiedz)
                 {
                     Close();

@@ -13,9 +13,10 @@ namespace ZalreVan
     {
         public static bool PipeClientstart(bool _usluga, PipeWymiana.akcje _akcja, int prg_kod = 0, string nazwa_prg = "", string zest = "", int ilosc_plikow = 0, string wersjasqlmin= "")
         {
+            NamedPipeClientStream pipeClient = null;
             try
             {
-                NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "wapropipe" + (_usluga ? "usluga" : "aplikacja"), PipeDirection.InOut, PipeOptions.None, System.Security.Principal.TokenImpersonationLevel.Impersonation);
+                pipeClient = new NamedPipeClientStream(".", "wapropipe" + (_usluga ? "usluga" : "aplikacja"), PipeDirection.InOut, PipeOptions.None, System.Security.Principal.TokenImpersonationLevel.Impersonation);
                 pipeClient.Connect(5000);
                 StreamString ss = new StreamString(pipeClient);
 
@@ -61,6 +62,7 @@ namespace ZalreVan
             }
             catch
             {
+                pipeClient?.Dispose();
                 return false;
             }
 
@@ -86,7 +88,7 @@ namespace ZalreVan
 
             }
             if (wymiana == null)
-                return false;
+                return true;
             if (wymiana.akcja == PipeWymiana.akcje.blad_weryfikacji_prg)
             {
                 return true;

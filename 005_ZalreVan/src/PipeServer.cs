@@ -29,7 +29,7 @@ namespace ZalreVan
             dzialanie = true;
             sec = new PipeSecurity();
             usluga = _usluga;
-            sid = new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null);
+            sid = new SecurityIdentifier(WellKnownSidType.InteractiveSid, null);
             rule = new PipeAccessRule(sid, PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow);
             sec.AddAccessRule(rule);
 
@@ -48,9 +48,10 @@ namespace ZalreVan
 
         private static void PipeClientstart()
         {
+            NamedPipeClientStream pipeClient = null;
             try
             {
-                NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "wapropipe" + (usluga ? "usluga" : "aplikacja"), PipeDirection.InOut, PipeOptions.None, TokenImpersonationLevel.Impersonation);
+                pipeClient = new NamedPipeClientStream(".", "wapropipe" + (usluga ? "usluga" : "aplikacja"), PipeDirection.InOut, PipeOptions.None, TokenImpersonationLevel.Impersonation);
                 pipeClient.Connect(5000);
                 StreamString ss = new StreamString(pipeClient);
                 ss.ReadString();
@@ -58,6 +59,7 @@ namespace ZalreVan
             }
             catch (Exception err)
             {
+                pipeClient?.Dispose();
                 LogZdarzen.dodaj_log("Błąd odczytu danych z aplikacji " + err.Message, true);
             }
         }
@@ -76,46 +78,53 @@ namespace ZalreVan
                 while (dzialanie)
                 {
                     pipeServer.WaitForConnection();
-                    StreamString ss = new StreamString(pipeServer);
-
-                    ss.WriteString("CONN_OK");
-                    if (dzialanie)
+                    try
                     {
-                        string xmlin = ss.ReadString();
+                        StreamString ss = new StreamString(pipeServer);
 
-                        XmlSerializer deserializer = new XmlSerializer(typeof(PipeWymiana));
-                        PipeWymiana wymiana = new PipeWymiana();
-
-                        string xml = "";
-                        PipeWymiana zwrot = new PipeWymiana();
-                        zwrot.serwer = AlmeVik.Polaczenie.serwerWU;
-                        zwrot.baza = AlmeVik.Polaczenie.bazaRALSAVEL;
-                        zwrot.user = System.Environment.UserName;
-
-
-                        using (TextReader reader = new StringReader(xmlin))
+                        ss.WriteString("CONN_OK");
+                        if (dzialanie)
                         {
-                            wymiana = (PipeWymiana)deserializer.Deserialize(reader);
-                        }
-                        if (wymiana != null)
-                        {
-                            wymiana.obluga();
+                            string xmlin = ss.ReadString();
+
+                            XmlSerializer deserializer = new XmlSerializer(typeof(PipeWymiana));
+                            PipeWymiana wymiana = new PipeWymiana();
+
+                            string xml = "";
+                            PipeWymiana zwrot = new PipeWymiana();
+                            zwrot.serwer = AlmeVik.Polaczenie.serwerWU;
+                            zwrot.baza = AlmeVik.Polaczenie.bazaRALSAVEL;
+                            zwrot.user = System.Environment.UserName;
 
 
-                            zwrot.akcja = PipeWymiana.akcje.powodzenie;
-                            if (wymiana.akcja == PipeWymiana.akcje.weryfikacja_programu && wymiana.blad_weryfikacji_prg)
+                            using (TextReader reader = new StringReader(xmlin))
                             {
-                                zwrot.akcja = PipeWymiana.akcje.blad_weryfikacji_prg;
+                                wymiana = (PipeWymiana)deserializer.Deserialize(reader);
                             }
-                        }
-                        else
-                        {
-                            zwrot.akcja = PipeWymiana.akcje.blad;
-                        }
+                            if (wymiana != null)
+                            {
+                                wymiana.obluga();
 
-                        xml = zapis_XML(zwrot);
 
-                        ss.WriteString(xml);
+                                zwrot.akcja = PipeWymiana.akcje.powodzenie;
+                                if (wymiana.akcja == PipeWymiana.akcje.weryfikacja_programu && wymiana.blad_weryfikacji_prg)
+                                {
+                                    zwrot.akcja = PipeWymiana.akcje.blad_weryfikacji_prg;
+                                }
+                            }
+                            else
+                            {
+                                zwrot.akcja = PipeWymiana.akcje.blad;
+                            }
+
+                            xml = zapis_XML(zwrot);
+
+                            ss.WriteString(xml);
+                        }
+                    }
+                    catch (Exception err)
+                    {
+                        HandleException.SaveToEventLog("Błąd odczytu danych z aplikacji " + err.Message, EventLogEntryType.Error);
                     }
                     pipeServer.Disconnect();
                 }

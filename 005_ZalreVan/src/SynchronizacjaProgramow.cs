@@ -70,7 +70,10 @@ namespace ZalreVan
                 // With no product catalogue there is nothing to match against, so the run stops
                 // before any station or installation rows are touched.
                 if (programy.Count == 0)
+                {
+                    Polaczenie.uwork.RollbackTransaction();
                     return;
+                }
 
                 XPCollection<RALSAVEL_STANOWISKA> stanowiska = new XPCollection<RALSAVEL_STANOWISKA>(Polaczenie.uwork);
                 stanowiska.Reload();
@@ -271,6 +274,7 @@ namespace ZalreVan
                 }
             }
             catch { }
+            searcher.Dispose();
             return resultString;
         }
 

@@ -33,11 +33,13 @@ namespace ZalreVan
                 string sciezka = System.IO.Path.Combine(PELSANIA.RALSAVEL.WAPROProduct.CommonPath, "RALSAVEL Update");
                 sciezka = System.IO.Path.Combine(sciezka, "RALSAVELUpdate.exe");
 
-                RegistryKey rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
-                if (Konfiguracja.rekord.URUCHOM_START)
-                    rk.SetValue("RALSAVELUpdate", sciezka);
-                else
-                    rk.DeleteValue("RALSAVELUpdate", false);
+                using (RegistryKey rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run"))
+                {
+                    if (Konfiguracja.rekord.URUCHOM_START)
+                        rk.SetValue("RALSAVELUpdate", sciezka);
+                    else
+                        rk.DeleteValue("RALSAVELUpdate", false);
+                }
             }
             catch (Exception ex)
             {

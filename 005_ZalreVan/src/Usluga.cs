@@ -16,6 +16,7 @@ namespace ZalreVan
         public static bool sprawdz_usluge()
         {
             // Only Stopped counts as not running. Pending and paused states return true.
+            sc.Refresh();
             if (sc.Status == ServiceControllerStatus.Stopped)
             {
                 return false;
