@@ -41,8 +41,14 @@ namespace WaproUpdateService
             {
                 timer.Interval = 600000;
             }
-            SynchronizacjaProgramow.obsluga_uslugi();
-            timer.Start();
+            try
+            {
+                SynchronizacjaProgramow.obsluga_uslugi();
+            }
+            finally
+            {
+                timer.Start();
+            }
         }
 
         protected override void OnStop()
