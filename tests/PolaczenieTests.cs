@@ -76,7 +76,7 @@ namespace Tests
         public void ProgramZZestawamiCzytanyPrzezXpo()
         {
             UnitOfWork uw = Polaczenie.uwork;
-            RALSAVEL_PROGRAMY prg = new RALSAVEL_PROGRAMY(uw) { PRG_KOD = 7, NAZWA_WYWSWIETLANA = "RALSAVEL Test" };
+            RALSAVEL_PROGRAMY prg = new RALSAVEL_PROGRAMY(uw) { PRG_KOD = 7, NAZWA_WYWSWIETLANA = "RALSAVEL Test", WERSJA_AKT = "1.10.0" };
             RALSAVEL_PROGRAMY_ZAINSTALOWANE inst = new RALSAVEL_PROGRAMY_ZAINSTALOWANE(uw) { PRG_KOD = prg, WERSJA = "1.10.0", INSTALACJA = Environment.MachineName.ToUpper(), AKTYWNY = true };
             RALSAVEL_ZESTAWY gotowy = new RALSAVEL_ZESTAWY(uw) { PRG_KOD = prg, WERSJA = "1.10.0", LP = 2, STATUS = RALSAVEL_ZESTAWY.statusy.pobrany, STATUS_SERW = RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji };
             new RALSAVEL_ZESTAWY(uw) { PRG_KOD = prg, WERSJA = "1.10.0", LP = 1, STATUS = RALSAVEL_ZESTAWY.statusy.do_pobrania, STATUS_SERW = RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji };
@@ -94,6 +94,18 @@ namespace Tests
             new RALSAVEL_UPDATE_INSTALACJE(nowa) { ID_ZEST = odczyt.zwroc_zestawy(false).Single(z => z.LP == 2), INSTALACJA = Environment.MachineName.ToUpper(), DATA_INSTALACJI = DateTime.Now };
             nowa.CommitTransaction();
             Assert.False(odczyt.czy_sa_aktualizacje(true));
+
+            // A script-only set installed on another computer is not one installed in the network.
+            RALSAVEL_ZESTAWY skrypty = new RALSAVEL_ZESTAWY(nowa) { PRG_KOD = odczyt.PRG_KOD, WERSJA = "1.10.0", LP = 4, STATUS = RALSAVEL_ZESTAWY.statusy.pobrany, STATUS_SERW = RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji };
+            nowa.CommitTransaction();
+            new RALSAVEL_UPDATE_PLIKI(nowa) { ID_ZEST = skrypty, NAZWA_DOCELOWA = "skrypt", ROZSZERZENIE = ".SQL" };
+            new RALSAVEL_UPDATE_INSTALACJE(nowa) { ID_ZEST = skrypty, INSTALACJA = "INNY-KOMPUTER", DATA_INSTALACJI = DateTime.Now };
+            nowa.CommitTransaction();
+            Assert.False(skrypty.zainstalowany_w_sieci);
+
+            // 1.10.0 is newer than 1.9.15.
+            odczyt.WERSJA = "1.9.15";
+            Assert.EndsWith("wersja 1.10.0", odczyt.AKTUALIZACJE_OPIS);
         }
 
         [Fact]

@@ -126,7 +126,7 @@ GO
 CREATE TABLE [RALSAVEL_UPDATE_LOG] (
     [ID] int IDENTITY(1,1) NOT NULL,
     [INSTALACJA] nvarchar(255) NULL,
-    [OPIS] nvarchar(100) NULL,
+    [OPIS] nvarchar(max) NULL,
     [BLAD] bit NULL,
     [DATA_WPISU] datetime NULL,
     CONSTRAINT [PK_RALSAVEL_UPDATE_LOG] PRIMARY KEY ([ID])

@@ -400,9 +400,10 @@ namespace AlmeVik
                 {
                     ParametryStartowe ps = new ParametryStartowe();
                     var serializer = new XmlSerializer(typeof(ParametryStartowe));
-                    StreamReader reader = new StreamReader(Path.Combine(appDirectory, "start_info.xml"));
-                    ps = (ParametryStartowe)serializer.Deserialize(reader);
-                    reader.Close();
+                    using (StreamReader reader = new StreamReader(Path.Combine(appDirectory, "start_info.xml")))
+                    {
+                        ps = (ParametryStartowe)serializer.Deserialize(reader);
+                    }
                     _serwer = ps.serwer;
                     _baza = ps.baza;
                 }
@@ -410,9 +411,10 @@ namespace AlmeVik
                 {
                     PolaczenieKonfig pk = new PolaczenieKonfig();
                     var serializer = new XmlSerializer(typeof(PolaczenieKonfig));
-                    StreamReader reader = new StreamReader(Path.Combine(appDirectory, "polaczenieKonfig.xml"));
-                    pk = (PolaczenieKonfig)serializer.Deserialize(reader);
-                    reader.Close();
+                    using (StreamReader reader = new StreamReader(Path.Combine(appDirectory, "polaczenieKonfig.xml")))
+                    {
+                        pk = (PolaczenieKonfig)serializer.Deserialize(reader);
+                    }
                     logowanie_windows = pk.logowanieWindows;
                 }
             }
@@ -461,10 +463,10 @@ namespace AlmeVik
         {
             // This runs only for a new login. The master database is needed because the target
             // database may not exist yet.
+            SqlConnection _connection = null;
             try
             {
                 //połączenie z bazy master
-                SqlConnection _connection;
                 // polacz_master returns null on failure. The State access below then throws, and
                 // that error is rethrown with the message further down.
                 _connection = ((SqlConnection)polacz_master());
@@ -502,6 +504,7 @@ namespace AlmeVik
             }
             catch (Exception ex)
             {
+                _connection?.Close();
                 // Any failure reaches the caller as a plain Exception. Its message starts with
                 // this text and ends with the original message.
                 throw new Exception("Błąd podczas zakładania bazy danych " + ex.Message);
@@ -617,6 +620,7 @@ namespace AlmeVik
                 }
                 else
                     _dr1.Close();
+                conn.Close();
 
                 //wykonanie skryptu struktury bazy aktualizacji programu RALSAVEL Update
                 if (aktualizacja)
@@ -707,6 +711,7 @@ namespace AlmeVik
                 }
                 catch (Exception ex)
                 {
+                    conn.Close();
                     throw new Exception("Błąd podczas zapytania " + _zapytanie + "; " + Environment.NewLine + ex.Message);
                 }
                 conn.Close();
@@ -836,10 +841,11 @@ namespace AlmeVik
         /// <returns></returns>
         public static bool czy_jest_baza(string _baza)
         {
+            SqlConnection conn = null;
             try
             {
                 bool czy_jest = false;
-                SqlConnection conn = ((SqlConnection)polacz_master());
+                conn = ((SqlConnection)polacz_master());
                 if (conn.State.ToString() != "Open")
                 {
                     conn.Open();
@@ -865,6 +871,7 @@ namespace AlmeVik
             }
             catch
             {
+                conn?.Close();
                 // The original error text is dropped. The caller sees only the database name.
                 throw new Exception("Błąd podczas werifikacji bazy " + _baza);
             }

@@ -141,10 +141,9 @@ namespace AlmeVik.RALSAVEL_UPDATE
             {
                 try
                 {
-                    // Versions compare as integers with dots removed, e.g. "2.10.1" becomes 2101
-                    // and "2.9.15" becomes 2915, so differing part lengths can order unexpectedly.
+                    // Versions compare part by part, e.g. "2.10.1" is newer than "2.9.15".
                     // A null or non-numeric version throws and falls to the catch.
-                    if (int.Parse(PRG_KOD.WERSJA_AKT.Replace(".", string.Empty)) > int.Parse(WERSJA.Replace(".", string.Empty)) && !NIE_POKAZUJ_INFO_WERSJA)
+                    if (new Version(PRG_KOD.WERSJA_AKT) > new Version(WERSJA) && !NIE_POKAZUJ_INFO_WERSJA)
                     {
                         // First three characters with dots removed, e.g. "2.10.1" gives "2.1" then
                         // 21; a version shorter than three characters throws.
@@ -218,7 +217,7 @@ namespace AlmeVik.RALSAVEL_UPDATE
         {
             get
             {
-                if (int.Parse(PRG_KOD.WERSJA_AKT.Replace(".", string.Empty)) > int.Parse(WERSJA.Replace(".", string.Empty)) && !NIE_POKAZUJ_INFO_WERSJA)
+                if (new Version(PRG_KOD.WERSJA_AKT) > new Version(WERSJA) && !NIE_POKAZUJ_INFO_WERSJA)
                     return false;
 
                 return true;

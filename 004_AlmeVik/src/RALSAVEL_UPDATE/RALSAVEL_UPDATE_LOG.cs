@@ -33,7 +33,7 @@ namespace AlmeVik.RALSAVEL_UPDATE
             set { SetPropertyValue<string>("INSTALACJA", ref fINSTALACJA, value); }
         }
 
-      
+        [Size(-1)]
         public string OPIS
         {
             get { return fOPIS; }

@@ -78,7 +78,7 @@ namespace AlmeVik.RALSAVEL_UPDATE
                             else
                             {
                                 string md5Hash;
-                                FileStream file = new System.IO.FileStream(nazwapliku, System.IO.FileMode.Open);
+                                FileStream file = new System.IO.FileStream(nazwapliku, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                                 byte[] bytes = new byte[info.Length];
                                 file.Read(bytes, 0, bytes.Length);
                                 // The hash is 32 lowercase hex characters with no separators; for
@@ -106,7 +106,7 @@ namespace AlmeVik.RALSAVEL_UPDATE
                         else
                         {
                             string md5Hash;
-                            FileStream file = new System.IO.FileStream(nazwapliku, System.IO.FileMode.Open);
+                            FileStream file = new System.IO.FileStream(nazwapliku, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                             byte[] bytes = new byte[info.Length];
                             file.Read(bytes, 0, bytes.Length);
                             md5Hash = BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(bytes)).Replace("-", string.Empty).ToLower();
@@ -158,7 +158,7 @@ namespace AlmeVik.RALSAVEL_UPDATE
                     }
 
                     string md5Hash;
-                    FileStream file = new System.IO.FileStream(nazwapliku, System.IO.FileMode.Open);
+                    FileStream file = new System.IO.FileStream(nazwapliku, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                     byte[] bytes = new byte[info.Length];
                     file.Read(bytes, 0, bytes.Length);
                     md5Hash = BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(bytes)).Replace("-", string.Empty).ToLower();

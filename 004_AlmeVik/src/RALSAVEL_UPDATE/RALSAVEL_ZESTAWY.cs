@@ -241,7 +241,7 @@ namespace AlmeVik.RALSAVEL_UPDATE
             {
                 if (RALSAVEL_UPDATE_INSTALACJEs.ToList().Find(en => en.INSTALACJA.ToUpper() != Environment.MachineName.ToUpper()) != null)
                 {
-                    if (pliki_v.ToList().Find(p => p.ROZSZERZENIE.ToUpper() != ".WF2" && p.ROZSZERZENIE.ToUpper() != ".WFS" || p.ROZSZERZENIE.ToUpper() != ".SQL") != null)
+                    if (pliki_v.ToList().Find(p => p.ROZSZERZENIE.ToUpper() != ".WF2" && p.ROZSZERZENIE.ToUpper() != ".WFS" && p.ROZSZERZENIE.ToUpper() != ".SQL") != null)
                     {
                         if (STATUS_SERW == statusy_serwera.do_instalacji)
                         {
