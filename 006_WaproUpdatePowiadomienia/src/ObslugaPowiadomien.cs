@@ -201,14 +201,9 @@ namespace WaproUpdatePowiadomienia
                 // claimed for the current user when its recorded process belongs to that user.
                 historia_logowan.ToList().FindAll(en => string.IsNullOrEmpty(en.UZYTKOWNIK_WIN)).ForEach(en =>
                 {
-                    // An older row of this user for the same database and program is deleted. This
-                    // keeps one login row per user, database and program.
+                    // An older row of this user for the same database and program is deleted when
+                    // this row is claimed. This keeps one login row per user, database and program.
                     var h = historia_logowan.ToList().Find(ed => !string.IsNullOrEmpty(ed.UZYTKOWNIK_WIN) ? (ed.UZYTKOWNIK_WIN.ToUpper() == Environment.UserName.ToUpper() && ed.BAZA_DANYCH == en.BAZA_DANYCH && ed.PRG_KOD == en.PRG_KOD) : false);
-
-                    if (h != null)
-                    {
-                        h.Delete();
-                    }
 
                     System.Diagnostics.Process[] processList = System.Diagnostics.Process.GetProcessesByName(en.PRG_KOD.NAZWA_PROCESU);
 
@@ -225,6 +220,10 @@ namespace WaproUpdatePowiadomienia
 
                             if (GetProcessOwner(p.Id) == userbz)
                             {
+                                if (h != null)
+                                {
+                                    h.Delete();
+                                }
                                 en.UZYTKOWNIK_WIN = Environment.UserName;
                                 en.Save();
                             }
@@ -394,6 +393,8 @@ namespace WaproUpdatePowiadomienia
                         {
                             URL = URL.Substring(0, ind);
                         }
+                        // The toast escapes '%', ';' and '=' in argument values.
+                        URL = Uri.UnescapeDataString(URL);
                     }
 
                     Uri adresUri;
@@ -427,8 +428,9 @@ namespace WaproUpdatePowiadomienia
                             sp.ShowDialog();
                         }
 
-                        // Keeps the dispatcher running after the dialog closes, so the thread and
-                        // the Join above stay alive until the dispatcher is shut down.
+                        // The dialog has closed: the dispatcher runs only to shut down, which ends the
+                        // thread and the Join above.
+                        System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvokeShutdown(System.Windows.Threading.DispatcherPriority.Background);
                         System.Windows.Threading.Dispatcher.Run();
 
                     }));
@@ -454,6 +456,7 @@ namespace WaproUpdatePowiadomienia
                             obslugaProgramu(powiadomienia[0]);
                         }
 
+                        System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvokeShutdown(System.Windows.Threading.DispatcherPriority.Background);
                         System.Windows.Threading.Dispatcher.Run();
 
                     }));
@@ -472,7 +475,8 @@ namespace WaproUpdatePowiadomienia
 
                         oknoPowiadomien.ShowDialog();
 
-                        oknoPowiadomien.Closed += (s, ev) => System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvokeShutdown(System.Windows.Threading.DispatcherPriority.Background);
+                        // ShowDialog returns once the window has closed.
+                        System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvokeShutdown(System.Windows.Threading.DispatcherPriority.Background);
 
                         System.Windows.Threading.Dispatcher.Run();
 
@@ -494,7 +498,7 @@ namespace WaproUpdatePowiadomienia
                     PowiadomienieMessage pm = new PowiadomienieMessage(ex.Message, false);
                     pm.ShowDialog();
 
-                    pm.Closed += (s, e) => System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvokeShutdown(System.Windows.Threading.DispatcherPriority.Background);
+                    System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvokeShutdown(System.Windows.Threading.DispatcherPriority.Background);
 
                     System.Windows.Threading.Dispatcher.Run();
 
