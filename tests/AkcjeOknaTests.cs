@@ -300,7 +300,13 @@ namespace Tests
         public void SkrotAktualizatoraInstalujeZestawyInnychProgramow()
         {
             RALSAVEL_ZESTAWY z = Zestaw();
+            z.DATA_DODANIA = DateTime.Today.AddDays(-1);
+            Polaczenie.uwork.CommitTransaction();
             OtworzZProgramem12();
+            // Postponed from yesterday: the first program's set of yesterday is not postponed, though program 12's of today is.
+            Konfig(k => { k.ILOSC_DNI_ODROCZENIE = 7; k.DATA_GRANICZNA_ODROCZENIE = DateTime.Today.AddDays(-1); });
+            Odswiez();
+            Assert.Equal("Aktualizacje oczekują w centrum rozliczeń programu", Pole<LabelControl>("labelNaglowek").Text);
             // Program 12 with updates: its own shortcut; a click starts the self-installation window and installs the
             // other programs' sets through the service.
             Assert.True(Pole<Panel>("hideContainer_wu").Visible);

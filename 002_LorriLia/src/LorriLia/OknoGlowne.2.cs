@@ -262,6 +262,7 @@ namespace LorriLia
                         core.StartInfo.FileName = Path.Combine(Application.StartupPath, "RalsavelInstalacjaSelfGUI.exe");
                         core.StartInfo.Arguments = parameters;
                         core.Start();
+                        core.Dispose();
                     }
 
                     // The shared status fields are reset before the pipe client starts. Otherwise

@@ -191,7 +191,7 @@ namespace LorriLia
                                 _prgBlad = en.PRG_KOD.PRG_KOD;
                                 _prgBladNazwa = en.PRG_KOD.NAZWA_WYWSWIETLANA;
                                 this.InvokeIfRequired(() => StopAktualizacji());
-                                this.InvokeIfRequired<string>(komunikat => btAnulujInstalacje1_Click(null, null), "Znaleziono nieprawidłowe pliki programu " + _prgBladNazwa + ". Może to skutkować nieprawidłowym działaniem aplikacji. Aby rozwiązać problem należy zainstalować ponownie wszystkie aktualizacje.");
+                                this.InvokeIfRequired<string>(komunikat => { btAnulujInstalacje1_Click(null, null); Informacja.Pokaz(komunikat, Informacja.Typy.OK); }, "Znaleziono nieprawidłowe pliki programu " + _prgBladNazwa + ". Może to skutkować nieprawidłowym działaniem aplikacji. Aby rozwiązać problem należy zainstalować ponownie wszystkie aktualizacje.");
                             }
                         }
 
@@ -228,11 +228,11 @@ namespace LorriLia
                                     }
                                 }
                             });
-                            _aktualizacjeNieodroczone = true;
+                            bool nieodroczone = true;
                             // Updates count as postponed only while the postponement window is
                             // open and no ready, uninstalled, published package was added on or
-                            // before the limit date. A single such older package makes them not
-                            // postponed again.
+                            // before the limit date. A single such older package of any program
+                            // makes them not postponed again.
                             if (Konfiguracja.rekord.ILOSC_DNI_ODROCZENIE > 0)
                             {
                                 if (Konfiguracja.rekord.DATA_GRANICZNA_ODROCZENIE.Date.AddDays(Konfiguracja.rekord.ILOSC_DNI_ODROCZENIE) > DateTime.Today)
@@ -240,10 +240,12 @@ namespace LorriLia
                                     //sprawdzanie czy jest mozliwosc odroczenia
                                     if (zestawy.Find(z => z.DATA_DODANIA.Date <= Konfiguracja.rekord.DATA_GRANICZNA_ODROCZENIE.Date && z.czy_gotowy && !z.zainstalowany && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji) == null)
                                     {
-                                        _aktualizacjeNieodroczone = false;
+                                        nieodroczone = false;
                                     }
                                 }
                             }
+                            if (nieodroczone)
+                                _aktualizacjeNieodroczone = true;
                             licznik2 = licznik2 + en.PRG_KOD.RALSAVEL_ZESTAWYs.Count; //licznik zestawow <- do uruchamiania instalacji od razu gdy jest niezainstalowana aktualizacja
 
                             // en.PRG_KOD.ODROCZENIE at or before now ends postponement for the

@@ -228,6 +228,7 @@ namespace LorriLia
                 {
                     Informacja.Pokaz("Do pobrania wersji programu potrzebne jest połączenie z serwerem WAPRO.", Informacja.Typy.OK);
                 });
+                return;
             }
             AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE rekord;
             try
@@ -317,6 +318,7 @@ namespace LorriLia
             }
             finally
             {
+                webClient.Dispose();
                 Odswiez();
             }
         }
