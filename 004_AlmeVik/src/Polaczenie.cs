@@ -662,9 +662,9 @@ namespace AlmeVik
                         }
 
                         byte[] buffer = new byte[4096];
-                        Stream zipStream = zip.GetInputStream(zipEntry);
 
                         // File.Create overwrites any file left behind by an earlier run.
+                        using (Stream zipStream = zip.GetInputStream(zipEntry))
                         using (FileStream streamWriter = File.Create(outFolder))
                         {
                             StreamUtils.Copy(zipStream, streamWriter, buffer);
