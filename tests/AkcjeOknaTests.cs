@@ -116,6 +116,12 @@ namespace Tests
         void Odswiez()
         {
             Pole<SimpleButton>("simpleButton1").PerformClick();
+            CzekajNaOdswiezenie();
+        }
+
+        /// <summary>Waits, as a user waits for the list, for the refresh that the last click started.</summary>
+        void CzekajNaOdswiezenie()
+        {
             Czekaj(() => okno.Cursor == Cursors.WaitCursor, 5);
             Assert.True(Czekaj(Odswiezone));
         }
@@ -362,23 +368,28 @@ namespace Tests
             Opcje("Zobacz szczegółowe informacje o aktualizacjach");
             Assert.True(Czekaj(() => zestawow == 2, 10));
 
+            // Each option, the message's removal and the refused options start a refresh; the next click waits for it.
             Opcje("Nie pokazuj informacji o nowej wersji programu");
             Assert.True(Wiersz().NIE_POKAZUJ_INFO_WERSJA);
+            CzekajNaOdswiezenie();
             Odswiez();
             Opcje("Pokazuj informacje o nowej wersji programu");
             Assert.False(Wiersz().NIE_POKAZUJ_INFO_WERSJA);
+            CzekajNaOdswiezenie();
             Assert.Equal(2, komunikaty.Count(k => k.EndsWith("powiadomienia o nowej wersji programu RALSAVEL RD?")));
 
             RepositoryItemButtonEdit usun = Pole<RepositoryItemButtonEdit>("bKomunikat");
             usun.PerformClick(usun.Buttons[0]);
             Assert.Equal("Czy na pewno chcesz usunąć komunikat?", komunikaty.Last());
             Assert.Equal("", Wiersz().KOMUNIKAT);
+            CzekajNaOdswiezenie();
 
             // Preview mode (the configuration names another user) refuses the options.
             Konfig(k => k.UZYTKOWNIK_URUCHOM = "INNY_UZYTKOWNIK");
             Odswiez();
             Opcje();
             Assert.Equal("Opcje są dostępne tylko dla administratora wskazanego w konfiguracji WAPRO Update", komunikaty.Last());
+            CzekajNaOdswiezenie();
 
             // The program gone from this computer: no row to act on.
             Registry.LocalMachine.DeleteSubKeyTree(Klucz, false);

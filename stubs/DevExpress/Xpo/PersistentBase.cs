@@ -55,17 +55,21 @@ namespace DevExpress.Xpo
 
         public virtual void AfterConstruction() { }
 
+        // Under the session's lock, so that a row being read on another thread cannot overwrite the new value.
         protected bool SetPropertyValue<T>(string propertyName, ref T propertyValueHolder, T newValue)
         {
-            if (EqualityComparer<T>.Default.Equals(propertyValueHolder, newValue)) return false;
-            T oldValue = propertyValueHolder;
-            propertyValueHolder = newValue;
-            if (!isLoading)
+            lock (Session.SyncRoot)
             {
-                Session.OnObjectChanged(this, propertyName, oldValue);
-                SyncAssociation(propertyName, oldValue, newValue);
+                if (EqualityComparer<T>.Default.Equals(propertyValueHolder, newValue)) return false;
+                T oldValue = propertyValueHolder;
+                propertyValueHolder = newValue;
+                if (!isLoading)
+                {
+                    Session.OnObjectChanged(this, propertyName, oldValue);
+                    SyncAssociation(propertyName, oldValue, newValue);
+                }
+                return true;
             }
-            return true;
         }
 
         // A loaded association collection follows the reference that points at its owner.
