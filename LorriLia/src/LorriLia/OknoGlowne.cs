@@ -37,11 +37,10 @@ namespace LorriLia
             if (string.IsNullOrEmpty(_serwer))
             {
                 Informacja.Pokaz("Przekazana nazwa serwera z programu żródłowego jest pusta.", Informacja.Typy.OK);
-                Process currentProcess = Process.GetCurrentProcess();
-                currentProcess.Kill();
+                Process.GetCurrentProcess().Kill();
                 return;
             }
-            StarujWU();
+            StartujWU();
 
             this.barManager1.ForceInitialize();
             _menuButtonAll = new PopupMenu { Manager = this.barManager1 };
@@ -122,10 +121,10 @@ namespace LorriLia
             {
                 notifyIcon1.Text = "WAPRO Update";
                 notifyIcon1.ContextMenuStrip = contextMenuStrip1;
-                if (_pobieranieAktNaStartcie == false)
+                if (_pobieranieAktNaStarcie == false)
                 {
                     Odswiez();
-                    if (_pokazOknoNaStartcie)
+                    if (_pokazOknoNaStarcie)
                     {
                         PokazProgram();
                     }

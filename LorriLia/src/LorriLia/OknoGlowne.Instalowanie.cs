@@ -57,7 +57,7 @@ namespace LorriLia
                 // The restart list and notice time are reset on each pass through this point,
                 // including the recursive call.
                 _doUruchomienia = new List<string>();
-                _dataKomiunikatuInstal = DateTime.MinValue;
+                _dataKomunikatuInstal = DateTime.MinValue;
 
 
                 // The program list is synchronized before reading, so the records filtered next
@@ -216,7 +216,7 @@ namespace LorriLia
                                 // commits at once. The refusal is kept even if a later step fails.
                                 if (!pyt.odpowiedz)
                                 {
-                                    _dataKomiunikatuInstal = DateTime.Now;
+                                    _dataKomunikatuInstal = DateTime.Now;
                                     en.INSTALUJ = AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
                                     en.Save();
                                     en.Session.CommitTransaction();
@@ -313,7 +313,7 @@ namespace LorriLia
             }
             catch (Exception err)
             {
-                _dataKomiunikatuInstal = DateTime.Now;
+                _dataKomunikatuInstal = DateTime.Now;
                 xpCollectionGlowne.Reload();
                 xpCollectionGlowne.Load();
                 gridGlowny.DataSource = xpCollectionGlowne;

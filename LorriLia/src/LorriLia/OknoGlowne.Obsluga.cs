@@ -34,8 +34,8 @@ namespace LorriLia
         /// Tryby uruchomienia: tryb powiadomień, pobieranie aktualizacji przy starcie, pokazanie okna przy starcie.
         /// </summary>
         private bool _trybWU = false;
-        private bool _pobieranieAktNaStartcie = false;
-        private bool _pokazOknoNaStartcie = true;
+        private bool _pobieranieAktNaStarcie = false;
+        private bool _pokazOknoNaStarcie = true;
 
         /// <summary>
         /// Uprawnienia użytkownika ustalane przy odświeżaniu danych.
@@ -61,7 +61,7 @@ namespace LorriLia
         /// </summary>
         private int _prgAktAll;
         private List<string> _doUruchomienia = new List<string>();
-        private DateTime _dataKomiunikatuInstal = DateTime.MinValue;
+        private DateTime _dataKomunikatuInstal = DateTime.MinValue;
         private int _stanProgresa;
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace LorriLia
         /// Połączenie z bazą RALSAVEL Update na przekazanym serwerze (zapamiętanym w start_info.xml) i pobranie
         /// konfiguracji; bez połączenia program kończy działanie.
         /// </summary>
-        private void StarujWU()
+        private void StartujWU()
         {
             if (!Polaczenie.inicjuj_polaczenie(_serwer, string.IsNullOrEmpty(_bazaZmien) ? _baza : _bazaZmien, true))
             {
@@ -219,7 +219,7 @@ namespace LorriLia
         /// Czy bieżący użytkownik może uruchamiać instalację: nie jest w trybie podglądu, a na serwerze
         /// terminalowym jest jego administratorem.
         /// </summary>
-        private bool TestAktyn()
+        private bool TestUprawnien()
         {
             return !_trybPodglad && (!_trybTerminalowy || _administratorTerminala);
         }

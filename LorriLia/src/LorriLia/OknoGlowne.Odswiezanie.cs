@@ -436,12 +436,12 @@ namespace LorriLia
                         {
                             if (Environment.OSVersion.Version.Major >= 6) //sprawdzenie czy to vista lub wyżej
                             {
-                                if (TestAktyn() && SprBazyDostep() && (Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Wlasciwe || Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Brak))
+                                if (TestUprawnien() && SprBazyDostep() && (Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Wlasciwe || Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Brak))
                                 {
                                     Process biezacyproces = Process.GetCurrentProcess();
                                     string userbz = Funkcje.GetProcessOwner(biezacyproces.Id); //pobranie uzytkownika biezacego procesu
                                     int licz = 0;
-                                    int id_prcesuotwrtego = 0;
+                                    int id_procesu_otwartego = 0;
                                     // Counts other processes owned by the same account as this
                                     // one. With Brak, any such process means another instance is
                                     // already open, so it is brought to the front and this one
@@ -451,7 +451,7 @@ namespace LorriLia
                                         if (Funkcje.GetProcessOwner(en2.Id).ToUpper() == userbz.ToUpper() && en2.Id != biezacyproces.Id)
                                         {
                                             licz++;
-                                            id_prcesuotwrtego = en2.Id;
+                                            id_procesu_otwartego = en2.Id;
                                         }
                                     });
 
@@ -459,10 +459,10 @@ namespace LorriLia
                                     // matches only one of them is brought forward.
                                     if (licz > 0 && Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Brak)
                                     {
-                                        if (id_prcesuotwrtego > 0)
+                                        if (id_procesu_otwartego > 0)
                                         {
-                                            Process zwrot_wir_fun = Process.GetProcessById(id_prcesuotwrtego);
-                                            Funkcje.SetForegroundWindow(zwrot_wir_fun.MainWindowHandle);
+                                            Process proces_otwarty = Process.GetProcessById(id_procesu_otwartego);
+                                            Funkcje.SetForegroundWindow(proces_otwarty.MainWindowHandle);
                                         }
 
                                         this.InvokeIfRequired(() => Environment.Exit(0));
