@@ -184,7 +184,7 @@ namespace ZalreVan
                                 licprzedluzWST.codeId = product.Id;
                                 licprzedluzWST.baza = baza.baza;
                                 licprzedluzWST.bazaprgkod = baza.prg_kod;
-                                licprzedluzWST.wersja = program.WSRSJA_OPIS;
+                                licprzedluzWST.wersja = program.WERSJA_OPIS;
                                 licprzedluzWST.numer = lL.Number;
                                 licprzedluzWST.wariant = lL.Variant;
                                 licprzedluzWST.liczba_stanowisk = lL.Computers;
@@ -211,7 +211,7 @@ namespace ZalreVan
                                 ListaLicencji.Licencja lic = new ListaLicencji.Licencja();
                                 lic.prgkod = program.PRG_KOD.PRG_KOD;
                                 lic.nazwa = program.PRG_KOD.NAZWA_GRID;
-                                lic.wersja = program.WSRSJA_OPIS;
+                                lic.wersja = program.WERSJA_OPIS;
                                 lic.numer = lL.Number;
                                 lic.wariant = lL.Variant;
                                 lic.wariant365 = lL.IsVariant365;
@@ -245,7 +245,7 @@ namespace ZalreVan
                                 licprzedluz.nazwa = program.PRG_KOD.NAZWA_GRID;
                                 licprzedluz.baza = baza.baza;
                                 licprzedluz.bazaprgkod = baza.prg_kod;
-                                licprzedluz.wersja = program.WSRSJA_OPIS;
+                                licprzedluz.wersja = program.WERSJA_OPIS;
                                 licprzedluz.numer = lL.Number;
                                 licprzedluz.wariant = lL.Variant;
                                 licprzedluz.liczba_stanowisk = lL.Computers;

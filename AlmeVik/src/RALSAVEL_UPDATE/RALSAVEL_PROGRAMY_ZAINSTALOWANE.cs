@@ -224,7 +224,7 @@ namespace AlmeVik.RALSAVEL_UPDATE
             }
         }
 
-        public string WSRSJA_OPIS
+        public string WERSJA_OPIS
         {
             get
             {

@@ -147,9 +147,6 @@ namespace AlmeVik
             string os_culture = System.Globalization.CultureInfo.CurrentCulture.Name;
             // The report also carries the configured server address and the SQL Server name. The
             // SQL Server name is empty until serwerinfo.ustawinfo has recognised a version.
-            string os_upgrades = serwerWU;
-            string os_upgrade = serwerinfo.wersja;
-
             // Without a product name the whole report is empty, even when the other values were
             // read.
             if (!String.IsNullOrEmpty(os_product))
@@ -157,8 +154,8 @@ namespace AlmeVik
                             + (!String.IsNullOrEmpty(os_sp) ? Environment.NewLine + os_sp : String.Empty)
                             + " " + os_bit + Environment.NewLine
                             + (!String.IsNullOrEmpty(os_release) ? "(Release " + os_release + ")" : "(Build " + os_build + ")")
-                            + " " + os_culture + Environment.NewLine + os_upgrade
-                            + Environment.NewLine + os_upgrades;
+                            + " " + os_culture + Environment.NewLine + serwerinfo.wersja
+                            + Environment.NewLine + serwerWU;
 
             // Callers must allow for an empty result when the registry could not be read.
             return String.Empty;
@@ -469,7 +466,7 @@ namespace AlmeVik
                 //połączenie z bazy master
                 // polacz_master returns null on failure. The State access below then throws, and
                 // that error is rethrown with the message further down.
-                _connection = ((SqlConnection)polacz_master());
+                _connection = polacz_master();
 
                 if (_connection.State.ToString() != "Open")
                 {
@@ -518,9 +515,9 @@ namespace AlmeVik
         /// <param name="_baza">Baza danych.</param>
         /// <param name="_login">Login do bazy danych.</param>
         /// <param name="_haslo">Hasło do bazy danych.</param>
-        /// <param name="_zakladanie_struktut">Ustawienie informujące o tym czy ma się odbyć aktualizacja struktury bazy danych.</param>
+        /// <param name="_zakladanie_struktur">Ustawienie informujące o tym czy ma się odbyć aktualizacja struktury bazy danych.</param>
         /// <returns></returns>
-        private static bool inicjuj_polaczenie(string _serwer, string _baza, string _login, string _haslo, bool _zakladanie_struktut)
+        private static bool inicjuj_polaczenie(string _serwer, string _baza, string _login, string _haslo, bool _zakladanie_struktur)
         {
             try
             {
@@ -538,7 +535,7 @@ namespace AlmeVik
                 // The order matters. First the database is created, then a plain connection proves
                 // the login works, and only then is the structure upgraded and the sessions
                 // opened.
-                if (_zakladanie_struktut)
+                if (_zakladanie_struktur)
                     zaloz_baze();//upewnienie się że jest baza danych
 
                 SqlConnection conn = new SqlConnection(zwroc_connection());
@@ -553,7 +550,7 @@ namespace AlmeVik
 
                 // aktualizacja_bazy logs its own errors and never throws, so a failed upgrade does
                 // not stop the connection below.
-                if (_zakladanie_struktut)
+                if (_zakladanie_struktur)
                     aktualizacja_bazy();//wykonanie aktualizacji
 
                 // With true, polacz also rebuilds the shared UnitOfWork objects.
@@ -643,8 +640,8 @@ namespace AlmeVik
         /// Rozpakowuje skrypt z archiwum do wskazanego pliku.
         /// </summary>
         /// <param name="archivePath">Ścieżka do archiwum.</param>
-        /// <param name="outFolder">Ścieżka pliku wynikowego.</param>
-        private static void wypakuj_spakowane(string archivePath, string outFolder)
+        /// <param name="outFile">Ścieżka pliku wynikowego.</param>
+        private static void wypakuj_spakowane(string archivePath, string outFile)
         {
             try
             {
@@ -665,7 +662,7 @@ namespace AlmeVik
 
                         // File.Create overwrites any file left behind by an earlier run.
                         using (Stream zipStream = zip.GetInputStream(zipEntry))
-                        using (FileStream streamWriter = File.Create(outFolder))
+                        using (FileStream streamWriter = File.Create(outFile))
                         {
                             StreamUtils.Copy(zipStream, streamWriter, buffer);
                         }
@@ -845,7 +842,7 @@ namespace AlmeVik
             try
             {
                 bool czy_jest = false;
-                conn = ((SqlConnection)polacz_master());
+                conn = polacz_master();
                 if (conn.State.ToString() != "Open")
                 {
                     conn.Open();

@@ -49,12 +49,11 @@ namespace AlmeVik.RALSAVEL_UPDATE
             if (System.IO.File.Exists(nazwapliku))
             {            
                 System.IO.FileInfo info = new System.IO.FileInfo(nazwapliku);
-                string extenssion = info.Extension;
-                long lenght = info.Length;
+                long length = info.Length;
 
                 // Size is checked first. ROZMIAR is an int and is widened to long for the
                 // comparison.
-                if (this.ROZMIAR != lenght)
+                if (this.ROZMIAR != length)
                 {
                     this.STATUS = RALSAVEL_UPDATE_PLIKI.statusy.uszkodzony;
                     zestaw.STATUS = RALSAVEL_ZESTAWY.statusy.uszkodzony;
@@ -141,11 +140,10 @@ namespace AlmeVik.RALSAVEL_UPDATE
             if (System.IO.File.Exists(nazwapliku))
             {
                 System.IO.FileInfo info = new System.IO.FileInfo(nazwapliku);
-                string extenssion = info.Extension;
-                long lenght = info.Length;
+                long length = info.Length;
 
-                if (this.ROZMIAR != lenght)
-                    throw new Exception(nazwapliku + " - błędny rozmiar (rozmiar pliku zainstalowanego - " + lenght.ToString() + ", prawidłowy rozmiar pliku - " + this.ROZMIAR.ToString() + ")");
+                if (this.ROZMIAR != length)
+                    throw new Exception(nazwapliku + " - błędny rozmiar (rozmiar pliku zainstalowanego - " + length.ToString() + ", prawidłowy rozmiar pliku - " + this.ROZMIAR.ToString() + ")");
                 else
                 {
                     // The version is checked only when NUMER_WERSJI is set; the MD5 check below

@@ -11,7 +11,7 @@ namespace AlmeVik
         /// <summary>
         /// Enumeracja zawierająca definicje rozdzialów do których mogą kontrolki odwoływać się z pliku pomocy.
         /// </summary>
-        public enum Kontekst { brak = 0, glowne, konfig, piersze}
+        public enum Kontekst { brak = 0, glowne, konfig, pierwsze}
 
         /// <summary>
         /// Dostęp do okna pomocy.
@@ -46,7 +46,7 @@ namespace AlmeVik
             {
                 case Kontekst.glowne: katalog = "U-001-001-002.htm"; break;
                 case Kontekst.konfig: katalog = "U-001-001-001.htm"; break;
-                case Kontekst.piersze: katalog = "U-001-001.htm"; break;
+                case Kontekst.pierwsze: katalog = "U-001-001.htm"; break;
             }
 
             // The path comes from the shared provider, so changing HelpNamespace there also
