@@ -772,9 +772,9 @@ namespace ZalreVan
 
                 SqlCommand command = new SqlCommand("select 1 from aktywnosc_wfs with (nolock) where Nazwa_scr = @WFS", conn);
                 command.CommandType = CommandType.Text;
-                SqlParameter param_wsf = new SqlParameter("@WFS", SqlDbType.VarChar);
-                param_wsf.Value = plk.PLIK_NR.ToString();
-                command.Parameters.Add(param_wsf);
+                SqlParameter param_wfs = new SqlParameter("@WFS", SqlDbType.VarChar);
+                param_wfs.Value = plk.PLIK_NR.ToString();
+                command.Parameters.Add(param_wfs);
                 SqlDataReader dr = null;
                 try
                 {

@@ -65,7 +65,7 @@ namespace ZalreVan
         public int prg_kod { get; set; }
         public bool blad_weryfikacji_prg { get; set; }
 
-        public void obluga()
+        public void obsluga()
         {
             if(akcja == akcje.inicjajcja)
             {

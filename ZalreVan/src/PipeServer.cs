@@ -103,7 +103,7 @@ namespace ZalreVan
                             }
                             if (wymiana != null)
                             {
-                                wymiana.obluga();
+                                wymiana.obsluga();
 
 
                                 zwrot.akcja = PipeWymiana.akcje.powodzenie;

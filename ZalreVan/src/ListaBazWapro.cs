@@ -226,7 +226,7 @@ namespace ZalreVan
                                 if(lL.IsVariant365 == false){
                                     program.sa_licencje_standard = true;
                                     sa_licencje_standard = true;
-                                    standardoweLicencje.Add((int)program.PRG_KOD.PRG_KOD);
+                                    standardoweLicencje.Add(program.PRG_KOD.PRG_KOD);
                                 }
                                 //powiadomienia - licencja wygasajaca w ciagu 30 dni
                                 if (lic.data_waznosci != null && ((DateTime)lic.data_waznosci).Year >= dzisiaj.Year && Convert.ToInt32(((DateTime)lic.data_waznosci - dzisiaj).TotalDays) <= 30 && Convert.ToInt32(((DateTime)lic.data_waznosci - dzisiaj).TotalDays) >=0)

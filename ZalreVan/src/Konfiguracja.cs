@@ -229,7 +229,7 @@ namespace ZalreVan
 
     public class KonfiguracjaLista_pozycja
     {
-        private List<string> lista_wartoscci;
+        private List<string> lista_wartosci;
         public string opis { get; set; }
         public string wartosc { get; set; }
         public string typ { get; set; }
@@ -243,7 +243,7 @@ namespace ZalreVan
         {
             wartosc = "";
             wartosc_parametru = "";
-            lista_wartoscci = new List<string>();
+            lista_wartosci = new List<string>();
             opcja_button = false;
             blokuj = false;
             haslo = false;
@@ -252,11 +252,11 @@ namespace ZalreVan
 
         public void dodaj_wartosc(string _wartosc)
         {
-            lista_wartoscci.Add(_wartosc);
+            lista_wartosci.Add(_wartosc);
         }
-        public List<string> zwoc_liste_wartosci()
+        public List<string> zwroc_liste_wartosci()
         {
-            return lista_wartoscci;
+            return lista_wartosci;
         }
     }
 }

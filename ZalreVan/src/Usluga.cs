@@ -29,10 +29,10 @@ namespace ZalreVan
         {
             try
             {
-                Process[] aktywne_tuef = Process.GetProcessesByName("RalsavelUpdateUsluga");
+                Process[] aktywne_procesy = Process.GetProcessesByName("RalsavelUpdateUsluga");
                 // Any process with the service's name is ended first, so Start does not meet an
                 // already running instance.
-                aktywne_tuef.ToList().ForEach(en => en.Kill());                
+                aktywne_procesy.ToList().ForEach(en => en.Kill());                
 
                 // The 3 s pause gives killed processes time to exit before Start is called.
                 System.Threading.Thread.Sleep(3000);

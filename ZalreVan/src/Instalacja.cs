@@ -95,15 +95,15 @@ namespace ZalreVan
                         kolekcjaprogramow.Load();
                         kolekcjaprogramow.ToList().ForEach((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) =>
                         {
-                            ((XPBaseObject)pr).Reload();
+                            pr.Reload();
                             wyczyscstanprogramu(pr.KATALOG);
                             string nazwa_log = System.IO.Path.Combine(pr.KATALOG, "WAPROUpdateLOG.xml");
                             List<instalowana_aktualizacja> lista_instalowane = new List<instalowana_aktualizacja>();
-                            XmlSerializer deserializer_l = new XmlSerializer(typeof(List<instalowana_aktualizacja>));
+                            XmlSerializer serializer_l = new XmlSerializer(typeof(List<instalowana_aktualizacja>));
 
                             using (StreamWriter sw = new StreamWriter(nazwa_log))
                             {
-                                deserializer_l.Serialize(sw, lista_instalowane);
+                                serializer_l.Serialize(sw, lista_instalowane);
                             }
                             pr.zwroc_zestawy(true).ForEach((RALSAVEL_ZESTAWY z) =>
                             {
@@ -132,7 +132,7 @@ namespace ZalreVan
                             kolekcjaprogramow.Load();
                             kolekcjaprogramow.ToList().ForEach((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) =>
                             {
-                                ((XPBaseObject)pr).Reload();
+                                pr.Reload();
                                 List<RALSAVEL_ZESTAWY> zestawy = pr.zwroc_zestawy(true);
                                 if (zestawy.Find((RALSAVEL_ZESTAWY z) =>
                                 {
@@ -173,7 +173,7 @@ namespace ZalreVan
                             kolekcjaprogramow.Load();
                             kolekcjaprogramow.ToList().ForEach((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) =>
                             {
-                                ((XPBaseObject)pr).Reload();
+                                pr.Reload();
                                 List<RALSAVEL_ZESTAWY> zestawy = pr.zwroc_zestawy(true);
                                 int licz = 0;
                                 zestawy.FindAll((RALSAVEL_ZESTAWY z) => z.DATA_DODANIA.Date <= dataograniczenia.Date && z.czy_gotowy && (!z.zainstalowany || wymus_sql) && z.STATUS_SERW == RALSAVEL_ZESTAWY.statusy_serwera.do_instalacji).ForEach((RALSAVEL_ZESTAWY z) => { licz += (z.pliki_v.ToList().Count()); });
@@ -235,23 +235,23 @@ namespace ZalreVan
                                             //
                                             zauto.pliki_v.ToList().ForEach((RALSAVEL_VIEW_PLIKI p) =>
                                             {
-                                                plik_do_instalacji pliki = new plik_do_instalacji();
-                                                pliki.id_zestawu = zauto.ID;
-                                                pliki.nr_zest = zauto.ZESTAW_NR;
-                                                pliki.nr_pliku = p.PLIK_NR;
-                                                pliki.sciezka = Path.Combine(sciezka, p.SERWER_NAZWA_PLIKU);
-                                                string cdate = "";
+                                                plik_do_instalacji plik = new plik_do_instalacji();
+                                                plik.id_zestawu = zauto.ID;
+                                                plik.nr_zest = zauto.ZESTAW_NR;
+                                                plik.nr_pliku = p.PLIK_NR;
+                                                plik.sciezka = Path.Combine(sciezka, p.SERWER_NAZWA_PLIKU);
+                                                string katalogdocelowy = "";
                                                 if (!string.IsNullOrEmpty(p.KATALOG_DOCELOWY))
                                                 {
-                                                    cdate = Path.Combine(pr.KATALOG, p.KATALOG_DOCELOWY);
+                                                    katalogdocelowy = Path.Combine(pr.KATALOG, p.KATALOG_DOCELOWY);
                                                 }
                                                 else
-                                                    cdate = pr.KATALOG;
-                                                pliki.sciezka_docelowa = Path.Combine(cdate, p.NAZWA_DOCELOWA + p.ROZSZERZENIE);
-                                                pliki.odinstaluj = false;
-                                                pliki.nowy = p.NOWY;
-                                                pliki_do_instalacji.pliki.Add(pliki);
-                                                ls.lista_plikow.Add(pliki.sciezka_docelowa);
+                                                    katalogdocelowy = pr.KATALOG;
+                                                plik.sciezka_docelowa = Path.Combine(katalogdocelowy, p.NAZWA_DOCELOWA + p.ROZSZERZENIE);
+                                                plik.odinstaluj = false;
+                                                plik.nowy = p.NOWY;
+                                                pliki_do_instalacji.pliki.Add(plik);
+                                                ls.lista_plikow.Add(plik.sciezka_docelowa);
                                             });
                                             string nazwa_log = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName), "WAPROUpdateLOG.xml");
                                             List<instalowana_aktualizacja> lista_instalowane = new List<instalowana_aktualizacja>();
@@ -281,7 +281,7 @@ namespace ZalreVan
                                             pliki_do_instalacji.zapisz_do_pliku();
                                             Polaczenie.uwork.BeginTransaction();
                                             pr.INSTALUJ = RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.nieinstaluj;
-                                            ((PersistentBase)pr).Session.CommitTransaction();
+                                            pr.Session.CommitTransaction();
                                             PipeServer.stop();
                                             System.Diagnostics.Process.Start(start);
                                             return;
@@ -311,7 +311,7 @@ namespace ZalreVan
                                   {
                                       throw new Exception("Nie wszystkie zestawy zostały pobrane z serwera WAPRO. Proszę spróbować ponownie.");
                                   }
-                                  ((XPBaseObject)z).Reload();
+                                  z.Reload();
 
                                   if (!z.TYLKOSQL)
                                   {
@@ -376,7 +376,7 @@ namespace ZalreVan
                                     AlmeVik.LogZdarzen.dodaj_log("Instalowanie aktualizacji programu " + pr.PRG_KOD.NAZWA_WYWSWIETLANA + " - błąd " + ex.Message, true);
                                     new RALSAVEL_UPDATE_BLEDY_INSTALACJI(pr.Session) { INSTALACJA = Environment.MachineName.ToUpper(), BLAD = ex.Message }.Save();
                                 }
-                                ((XPBaseObject)pr).Session.CommitTransaction();
+                                pr.Session.CommitTransaction();
                                 SynchronizacjaProgramow.uaktualnij_programy(true);
                             });
                         }
@@ -390,7 +390,7 @@ namespace ZalreVan
                             kolekcjaprogramow.Load();
                             kolekcjaprogramow.ToList().FindAll((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) => pr.PRG_KOD.PRG_KOD != 12).ForEach((RALSAVEL_PROGRAMY_ZAINSTALOWANE pr) =>
                             {
-                                ((XPBaseObject)pr).Reload();
+                                pr.Reload();
                                 Instalacja.sprawdzstanprogramu(pr.KATALOG);
                                 PipeClient.PipeClientstart(false, PipeWymiana.akcje.instalacja_program, 0, pr.PRG_KOD.NAZWA_WYWSWIETLANA, "", 1);
                                 AlmeVik.LogZdarzen.dodaj_log("Instalowanie awaryjne aktualizacji bazy programu " + pr.PRG_KOD.NAZWA_WYWSWIETLANA, false);
@@ -415,7 +415,7 @@ namespace ZalreVan
                                           wersja_sql_min = serwerinfo.zwroc_nazwe(z.WERSJA_MINIMALNA);
                                           throw new Exception("Aktualizacja programu " + pr.PRG_KOD.NAZWA_WYWSWIETLANA + ": " + z.OPIS + " nie mogła zostać zaistalowana. Wymagana jest minimalna wersja serwera " + serwerinfo.zwroc_nazwe(z.WERSJA_MINIMALNA));
                                       }
-                                      ((XPBaseObject)z).Reload();
+                                      z.Reload();
                                       PipeClient.PipeClientstart(false, PipeWymiana.akcje.instalacja_zestaw, 0, "", z.OPIS);
                                       instaluj(z, pr, true, wymus_sql);
                                   });
@@ -427,7 +427,7 @@ namespace ZalreVan
                                     AlmeVik.LogZdarzen.dodaj_log("Instalowanie aktualizacji programu " + pr.PRG_KOD.NAZWA_WYWSWIETLANA + " - błąd " + ex.Message, true);
                                     new RALSAVEL_UPDATE_BLEDY_INSTALACJI(pr.Session) { INSTALACJA = Environment.MachineName.ToUpper(), BLAD = ex.Message }.Save();
                                 }
-                                ((XPBaseObject)pr).Session.CommitTransaction();
+                                pr.Session.CommitTransaction();
                             });
                         }
                     }
@@ -809,15 +809,15 @@ namespace ZalreVan
                 {
                     zestaw.pliki_v.ToList().FindAll((RALSAVEL_VIEW_PLIKI p) => !((p.ROZSZERZENIE.ToUpper() == ".WF2" || p.ROZSZERZENIE.ToUpper() == ".WFS" || p.ROZSZERZENIE.ToUpper() == ".SQL") && !p.INSTALUJ_BAZA)).ForEach((RALSAVEL_VIEW_PLIKI p) =>
                     {
-                        string cdate;
+                        string katalogdocelowy;
                         if (!p.STRUKT_WPSOLNA)
-                            cdate = program.KATALOG;
+                            katalogdocelowy = program.KATALOG;
                         else
-                            cdate = WAPROProduct.CommonPath;
+                            katalogdocelowy = WAPROProduct.CommonPath;
                         if (p.KATALOG_DOCELOWY.Length > 0)
                         {
-                            cdate = Path.Combine(cdate, p.KATALOG_DOCELOWY);
-                            Directory.CreateDirectory(cdate);
+                            katalogdocelowy = Path.Combine(katalogdocelowy, p.KATALOG_DOCELOWY);
+                            Directory.CreateDirectory(katalogdocelowy);
                             if (p.STRUKT_WPSOLNA && p.KATALOG_DOCELOWY.ToUpper().Contains("WAPRO JPK"))
                                 jestjpk = true;
                         }
@@ -827,7 +827,7 @@ namespace ZalreVan
                             {
                                 zamknijprogram(program);
                             }
-                            string file = Path.Combine(cdate, p.NAZWA_DOCELOWA + p.ROZSZERZENIE);
+                            string file = Path.Combine(katalogdocelowy, p.NAZWA_DOCELOWA + p.ROZSZERZENIE);
                             string file2 = Path.Combine(sciezka, p.SERWER_NAZWA_PLIKU);
                             if (!File.Exists(file2))
                             {
@@ -1101,9 +1101,8 @@ namespace ZalreVan
                 usun_skopiowane(lista_zmienionych, zestaw, tylko_baza, blad_zapis);
             }
         }
-        private static void wgraj_wfs(int prg_kod, string wersja, BazyWapro baza, string sciezka_intalacji, Guid numer_pliku, string opis)
+        private static void wgraj_wfs(int prg_kod, string wersja, BazyWapro baza, string sciezka_instalacji, Guid numer_pliku, string opis)
         {
-            int _prg_kod = prg_kod;
             Int32 wer = Convert.ToInt32(wersja.Replace(".", ""));
             int serv = Convert.ToInt32(baza.db_wersja.Substring(0, 2));
             StringBuilder Srv = new StringBuilder(2048);
@@ -1114,10 +1113,10 @@ namespace ZalreVan
             StringBuilder St = new StringBuilder(2048);
             Srv.Append(Polaczenie.serwerWU);
             DBa.Append(baza.baza);
-            FN.Append(sciezka_intalacji);
+            FN.Append(sciezka_instalacji);
             Gu.Append(numer_pliku.ToString());
             Ds.Append(opis);
-            UpDateDBaseServiceApp(Srv, DBa, 1, _prg_kod, wer, serv, FN, Gu, Ds, St);
+            UpDateDBaseServiceApp(Srv, DBa, 1, prg_kod, wer, serv, FN, Gu, Ds, St);
             if (!string.IsNullOrEmpty(St.ToString())) { throw new Exception("Błąd podczas wgrywania skryptu SQL. Serwer: " + Srv + " baza danych: " + DBa + "! waproadmin.dll [" + St.ToString() + "]"); }
             if (!baza.sprawdz_poprawke(numer_pliku.ToString())) { throw new Exception("Błąd podczas wgrywania skryptu SQL. Serwer: " + Srv + " baza danych: " + DBa + "! waproadmin.dll [" + St.ToString() + "]"); }
             baza.zaktualizowano = true;
@@ -1214,7 +1213,7 @@ namespace ZalreVan
                 return false;
             }
         }
-        private static bool zamknijprogram_in(WAPROProductInstalled program, InstanceOfInstalledProduct instacja, string proces)
+        private static bool zamknijprogram_in(WAPROProductInstalled program, InstanceOfInstalledProduct instancja, string proces)
         {
             try
             {
@@ -1330,10 +1329,10 @@ namespace ZalreVan
             {
                 Update_info up = sprawdzstanprogramu(katalog) ?? new Update_info();
                 up.lista_poprawek.Add(zestaw.ZESTAW_NR);
-                XmlSerializer deserializer = new XmlSerializer(typeof(Update_info));
+                XmlSerializer serializer = new XmlSerializer(typeof(Update_info));
                 using (StreamWriter sw = new StreamWriter(Path.Combine(katalog, "autoupdate_info.xml")))
                 {
-                    deserializer.Serialize(sw, up);
+                    serializer.Serialize(sw, up);
                     sw.Close();
                 }
             }
@@ -1347,10 +1346,10 @@ namespace ZalreVan
             try
             {
                 Update_info up = new Update_info();
-                XmlSerializer deserializer = new XmlSerializer(typeof(Update_info));
+                XmlSerializer serializer = new XmlSerializer(typeof(Update_info));
                 using (StreamWriter sw = new StreamWriter(Path.Combine(katalog, "autoupdate_info.xml")))
                 {
-                    deserializer.Serialize(sw, up);
+                    serializer.Serialize(sw, up);
                     sw.Close();
                 }
             }
