@@ -7,7 +7,7 @@ using System.Management;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Windows.UI.Notifications;
-using AlmeVik.WAPRO_UPDATE;
+using AlmeVik.RALSAVEL_UPDATE;
 
 namespace WaproUpdatePowiadomienia
 {
@@ -16,13 +16,13 @@ namespace WaproUpdatePowiadomienia
         private static readonly object m_oPadlock = new object();
 
 
-        public static List<WAPRO_UPDATE_POWIADOMIENIA> nowePowiadomienia { get; set; }
+        public static List<RALSAVEL_UPDATE_POWIADOMIENIA> nowePowiadomienia { get; set; }
 
-        public static List<WAPRO_UPDATE_POWIADOMIENIA> wszystkiePowiadomienia { get; set; }
+        public static List<RALSAVEL_UPDATE_POWIADOMIENIA> wszystkiePowiadomienia { get; set; }
 
-        public static XPCollection<WAPRO_PROGRAMY> programy { get; set; }
+        public static XPCollection<RALSAVEL_PROGRAMY> programy { get; set; }
 
-        public static XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE> programy_zainstalowane { get; set; }
+        public static XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE> programy_zainstalowane { get; set; }
 
         public static void wyczysc()
         {
@@ -41,11 +41,11 @@ namespace WaproUpdatePowiadomienia
                 DevExpress.Data.CurrencyDataController.DisableThreadingProblemsDetection = true;
 
 
-                programy = new XPCollection<WAPRO_PROGRAMY>(AlmeVik.Polaczenie.uwork_powiadomienia);
+                programy = new XPCollection<RALSAVEL_PROGRAMY>(AlmeVik.Polaczenie.uwork_powiadomienia);
                 programy.Reload();
                 programy.Load();
 
-                programy_zainstalowane = new XPCollection<WAPRO_PROGRAMY_ZAINSTALOWANE>(AlmeVik.Polaczenie.uwork_powiadomienia);
+                programy_zainstalowane = new XPCollection<RALSAVEL_PROGRAMY_ZAINSTALOWANE>(AlmeVik.Polaczenie.uwork_powiadomienia);
                 // Only programs registered for this machine and marked active count. The machine
                 // name is compared in upper case on both sides, so differences in case do not
                 // matter.
@@ -59,18 +59,18 @@ namespace WaproUpdatePowiadomienia
                 aktualizacjaID();
 
 
-                XPCollection<WAPRO_UPDATE_HISTORIA_LOGOWAN_USR> historia_logowan = new XPCollection<WAPRO_UPDATE_HISTORIA_LOGOWAN_USR>(AlmeVik.Polaczenie.uwork_powiadomienia);
+                XPCollection<RALSAVEL_UPDATE_HISTORIA_LOGOWAN_USR> historia_logowan = new XPCollection<RALSAVEL_UPDATE_HISTORIA_LOGOWAN_USR>(AlmeVik.Polaczenie.uwork_powiadomienia);
                 // Login history is limited to this workstation and the current Windows user. It is
                 // used to match notifications addressed to specific program users.
                 historia_logowan.Criteria = DevExpress.Data.Filtering.CriteriaOperator.Parse("upper(STANOWISKO) = ? and upper(UZYTKOWNIK_WIN) = ?", Environment.MachineName.ToUpper(), Environment.UserName.ToUpper());
                 historia_logowan.Reload();
                 historia_logowan.Load();
 
-                nowePowiadomienia = new List<WAPRO_UPDATE_POWIADOMIENIA>();
+                nowePowiadomienia = new List<RALSAVEL_UPDATE_POWIADOMIENIA>();
 
-                wszystkiePowiadomienia = new List<WAPRO_UPDATE_POWIADOMIENIA>();
+                wszystkiePowiadomienia = new List<RALSAVEL_UPDATE_POWIADOMIENIA>();
 
-                XPCollection<WAPRO_UPDATE_POWIADOMIENIA> powiadomienia = new XPCollection<WAPRO_UPDATE_POWIADOMIENIA>(AlmeVik.Polaczenie.uwork_powiadomienia);
+                XPCollection<RALSAVEL_UPDATE_POWIADOMIENIA> powiadomienia = new XPCollection<RALSAVEL_UPDATE_POWIADOMIENIA>(AlmeVik.Polaczenie.uwork_powiadomienia);
                 // Notifications past their validity date are skipped. The filter is applied on the
                 // loaded collection.
                 powiadomienia.Filter = DevExpress.Data.Filtering.CriteriaOperator.Parse("[DATA_WAZNOSCI] >= ?", DateTime.Now);//dodane ograniczenie powiadomien do daty obowiazywania
@@ -104,38 +104,38 @@ namespace WaproUpdatePowiadomienia
                         }
                     }
 
-                    en.WAPRO_UPDATE_POWIADOMIENIA_Us.Reload();
-                    en.WAPRO_UPDATE_POWIADOMIENIA_Us.Load();
+                    en.RALSAVEL_UPDATE_POWIADOMIENIA_Us.Reload();
+                    en.RALSAVEL_UPDATE_POWIADOMIENIA_Us.Load();
 
                     // A notification with a user list is shown only if it names a program and a
                     // database, and this Windows user has a login row for one of those users in
                     // that program and database.
-                    if (en.WAPRO_UPDATE_POWIADOMIENIA_Us.Count > 0)
+                    if (en.RALSAVEL_UPDATE_POWIADOMIENIA_Us.Count > 0)
                     {
                         if (en.PRG_KOD == 0 || string.IsNullOrEmpty(en.BAZA))
                         {
                             return;
                         }
 
-                        if (historia_logowan.ToList().Find(h => en.WAPRO_UPDATE_POWIADOMIENIA_Us.ToList().Find(u => u.ID_UZYTKOWNIA == h.ID_UZYTKOWNIKA) != null && h.BAZA_DANYCH == en.BAZA && h.PRG_KOD.PRG_KOD == en.PRG_KOD) == null)
+                        if (historia_logowan.ToList().Find(h => en.RALSAVEL_UPDATE_POWIADOMIENIA_Us.ToList().Find(u => u.ID_UZYTKOWNIA == h.ID_UZYTKOWNIKA) != null && h.BAZA_DANYCH == en.BAZA && h.PRG_KOD.PRG_KOD == en.PRG_KOD) == null)
                         {
                             return;
                         }
                     }
 
-                    en.WAPRO_UPDATE_POWIADOMIENIA_USR_HISTs.Reload();
-                    en.WAPRO_UPDATE_POWIADOMIENIA_USR_HISTs.Load();
+                    en.RALSAVEL_UPDATE_POWIADOMIENIA_USR_HISTs.Reload();
+                    en.RALSAVEL_UPDATE_POWIADOMIENIA_USR_HISTs.Load();
 
 
                     // Display history is kept per workstation and Windows user pair, so each
                     // person on a shared machine sees a notification once as new.
-                    var h = en.WAPRO_UPDATE_POWIADOMIENIA_USR_HISTs.ToList().Find(u => u.STANOWISKO.ToUpper() == Environment.MachineName.ToUpper() && u.UZYTKOWNIK.ToUpper() == Environment.UserName.ToUpper());
+                    var h = en.RALSAVEL_UPDATE_POWIADOMIENIA_USR_HISTs.ToList().Find(u => u.STANOWISKO.ToUpper() == Environment.MachineName.ToUpper() && u.UZYTKOWNIK.ToUpper() == Environment.UserName.ToUpper());
 
                     // First sighting: a history row is written and the notification goes only to
                     // nowePowiadomienia, not to wszystkiePowiadomienia.
                     if (h == null)
                     {
-                        h = new WAPRO_UPDATE_POWIADOMIENIA_USR_HIST(AlmeVik.Polaczenie.uwork_powiadomienia);
+                        h = new RALSAVEL_UPDATE_POWIADOMIENIA_USR_HIST(AlmeVik.Polaczenie.uwork_powiadomienia);
 
                         h.DATA_WYSWIETLENIA = DateTime.Now;
                         h.IDREF = en;
@@ -189,7 +189,7 @@ namespace WaproUpdatePowiadomienia
                 // only the same user's sessions are matched.
                 string userbz = GetProcessOwner(System.Diagnostics.Process.GetCurrentProcess().Id);
 
-                XPCollection<WAPRO_UPDATE_HISTORIA_LOGOWAN_USR> historia_logowan = new XPCollection<WAPRO_UPDATE_HISTORIA_LOGOWAN_USR>(AlmeVik.Polaczenie.uwork_powiadomienia);
+                XPCollection<RALSAVEL_UPDATE_HISTORIA_LOGOWAN_USR> historia_logowan = new XPCollection<RALSAVEL_UPDATE_HISTORIA_LOGOWAN_USR>(AlmeVik.Polaczenie.uwork_powiadomienia);
                 historia_logowan.Criteria = DevExpress.Data.Filtering.CriteriaOperator.Parse("upper(STANOWISKO) = ?", Environment.MachineName.ToUpper());
                 historia_logowan.Reload();
                 historia_logowan.Load();
@@ -243,7 +243,7 @@ namespace WaproUpdatePowiadomienia
         }
 
         //zrobienie powiadomienia
-        public static void pokaz(WAPRO_UPDATE_POWIADOMIENIA _powiadomienie)
+        public static void pokaz(RALSAVEL_UPDATE_POWIADOMIENIA _powiadomienie)
         {
 
             ToastContentBuilder builder = new ToastContentBuilder();
@@ -317,11 +317,11 @@ namespace WaproUpdatePowiadomienia
 
         /// <summary>
         /// Only the callback passed last is kept. Activating an older toast from
-        /// uwtorzPowiadomienie runs the newest callback.
+        /// utworzPowiadomienie runs the newest callback.
         /// </summary>
         static Action functionToPass = null;
 
-        public static void uwtorzPowiadomienie(string _naglowek, string _tresc, Action _functionToPass)
+        public static void utworzPowiadomienie(string _naglowek, string _tresc, Action _functionToPass)
         {
             functionToPass = _functionToPass;
 
@@ -416,14 +416,14 @@ namespace WaproUpdatePowiadomienia
                     {
                         System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Threading.DispatcherSynchronizationContext(System.Windows.Threading.Dispatcher.CurrentDispatcher));
 
-                        XPCollection<WAPRO_UPDATE_POWIADOMIENIA> powiadomienia = new XPCollection<WAPRO_UPDATE_POWIADOMIENIA>(AlmeVik.Polaczenie.uwork_powiadomienia);
+                        XPCollection<RALSAVEL_UPDATE_POWIADOMIENIA> powiadomienia = new XPCollection<RALSAVEL_UPDATE_POWIADOMIENIA>(AlmeVik.Polaczenie.uwork_powiadomienia);
                         powiadomienia.CriteriaString = IDs;
                         powiadomienia.Reload();
                         powiadomienia.Load();
 
                         if (powiadomienia.Count > 0)
                         {
-                            Szczegoly sp = new Szczegoly(powiadomienia.ToList().FirstOrDefault<WAPRO_UPDATE_POWIADOMIENIA>());
+                            Szczegoly sp = new Szczegoly(powiadomienia.ToList().FirstOrDefault<RALSAVEL_UPDATE_POWIADOMIENIA>());
 
                             sp.ShowDialog();
                         }
@@ -445,7 +445,7 @@ namespace WaproUpdatePowiadomienia
                     {
                         System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Threading.DispatcherSynchronizationContext(System.Windows.Threading.Dispatcher.CurrentDispatcher));
 
-                        XPCollection<WAPRO_UPDATE_POWIADOMIENIA> powiadomienia = new XPCollection<WAPRO_UPDATE_POWIADOMIENIA>(AlmeVik.Polaczenie.uwork_powiadomienia);
+                        XPCollection<RALSAVEL_UPDATE_POWIADOMIENIA> powiadomienia = new XPCollection<RALSAVEL_UPDATE_POWIADOMIENIA>(AlmeVik.Polaczenie.uwork_powiadomienia);
                         powiadomienia.CriteriaString = IDs;
                         powiadomienia.Reload();
                         powiadomienia.Load();
@@ -543,7 +543,7 @@ namespace WaproUpdatePowiadomienia
         [DllImport("User32.dll")]
         public static extern bool PostMessage(IntPtr hWnd, uint Msg, int wParam, int lParam);
 
-        public static void obslugaProgramu(WAPRO_UPDATE_POWIADOMIENIA powiadomienie_rekord)
+        public static void obslugaProgramu(RALSAVEL_UPDATE_POWIADOMIENIA powiadomienie_rekord)
         {
             try
             {
@@ -560,13 +560,13 @@ namespace WaproUpdatePowiadomienia
                 // Refreshes ownership of login rows before looking up the one for this user.
                 aktualizacjaID();
 
-                XPCollection<WAPRO_UPDATE_HISTORIA_LOGOWAN_USR> historia_logowan = new XPCollection<WAPRO_UPDATE_HISTORIA_LOGOWAN_USR>(AlmeVik.Polaczenie.uwork_powiadomienia);
+                XPCollection<RALSAVEL_UPDATE_HISTORIA_LOGOWAN_USR> historia_logowan = new XPCollection<RALSAVEL_UPDATE_HISTORIA_LOGOWAN_USR>(AlmeVik.Polaczenie.uwork_powiadomienia);
                 historia_logowan.Criteria = DevExpress.Data.Filtering.CriteriaOperator.Parse("upper(STANOWISKO) = ? and upper(UZYTKOWNIK_WIN) = ?", Environment.MachineName.ToUpper(), Environment.UserName.ToUpper());
                 historia_logowan.Reload();
                 historia_logowan.Load();
                 historia_logowan.ToList().ForEach(en => en.Reload());
 
-                WAPRO_UPDATE_HISTORIA_LOGOWAN_USR his = null;
+                RALSAVEL_UPDATE_HISTORIA_LOGOWAN_USR his = null;
 
 
                 bool bylo = false;
@@ -578,9 +578,9 @@ namespace WaproUpdatePowiadomienia
 
                 // For notifications restricted to users, the matching login row is required. Its
                 // ID_PROCESU then selects the single process to signal.
-                if (powiadomienie_rekord.WAPRO_UPDATE_POWIADOMIENIA_Us.Count > 0)
+                if (powiadomienie_rekord.RALSAVEL_UPDATE_POWIADOMIENIA_Us.Count > 0)
                 {
-                    his = historia_logowan.ToList().Find(h => powiadomienie_rekord.WAPRO_UPDATE_POWIADOMIENIA_Us.ToList().Find(u => u.ID_UZYTKOWNIA == h.ID_UZYTKOWNIKA) != null && h.BAZA_DANYCH == powiadomienie_rekord.BAZA && h.PRG_KOD.PRG_KOD == powiadomienie_rekord.PRG_KOD);
+                    his = historia_logowan.ToList().Find(h => powiadomienie_rekord.RALSAVEL_UPDATE_POWIADOMIENIA_Us.ToList().Find(u => u.ID_UZYTKOWNIA == h.ID_UZYTKOWNIKA) != null && h.BAZA_DANYCH == powiadomienie_rekord.BAZA && h.PRG_KOD.PRG_KOD == powiadomienie_rekord.PRG_KOD);
                     if (his == null)
                     {
                         throw new Exception("Ostatnio zalogowany użytkownik na stanowisku " + Environment.MachineName + " nie posiada dostępu do wybranego powiadomienia.");
@@ -590,7 +590,7 @@ namespace WaproUpdatePowiadomienia
 
                 process.ForEach(p =>
                 {
-                    if (powiadomienie_rekord.WAPRO_UPDATE_POWIADOMIENIA_Us.Count > 0)
+                    if (powiadomienie_rekord.RALSAVEL_UPDATE_POWIADOMIENIA_Us.Count > 0)
                     {
                         if (his.ID_PROCESU != p.Id.ToString())
                         {
@@ -639,15 +639,15 @@ namespace WaproUpdatePowiadomienia
 
                         // The first instance with a known install location is used as both the
                         // working directory and the location of the executable.
-                        var instace = product.Instances.ToList().Find(en => !string.IsNullOrEmpty(en.InstallLocation));
+                        var instancja = product.Instances.ToList().Find(en => !string.IsNullOrEmpty(en.InstallLocation));
 
-                        var procss = new System.Diagnostics.Process();
+                        var proces = new System.Diagnostics.Process();
 
-                        procss.StartInfo.WorkingDirectory = instace.InstallLocation;
-                        procss.StartInfo.FileName = System.IO.Path.Combine(instace.InstallLocation, product.Id.ToString() + ".exe");
-                        procss.StartInfo.Arguments = argumenty;
+                        proces.StartInfo.WorkingDirectory = instancja.InstallLocation;
+                        proces.StartInfo.FileName = System.IO.Path.Combine(instancja.InstallLocation, product.Id.ToString() + ".exe");
+                        proces.StartInfo.Arguments = argumenty;
                         
-                        procss.Start();
+                        proces.Start();
 
                     }
                     catch (Exception ex)
