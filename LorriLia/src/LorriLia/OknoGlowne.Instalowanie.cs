@@ -46,7 +46,7 @@ namespace LorriLia
 
                 // Monitor is re-entrant, so this recursive call on the same thread takes _padlock
                 // again without blocking. The outer finally releases only the outer hold. A
-                // pending _prgAktAll value sends any mode other than SilentSelf into a SilentSelf
+                // pending _prgAktAll value sends any mode other than reczna_wymuszona into a reczna_wymuszona
                 // run, unless program code 12 is being installed.
                 if (rodzaj_instalacji != AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna_wymuszona && _prgAktAll != 0 && kod != 12)
                 {
@@ -73,7 +73,7 @@ namespace LorriLia
                 var prgzains_self = prgzainsList.Find(en => en.PRG_KOD.PRG_KOD == 12 && en.czy_sa_aktualizacje(true));
 
                 // When program code 12 has updates of its own and is not the code asked for, it
-                // goes first. Every other program is marked Nie and committed before the forced
+                // goes first. Every other program is marked nieinstaluj and committed before the forced
                 // recursive call, so the service sees only that one program.
                 if (prgzains_self != null && prgzains_self.PRG_KOD.PRG_KOD != kod)
                 {
@@ -84,7 +84,7 @@ namespace LorriLia
                     return;
                 }
 
-                // Only modes other than Automatyczna ask for an administrator login, and only when
+                // Only modes other than automatyczna ask for an administrator login, and only when
                 // the configuration requires one and code 12 is not being installed. A cancelled
                 // login returns without changing any marks.
                 if (rodzaj_instalacji != AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna &&
@@ -97,7 +97,7 @@ namespace LorriLia
                 }
 
                 // Each mode first clears every mark, so only programs chosen by the rules below
-                // end up marked Tak.
+                // end up marked instaluj.
                 if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna_bazowa)
                 {
                     prgzainsList
@@ -106,7 +106,7 @@ namespace LorriLia
                     prgzainsList
                         .FindAll(en => en.czy_sa_aktualizacje(true) && en.AKTYWNY).ForEach(en =>
                         {
-                            // In Dyzurny mode a program is marked only if some ready, uninstalled
+                            // In automatyczna_bazowa mode a program is marked only if some ready, uninstalled
                             // set contains nothing but .SQL files. A set with any other extension
                             // does not qualify.
                             if (en.zwroc_zestawy(true).Find(z => z.czy_gotowy && !z.zainstalowany && z.pliki_v.ToList().Find(p => p.ROZSZERZENIE.ToUpper() != ".SQL") == null) != null)
@@ -147,7 +147,7 @@ namespace LorriLia
                             }
 
                             // If the program is running somewhere on the network, the same 3-day
-                            // or installed-on-network rule overrides the Tak set above, even on
+                            // or installed-on-network rule overrides the instaluj set above, even on
                             // the designated computer.
                             if (en.PRG_KOD.czy_uruchomiony_w_sieci())
                             {
@@ -191,7 +191,7 @@ namespace LorriLia
                         .FindAll(en => en.czy_sa_aktualizacje(true) && en.AKTYWNY && en.INSTALUJ == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.instaluj).ForEach(en =>
                         {
                             // Only one kind of set triggers the request to close a running
-                            // program: ready, uninstalled, Waitngoff on the server, A_Desktop
+                            // program: ready, uninstalled, do_instalacji on the server, pobrany
                             // status, holding at least one non-.SQL file, and without NIE_ZAMYKAJ.
                             // Program code 12 never triggers the request.
                             if (en.zwroc_zestawy(true)
@@ -246,7 +246,7 @@ namespace LorriLia
                     return;
                 }
 
-                // Automatyczna and SilentSelf go ahead for any active program not marked Nie, even
+                // automatyczna and reczna_wymuszona go ahead for any active program not marked nieinstaluj, even
                 // with no pending updates. The other modes also need czy_sa_aktualizacje(true).
                 if (prgzainsList.Find(en => (en.czy_sa_aktualizacje(true)
                                              || rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna
@@ -292,8 +292,8 @@ namespace LorriLia
                     PipeWymiana.stat_koniec_instal = false;
                     PipeWymiana.stat_blady = false;
 
-                    // The pipe action depends on the mode: Automatyczna, Dyzurny and SilentSelf
-                    // each have their own action, and every other mode sends pobieraj.
+                    // The pipe action depends on the mode: automatyczna and automatyczna_bazowa
+                    // each have their own action, and every other mode sends instalowanie.
                     if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna)
                         PipeClient.PipeClientstart(true, PipeWymiana.akcje.instalowanie_wymuszone);
                     else if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.automatyczna_bazowa)
@@ -318,7 +318,7 @@ namespace LorriLia
                 xpCollectionGlowne.Load();
                 gridGlowny.DataSource = xpCollectionGlowne;
 
-                // For SilentSelf and Wymuszona runs, this computer's earlier error rows are
+                // For reczna_wymuszona and wymuszona runs, this computer's earlier error rows are
                 // deleted first, so only the latest error message is stored and shown on tab 6.
                 if (rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.reczna_wymuszona ||
                     rodzaj_instalacji == AlmeVik.RALSAVEL_UPDATE.RALSAVEL_PROGRAMY_ZAINSTALOWANE.rodzaje_instalacji.wymuszona)
@@ -345,7 +345,7 @@ namespace LorriLia
                 else
                 {
                     // Other modes clear _prgAktAll so the next call does not redirect into
-                    // SilentSelf again. They also reset _ostWeryfikacja to MinValue, which makes
+                    // reczna_wymuszona again. They also reset _ostWeryfikacja to MinValue, which makes
                     // the next check treat the last verification as never done.
                     _prgAktAll = 0;
                     xtraTabGlowny.SelectedTabPageIndex = 0;

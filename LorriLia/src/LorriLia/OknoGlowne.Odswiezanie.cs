@@ -489,7 +489,7 @@ namespace LorriLia
                                 else if (Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Nie || Konfiguracja.rekord.WYWOLANIE_INSTALACJI == RALSAVEL_KONFIGURACJA.uruch_pars.Brak)
                                 {
                                     // When automatic start is refused or not configured, the
-                                    // Uruchom flag is reset to Dezaktywuj and committed, so the
+                                    // wymuszona_instalacja flag is reset to nieinstaluj and committed, so the
                                     // next refresh does not try to start the same installation
                                     // again.
                                     prza = lista_progrz.ToList().Find(pz => pz.INSTALUJ == RALSAVEL_PROGRAMY_ZAINSTALOWANE.akcja_instalacji.wymuszona_instalacja);
