@@ -55,21 +55,21 @@ namespace DevExpress.Xpo
 
         public virtual void AfterConstruction() { }
 
-        // Under the session's lock, so that a row being read on another thread cannot overwrite the new value.
+        // The value and its change mark are set under the session's lock, so that a row being read on
+        // another thread cannot overwrite the new value.
         protected bool SetPropertyValue<T>(string propertyName, ref T propertyValueHolder, T newValue)
         {
+            T oldValue;
             lock (Session.SyncRoot)
             {
                 if (EqualityComparer<T>.Default.Equals(propertyValueHolder, newValue)) return false;
-                T oldValue = propertyValueHolder;
+                oldValue = propertyValueHolder;
                 propertyValueHolder = newValue;
-                if (!isLoading)
-                {
-                    Session.OnObjectChanged(this, propertyName, oldValue);
-                    SyncAssociation(propertyName, oldValue, newValue);
-                }
-                return true;
+                if (isLoading) return true;
+                Session.OnObjectChanged(this, propertyName, oldValue);
             }
+            SyncAssociation(propertyName, oldValue, newValue);
+            return true;
         }
 
         // A loaded association collection follows the reference that points at its owner.
